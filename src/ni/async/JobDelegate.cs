@@ -1,0 +1,7 @@
+namespace ni.async
+{
+	/// <summary>
+	/// Takes no arguments and returns nothing.
+	/// </summary>
+	public delegate void JobDelegate();
+}

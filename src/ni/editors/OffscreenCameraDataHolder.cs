@@ -1,0 +1,13 @@
+using ni.game.based;
+using UnityEngine;
+
+namespace ni.editors {
+	/// <summary>
+	/// Serializable and empty: it holds no state and does nothing.
+	/// </summary>
+	[System.Serializable]
+	public class OffscreenCameraDataHolder {
+		public OffscreenCameraDataHolder() {
+		}
+	}
+}
