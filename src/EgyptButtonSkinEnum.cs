@@ -1,7 +1,5 @@
 using ni;
 using ni.exceptions;
-using ni.reflection;
-using ni.storage;
 
 /// <summary>
 /// Maps button-skin names to enum values and registers the same names with Core under NAME. The

@@ -1,7 +1,5 @@
 using ni;
 using ni.exceptions;
-using ni.reflection;
-using ni.storage;
 
 /// <summary>
 /// Checkbox skin set with a single name. The enum, fromString and registerInCore must list the same

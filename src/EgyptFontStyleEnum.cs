@@ -1,7 +1,5 @@
 using ni;
 using ni.exceptions;
-using ni.reflection;
-using ni.storage;
 
 /// <summary>
 /// Maps font-style names to enum values and registers them with Core as "FontStyleEnum". Unlike the

@@ -1,7 +1,5 @@
 using ni;
 using ni.exceptions;
-using ni.reflection;
-using ni.storage;
 
 /// <summary>
 /// Hover sprite skin set. Names are checked and registered in the same order as the enum

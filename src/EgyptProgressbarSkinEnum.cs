@@ -1,7 +1,5 @@
 using ni;
 using ni.exceptions;
-using ni.reflection;
-using ni.storage;
 
 /// <summary>
 /// Progress-bar skin set. Each progressbarN base name has a matching progressbarN_bar name, and

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using ni.serialization;
 using ni.utils.json;
-using game.education;
 //IGNORE GENERATION
 public static class EgyptSourcesConstants{
 	/// <summary>

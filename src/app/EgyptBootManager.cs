@@ -1340,7 +1340,7 @@ namespace app
                             return;
                         }
 
-                        float realtime = TimeManager.getRealtimeSinceStartup();
+                        float realtime = TimeManager.getRealtimeSinceStartup(false);
 
                         Person person = EgyptUnitsManager.placeUnit<Bandit>(Vector3.zero, true);
 
@@ -1402,7 +1402,7 @@ namespace app
                         if (delay == true) return;
                         delay = true;
 
-                        float realtime = TimeManager.getRealtimeSinceStartup();
+                        float realtime = TimeManager.getRealtimeSinceStartup(false);
 
                         // The 3% chance, values 97 to 99, gives 105 - r camels, so 8, 7 or 6,
                         // starting 4.5 s apart. Low FPS cuts this to one camel.
@@ -1515,8 +1515,8 @@ namespace app
                             return;
                         }
 
-                        if (buildings[idx1].getBuildingInfo().myGroup != BuildingInfo.Group.House
-                            || buildings[idx2].getBuildingInfo().myGroup != BuildingInfo.Group.House)
+                        if (buildings[idx1].getBuildingInfo().myGroup != EgyptBuildingGroups.Enum.housing
+                            || buildings[idx2].getBuildingInfo().myGroup != EgyptBuildingGroups.Enum.housing)
                         {
                             return;
                         }
@@ -2151,7 +2151,7 @@ namespace app
             // FPS resets the total.
             if (LowFPSDetected == false)
             {
-                float deltaTime = TimeManager.getDeltaTime();
+                float deltaTime = TimeManager.getDeltaTime(false);
                 
                 if (Fps > 50)
                 {

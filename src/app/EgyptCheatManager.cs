@@ -8,14 +8,10 @@ using ui;
 using egypt;
 
 using game;
-using game.levelNodes;
-using game.tasks;
 using game.features;
 using ni.ai.b3;
 
-using ni.game.analytics.ga;
 using ni.resources;
-using ni.input;
 
 namespace app
 {

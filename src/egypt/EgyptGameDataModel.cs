@@ -10,7 +10,6 @@ using ni.resources;
 using ni.events;
 using ni.utils.calc;
 using ni.game.based;
-using ni.game.meta;
 using ni.ui;
 using ni.utils.math;
 
@@ -19,8 +18,6 @@ using game.features;
 using events;
 using game.grid;
 
-using ni.game.analytics;
-using ni.game.analytics.ga;
 
 namespace egypt
 {
@@ -132,22 +129,22 @@ namespace egypt
 			
 			// The worker variables live in the default group, so the level-load reset does not
 			// clear them.
-			ni.Core.logicManager.addVariableInt("global.workers");
-			ni.Core.logicManager.addVariableInt("workers.own");
+			ni.Core.logicManager.addVariableInt("global.workers", "", 0);
+			ni.Core.logicManager.addVariableInt("workers.own", "", 0);
 			
 			
 			// lastLevelNum, gameplayModeIndex and extraModeFlag go to the global manager; the
 			// other results are per level.
-			ni.Core.globalLogicManager.addVariableInt("lastLevelNum");
-			ni.Core.logicManager.addVariableInt("lastLevelTime");
-			ni.Core.logicManager.addVariableInt("lastLevelGold");
-			ni.Core.logicManager.addVariableInt("lastLevelPeople");
-			ni.Core.logicManager.addVariableInt("lastLevelFavor");
-			ni.Core.logicManager.addVariableInt("lastLevelStars");
-			ni.Core.logicManager.addVariableInt("lastLevelCoins");
+			ni.Core.globalLogicManager.addVariableInt("lastLevelNum", "", 0);
+			ni.Core.logicManager.addVariableInt("lastLevelTime", "", 0);
+			ni.Core.logicManager.addVariableInt("lastLevelGold", "", 0);
+			ni.Core.logicManager.addVariableInt("lastLevelPeople", "", 0);
+			ni.Core.logicManager.addVariableInt("lastLevelFavor", "", 0);
+			ni.Core.logicManager.addVariableInt("lastLevelStars", "", 0);
+			ni.Core.logicManager.addVariableInt("lastLevelCoins", "", 0);
 			
-			ni.Core.globalLogicManager.addVariableInt("gameplayModeIndex");
-			ni.Core.globalLogicManager.addVariableInt("extraModeFlag");
+			ni.Core.globalLogicManager.addVariableInt("gameplayModeIndex", "", 0);
+			ni.Core.globalLogicManager.addVariableInt("extraModeFlag", "", 0);
 			
 			
 			setupBuildManager();
@@ -225,7 +222,7 @@ namespace egypt
 			string type = buildingInfo.myType;
 			LevelObject newBuilding = BuildingObject.create(type, grid.getCurrentSelectedCellIndex(), grid);
 			BuildingObject bo = newBuilding.GetComponent<BuildingObject>();
-			bo.queueTask(egypt.EgyptBuildingWork.Enum.upgrading, grid.getCurrentSelectedCellIndex());
+			bo.queueTask(EgyptBuildingWork.Enum.upgrading, grid.getCurrentSelectedCellIndex());
 			// The building is placed at the hover centre, with z fixed at 1.
 			newBuilding.transform.position = new Vector3(grid.getHoverCenterX(), grid.getHoverCenterY(), 1f);
 			LevelManager.fixZOrderOnGridlayerAndSortingLayer(bo);

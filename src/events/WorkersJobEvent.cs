@@ -8,11 +8,9 @@ using ni.core;
 using ni.exceptions;
 using ni.game.based;
 using ni.serialization;
-using ni.exceptions.argument;
 using ni.utils.debug;
 using ni.utils.math;
 
-using game.levelNodes;
 using game.features;
 using game.grid;
 

@@ -5,16 +5,12 @@ using ni.game.logic;
 using ni.serialization;
 using UnityEngine;
 
-using ni.game.analytics;
-using ni.game.analytics.ga;
 using ni.time;
-using ni.iso;
 using ni.utils.math;
 using ni.ai.b3;
 
 using game;
 using egypt;
-using ni.game.utils;
 
 namespace game
 {

@@ -5,7 +5,7 @@ using ni.serialization;
 using ni.utils.calc;
 using ni.utils.calc.context;
 using ni.utils.math;
-using game.helpers;
+using helpers;
 using UnityEngine;
 
 namespace game

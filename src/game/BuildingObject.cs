@@ -3,17 +3,15 @@
 using app;
 using egypt;
 
-using game.events;
+using events;
 using game.features;
 using game.grid;
-using game.ui;
+using ui;
 
 using helpers;
 
 using ni;
 using ni.core;
-using ni.core.log;
-using ni.debug;
 using ni.events;
 using ni.game.based;
 using ni.game.based.flash;
@@ -27,21 +25,17 @@ using ni.utils.color;
 using ni.utils.debug;
 using ni.utils.math;
 
-using ResourcesManager;
 
 using System;
 using System.Collections.Generic;
 
-using Res = ResourcesManager.Res;
 
-using game.ui.customObject;
 
 using ni.serialization;
 using ni.game.actions;
 using ni.tween;
 using ni.tween.ease;
 using ni.@async;
-using ni.tween.interfaces;
 
 using UnityEngine;
 #endregion
@@ -1120,7 +1114,7 @@ namespace game
                     {
 						if (isUp)
                         {
-							clip.playAndStop(buildingFlag + (myFloor + 1));
+							clip.playAndStop(buildingFlag + (myFloor + 1), 0);
                             // After the raise animation the flag is drawn 20 sorting steps above
                             // its grid position so it stays in front of the building.
                             prefabFlag._setSortingOrderWithCaching(LevelManager.fixZOrderOnGridlayer(prefabFlag) + 20);
@@ -1159,7 +1153,7 @@ namespace game
                 {
                     if (isUp)
                     {
-                        clip.playAndStop("housing" + 1);
+                        clip.playAndStop("housing" + 1, 0);
                         prefabStatueBust._setSortingOrderWithCaching(LevelManager.fixZOrderOnGridlayer(prefabStatueBust) + 20);
                     }
                     else
@@ -2019,7 +2013,7 @@ namespace game
                 // Base times adjoining multiplier times global gold multiplier times fresco
                 // multiplier. For example base 100, adjoining 1.2, global 1, fresco 1.5 gives 180.
                 float income = baseIncome * myAdjoiningIncome * TypeConvert.asFloat(Core.logicManager.getVariable("global.gold.multiplier").getValue()) * TypeConvert.asFloat(myBuildingInfo.myCalcVarsContext.getVariable("fresco.gold.multiplier").getValue());
-                if (myBuildingInfo.myGroup == EgyptBuildingGroups.Enum.house)
+                if (myBuildingInfo.myGroup == EgyptBuildingGroups.Enum.housing)
                 {
                     income *= CityBuilderHelper.isScienceItemExplored(6) ?
                         TypeConvert.asFloat(Core.logicManager.getVariable("science.housing.income.multiplier").getValue()) : 1f;

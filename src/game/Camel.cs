@@ -1,14 +1,9 @@
 using game.ee;
 using game.ee.components;
-using game.ee.components.animator;
-using game.ee.components.flash;
 using ni.ai.b3;
 using ni.animation;
 using ni.@async;
-using ni.constants;
-using ni.constants.animation;
 using ni.game.based.flash;
-using ni.game.events;
 using ni.utils.math;
 using UnityEngine;
 using ni;

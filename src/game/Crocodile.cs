@@ -1,15 +1,12 @@
 using ni;
 using game.ee;
 using game.ee.components;
-using game.ee.components.animator;
-using game.ee.components.flash;
 using game.ee.systems;
 using ni.ai.b3;
 using ni.animation;
 using ni.@async;
 using ni.game.based;
 using ni.game.based.flash;
-using ni.game.events;
 using ni.time;
 using ni.utils.math;
 using UnityEngine;

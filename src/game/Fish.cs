@@ -10,10 +10,8 @@ using ni.@async;
 using ni.utils.math;
 using ni.game.based.flash;
 using ni.events;
-using ni.game.utils.ai.bt_testing;
 using ni.game.based;
 using ni.resources;
-using ni.resources.generators;
 using ni.ai.b3;
 
 namespace game {

@@ -3,7 +3,6 @@ using game.features;
 using events;
 using game.grid;
 using ni.game.based.flash;
-using ni.game.utils.ai.bt_testing;
 using ni.ai.b3;
 using ni;
 using ni.core;

@@ -98,7 +98,7 @@ namespace game
 			myAndCondition= new AndCondition(manager);
 
 			//the unique rule for current exchanger
-			myCanExchangeRule = manager.addRule("canExchange");
+			myCanExchangeRule = manager.addRule("canExchange", new string[0]);
 			
 			//to empower/decrease buy\sell amount when a specific building is presented
 			string contVarName = string.Empty;
@@ -113,7 +113,7 @@ namespace game
 				contVarName = "global.workshop.current.counter";
 			}
 			
-			myBonusBuildingCountRule = manager.addRule("counterRule");
+			myBonusBuildingCountRule = manager.addRule("counterRule", new string[0]);
 			CalcVarBase counter = manager.getVariable(contVarName);
 			// This captures whether the bonus was already in effect at load, so the rule only
 			// reacts when the count moves between zero and non-zero.

@@ -1,12 +1,9 @@
 using ni.utils.calc;
 using ni.game.based;
-using UnityEngine.SceneManagement;
 using app;
-using controls;
 using ni.game.based.ui;
 using ni.utils.math;
 using ni.game.based.text;
-using localization;
 using game;
 using UnityEngine;
 using ni.ui.tooltip;

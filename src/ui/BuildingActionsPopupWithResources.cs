@@ -99,9 +99,9 @@ namespace ui
             myVisibleResLinesCounter = 0;
 
             //if other building
-            if (myBuilding.getBuildingInfo().myGroup != BUILDING_GROUP.NONE)
+            if (myBuilding.getBuildingInfo().myGroup != EgyptBuildingGroups.Enum.housing)
             {
-                // Buildings in any group other than NONE take their lines from the features string
+                // Buildings in any group other than housing take their lines from the features string
                 // instead of the calculation.
                 _setResourceLinesOtherBuildings();
                 return;

@@ -1,24 +1,17 @@
 using ni;
 using ni.utils.calc;
 using ni.game.based;
-using UnityEngine.SceneManagement;
 using app;
-using controls;
 using ni.game.based.ui;
 using ni.utils.math;
 using ni.utils.str;
 using ni.game.based.text;
-using localization;
 using game;
 using System;
-using ni.permanent.saves;
 using game.grid;
 using ni.game.logic;
 using UnityEngine;
 using ni.utils.log;
-using ni.game.based.audio;
-using ni.utils.random;
-using game.resources;
 using ni.@async;
 
 namespace ui

@@ -240,7 +240,7 @@ namespace ui
 			List<BuildingTemplate> buildingTemplates = EgyptBootManager.getBuildingTemplates();
 			for (int i = 0; i < buildingTemplates.Count; i++)
 			{
-				buildingTemplates[i].checkAvailability(updateSilently: true);
+				buildingTemplates[i].checkAvailability(bForce: true);
 			}
 			List<ResourceExchangers> resourceExchangersList = EgyptBootManager.getResourceExchangersList();
 			for (int j = 0; j < resourceExchangersList.Count; j++)
@@ -249,7 +249,7 @@ namespace ui
 				for (int k = 0; k < resourceExchangers.myResourceExchangerList.Count; k++)
 				{
 					ResourceExchanger resourceExchanger = resourceExchangers.myResourceExchangerList[k];
-					resourceExchanger._updateAvailability(updateSilently: true);
+					resourceExchanger._updateAvailability(bForce: true);
 				}
 			}
 			myHouses = true;
@@ -575,7 +575,7 @@ namespace ui
 		private void adjustExchangerButton(LevelBottomPanelButton button)
 		{
 			button.setActive(isActive: true);
-			button.showInfoButton(isActive: false);
+			button.showInfoButton(isShow: false);
 			// All exchangers share one unlock level, unlike houses, which each carry their own.
 			button.setLock(!LogicHelper.isAvailableAtCurrentLevel(EgyptSourcesConstants.ExchangersAvailableFromLevel));
 			button.setLockText(Core.locale.get("%AVAILABLE_FROM_LEVEL%").Replace("{}", EgyptSourcesConstants.ExchangersAvailableFromLevel.ToString()));
@@ -589,7 +589,7 @@ namespace ui
 					{
 						continue;
 					}
-					button.getChildByName<SpriteObject>("icon0").setSprite("Textures/ui/icons/" + myResourceExchanger.getSellResourceName() + "_icon32", erase: false);
+					button.getChildByName<SpriteObject>("icon0").setSprite("Textures/ui/icons/" + myResourceExchanger.getSellResourceName() + "_icon32", isCommon: false);
 					button.getChildByName<ni.game.based.text.TextObject>("text0").setTextAsIs(myResourceExchanger.getSellAmountToSpend().ToString());
 					// Label key combines the bought resource and amount; for example, bread bought
 					// 5 at a time gives the key for "bread_x5".
@@ -612,7 +612,7 @@ namespace ui
 				// on. The button needs as many slots as the building has price entries.
 				buildingInfoByName.myLevels[0].myBuildingPrice.forEach(delegate(ni.utils.calc.Variable v)
 				{
-					button.getChildByName<SpriteObject>("icon" + i).setSprite("Textures/ui/icons/" + v.getName() + "_icon32", erase: false);
+					button.getChildByName<SpriteObject>("icon" + i).setSprite("Textures/ui/icons/" + v.getName() + "_icon32", isCommon: false);
 					button.getChildByName<ni.game.based.text.TextObject>("text" + i).setTextAsIs(v.getValue().ToString());
 					i++;
 				});
@@ -746,15 +746,15 @@ namespace ui
 							}
 							if (!CityBuilderHelper.checkResources(buildingTemplate.myInfo.myLevels[0].myBuildingPrice))
 							{
-								myButtons[i].setRedBorder(enable: true);
-								myButtons[i].setEnabled(enable: true);
+								myButtons[i].setRedBorder(isRed: true);
+								myButtons[i].setEnabled(isEnabled: true);
 							}
 							break;
 						}
 					}
 					else
 					{
-						myButtons[i].setRedBorder(enable: false);
+						myButtons[i].setRedBorder(isRed: false);
 					}
 					myButtons[i].applyModifications();
 				}
@@ -776,8 +776,8 @@ namespace ui
 							{
 								if (!CityBuilderHelper.checkResource(myResourceExchanger.getSellResourceName(), myResourceExchanger.getSellAmountToSpend().ToString()))
 								{
-									myButtons[j].setRedBorder(enable: true);
-									myButtons[j].setEnabled(enable: true);
+									myButtons[j].setRedBorder(isRed: true);
+									myButtons[j].setEnabled(isEnabled: true);
 								}
 								break;
 							}
@@ -786,7 +786,7 @@ namespace ui
 				}
 				else
 				{
-					myButtons[j].setRedBorder(enable: false);
+					myButtons[j].setRedBorder(isRed: false);
 				}
 				myButtons[j].applyModifications();
 			}

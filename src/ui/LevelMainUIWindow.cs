@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using ni;
-using ni.typeextenders;
 using ni.game.based;
 using ni.events;
 using ni.async;
@@ -11,8 +10,6 @@ using ni.ui;
 using ni.ui.tooltip;
 using ni.utils.calc;
 using ni.tween;
-using Ease = ni.tween.Ease;
-using ni.ui.utils;
 
 using ui;
 using events;
@@ -20,7 +17,6 @@ using events;
 using ni.game.based.ui;
 using ni.screen;
 using ni.time;
-using ni.game.grid;
 using ni.game.gameresources.events;
 using ni.game.tutorial;
 using ni.game.logic;
@@ -30,7 +26,6 @@ using ni.utils.math;
 using game;
 using game.grid;
 using helpers;
-using game.bases;
 
 namespace ui
 {
@@ -127,52 +122,52 @@ namespace ui
 			});
 
             //Creating and Caching building action popups.
-            myBuildingActionPopupHousing = Core.windowManager.openWindow<BuildingActionsPopupWithResources>("Data/Windows/ActionPopupHousing", WindowType.UI);
+            myBuildingActionPopupHousing = Core.windowManager.openWindow<BuildingActionsPopupWithResources>("Data/Windows/ActionPopupHousing", WindowType.Form);
             // Each action popup is created once, hidden and parked, and kept across scene loads. A
             // click only picks one of them and shows it.
             myBuildingActionPopupHousing.hideNow();
             DontDestroyOnLoad(myBuildingActionPopupHousing);
             Core.park(myBuildingActionPopupHousing.transform);
 
-            myBuildingActionPopupRepair = Core.windowManager.openWindow<BuildingActionsPopupNotOwned>("Data/Windows/ActionPopupRepair", WindowType.UI);
+            myBuildingActionPopupRepair = Core.windowManager.openWindow<BuildingActionsPopupNotOwned>("Data/Windows/ActionPopupRepair", WindowType.Form);
             myBuildingActionPopupRepair.hideNow();
             DontDestroyOnLoad(myBuildingActionPopupRepair);
             Core.park(myBuildingActionPopupRepair.transform);
 
-            myBuildingActionPopupBuy = Core.windowManager.openWindow<BuildingActionsPopupNotOwned>("Data/Windows/ActionPopupBuy", WindowType.UI);
+            myBuildingActionPopupBuy = Core.windowManager.openWindow<BuildingActionsPopupNotOwned>("Data/Windows/ActionPopupBuy", WindowType.Form);
             myBuildingActionPopupBuy.hideNow();
             DontDestroyOnLoad(myBuildingActionPopupBuy);
             Core.park(myBuildingActionPopupBuy.transform);
 
-            myBuildingActionPopupRescue = Core.windowManager.openWindow<BuildingActionsPopupNotOwned>("Data/Windows/ActionPopupRescue", WindowType.UI);
+            myBuildingActionPopupRescue = Core.windowManager.openWindow<BuildingActionsPopupNotOwned>("Data/Windows/ActionPopupRescue", WindowType.Form);
             myBuildingActionPopupRescue.hideNow();
             DontDestroyOnLoad(myBuildingActionPopupRescue);
             Core.park(myBuildingActionPopupRescue.transform);
 
-            myBuildingActionPopupSpecial = Core.windowManager.openWindow<BuildingActionsPopupSpecial>("Data/Windows/ActionPopupSpecial", WindowType.UI);
+            myBuildingActionPopupSpecial = Core.windowManager.openWindow<BuildingActionsPopupSpecial>("Data/Windows/ActionPopupSpecial", WindowType.Form);
             myBuildingActionPopupSpecial.hideNow();
             DontDestroyOnLoad(myBuildingActionPopupSpecial);
             Core.park(myBuildingActionPopupSpecial.transform);
 
-            myBuildingActionPopupQuest = Core.windowManager.openWindow<BuildingActionsPopupWithResources>("Data/Windows/ActionPopupQuest", WindowType.UI);
+            myBuildingActionPopupQuest = Core.windowManager.openWindow<BuildingActionsPopupWithResources>("Data/Windows/ActionPopupQuest", WindowType.Form);
             myBuildingActionPopupQuest.hideNow();
             DontDestroyOnLoad(myBuildingActionPopupQuest);
             Core.park(myBuildingActionPopupQuest.transform);
 
             // The religion popup loads the same resource as the special popup but is a separate
             // instance.
-            myBuildingActionPopupReligion = Core.windowManager.openWindow<BuildingActionsPopupSpecial>("Data/Windows/ActionPopupSpecial", WindowType.UI);
+            myBuildingActionPopupReligion = Core.windowManager.openWindow<BuildingActionsPopupSpecial>("Data/Windows/ActionPopupSpecial", WindowType.Form);
             myBuildingActionPopupReligion.hideNow();
             DontDestroyOnLoad(myBuildingActionPopupReligion);
             Core.park(myBuildingActionPopupReligion.transform);
 
             //Creating and Caching Building Info Popup
-            myBuildingInfoPopupWithResources = Core.windowManager.openWindow<BuildingInfoPopup>("Data/Windows/BuildingInfoWindow", WindowType.INGAME);
+            myBuildingInfoPopupWithResources = Core.windowManager.openWindow<BuildingInfoPopup>("Data/Windows/BuildingInfoWindow", WindowType.Tooltip);
             myBuildingInfoPopupWithResources.hideNow();
             DontDestroyOnLoad(myBuildingInfoPopupWithResources);
             Core.park(myBuildingInfoPopupWithResources.transform);
 
-            myBuildingInfoPopupGoafSpecial = Core.windowManager.openWindow<BuildingInfoPopupGoafSpecial>("Data/Windows/BuildingInfoWindowGoafSpecial", WindowType.INGAME);
+            myBuildingInfoPopupGoafSpecial = Core.windowManager.openWindow<BuildingInfoPopupGoafSpecial>("Data/Windows/BuildingInfoWindowGoafSpecial", WindowType.Tooltip);
             myBuildingInfoPopupGoafSpecial.hideNow();
             DontDestroyOnLoad(myBuildingInfoPopupGoafSpecial);
             Core.park(myBuildingInfoPopupGoafSpecial.transform);
@@ -332,7 +327,7 @@ namespace ui
                     string amuletName = calcVar.getName().Replace("global.amulet.", String.Empty);
 
                     myAmuletTooltip.myPositionOffset = new Vector3(0.29F, -1.33F, -1F);
-                    myAmuletTooltip.setup();
+                    myAmuletTooltip.setup(null);
 
                     myAmuletTooltip.setText("AmuletFoundText",
                                             "%amulet_" + amuletName + "_found%",

@@ -356,7 +356,7 @@ namespace ui
 				}
 				tooltip.myText = text;
 				personageTooltipPlace.addChild(tooltip);
-				tooltip.setup();
+				tooltip.setup(personageTooltipPlace);
 
 				Vector3 sr = personageTooltipPlace.transform.localRotation.eulerAngles;
 				// Each call turns the placeholder another 10 degrees around z, and the turn adds

@@ -2,6 +2,7 @@ using ni;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.tween;
+using ease = ni.tween.ease;
 using ni.ui;
 using UnityEngine;
 

@@ -5,6 +5,7 @@ using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
 using ni.tween;
+using ease = ni.tween.ease;
 using ni.ui;
 using UnityEngine;
 

@@ -1,10 +1,8 @@
 using ni;
 using ni.events;
 using ni.game.based;
-using ni.game.based.input;
 using ni.game.based.text;
 using ni.game.based.ui;
-using ni.game.meta;
 using ni.tween;
 using ni.ui;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using gaf;
 using ni;
 using ni.tween;
 using ni.game.based;

@@ -1,10 +1,8 @@
 using ni;
 using game;
 using UnityEngine;
-using app.resources;
 using ni.game.logic;
 using game.features;
-using game.levelNodes;
 
 namespace app.egypt
 {
@@ -40,7 +38,7 @@ namespace app.egypt
 				EgyptLevel.getLevelGridGround().addChild(t);
 			}
 			t.place(position);
-			float currentMovingTime = ni.time.TimeManager.getRealtimeSinceStartup();
+			float currentMovingTime = ni.time.TimeManager.getRealtimeSinceStartup(false);
 			// Staggers start times so units placed close together set off at least 0.7 s apart;
 			// three placed at t=10 start at 10, 10.7 and 11.4.
 			if (currentMovingTime > lastUnitPlacedTime + 0.7f)

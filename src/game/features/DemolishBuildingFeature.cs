@@ -1,6 +1,3 @@
-using ni.ee.ai;
-using ni.ee.ai.task;
-using ni.ee.ai.planning;
 using ni.ee;
 using ni.ee.components;
 using UnityEngine;
@@ -8,8 +5,6 @@ using ni.events;
 using ni.game.gameresources.events;
 using ni.game.based;
 using ni.@async;
-using ni.game.based.navigation;
-using ni.algo.heap;
 using game.grid;
 
 namespace game.features

@@ -6,7 +6,6 @@ using ni.@async;
 using ni.ai.b3;
 using ni.game.based;
 using game.grid;
-using ni.te;
 using game;
 using app.egypt;
 using egypt;
@@ -56,7 +55,7 @@ namespace game.features
             // New residents appear only when characters are enabled and low frame rate was not
             // detected.
             if ( ( ! BaseBootManager.LowFPSDetected ) && ( EgyptSourcesConstants.useSecondaryCharacters ) && ( EgyptSourcesConstants.useCitizens ) )
-            if ((buildingObject.getUpgradeLevel() == -1) && (buildingObject.getBuildingInfo().myGroup == BuildingGroup.HOUSE))
+            if ((buildingObject.getUpgradeLevel() == -1) && (buildingObject.getBuildingInfo().myGroup == EgyptBuildingGroups.Enum.housing))
             {
                 var path = getTargetPath( buildingObject );
 

@@ -8,7 +8,6 @@ using ni.utils.math;
 using UnityEngine;
 using ni.@async;
 using ni.game.based;
-using ni.game.based.character;
 using ni.serialization;
 using ni.utils.calc;
 

@@ -21,7 +21,7 @@ namespace game.grid
         public ChangeHoverCommand(
             int x,
             int y,
-            bool show,
+            bool show = false,
             GridData gridData = null,
             int coverGrid = 0)
         {

@@ -2,7 +2,6 @@ using System;
 using ni.game.based;
 using ni.utils;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace ni.editors {
     /// <summary>

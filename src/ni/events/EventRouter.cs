@@ -66,5 +66,3 @@ namespace ni.events {
         }
     }
 }
-
-public delegate void EventCallback<T>(T event_) where T : ni.events.AbstractEvent;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ni.configuration;
 using ni.resources;
 using ni.serialization;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ni.exceptions;
-using ni.io;
 using ni.utils.file;
 using ni.utils.json;
 using ni.utils.math;

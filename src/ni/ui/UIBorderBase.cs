@@ -4,7 +4,6 @@ using ni.serialization;
 using ni.utils.camera;
 using ni.utils.math;
 using UnityEngine;
-using ceconfchar.game.based;
 
 namespace ni.ui
 {

@@ -1,8 +1,6 @@
-using ceconfchar.assets;
 using ni.events;
 using ni.game.based;
 using ni.game.based.ui;
-using ni.log;
 using UnityEngine;
 
 namespace ni.ui

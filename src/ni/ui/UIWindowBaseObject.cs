@@ -1,9 +1,7 @@
-using ceconfchar.game.based;
 using ni.@async;
 using ni.events;
 using ni.game.based;
 using ni.game.based.ui;
-using ni.log;
 using ni.screen;
 using ni.serialization;
 using ni.tween;

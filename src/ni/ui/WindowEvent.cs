@@ -1,8 +1,3 @@
-using ceconfchar.game.based;
-using ceconfchar.game.logic.guns;
-using ceconfchar.logic.entities.actions;
-using ceconfchar.logic.entities.controllers;
-using ceconfchar.ui;
 using ni.events;
 using ni.game.based;
 using ni.game.based.ui;

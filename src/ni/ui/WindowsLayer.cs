@@ -1,4 +1,3 @@
-using ceconfchar.game.based;
 using ni.game.based;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,7 +3,6 @@ using ni.game.based;
 using ni.game.based.ui;
 using ni.game.based.text;
 using ni.game.logic;
-using ni.game.windows;
 using ni.ui;
 using ni.utils.str;
 using UnityEngine;

@@ -3,8 +3,6 @@ using ni.events;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
-using ni.game.based.ui.places;
-using ni.game.meta;
 using ni.tween;
 using ni.ui;
 using UnityEngine;

@@ -1,8 +1,10 @@
 using ni;
+using ni.events;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
 using ni.tween;
+using ease = ni.tween.ease;
 using ni.ui;
 using UnityEngine;
 

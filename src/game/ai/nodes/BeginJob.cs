@@ -1,4 +1,3 @@
-using game.@events;
 using game.ee.components;
 using ni;
 using ni.ai.b3;

@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using game.ee;
 using game.ee.components;
 using game.features;
-using game.utils;
 using ni;
 using ni.ai.b3;
 using ni.ee;
 using ni.ee.components;
 using ni.game.based;
-using ni.ner;
 using ni.time;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using game.@events.boosters;
 using game.ee.components;
 using ni.ee;
 using ni.ee.components;

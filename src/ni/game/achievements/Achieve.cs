@@ -3,7 +3,6 @@ using ni.game.gameresources;
 using ni.game.logic;
 using ni.utils.calc;
 using ni.serialization;
-using ni.debug;
 
 namespace ni.game.achievements
 {

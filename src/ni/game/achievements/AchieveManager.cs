@@ -3,17 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using ni.algo.types;
-using ni.debug;
 using ni.events;
 using ni.game.gameresources.events;
 using ni.game.logic;
-using ni.game.gameresources.user;
 using ni.serialization;
-using ni.utils.filePath;
-using ni.utils.loader;
 using ni.utils.math;
 using ni.utils.calc;
-using ni.preferences;
 
 namespace ni.game.achievements
 {

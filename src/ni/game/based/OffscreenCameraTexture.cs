@@ -1,14 +1,8 @@
 using ni.editors;
-using ni.game.effects.post_processing;
-using ni.game.logic.co;
-using ni.ui.texture.shader;
-using ni.ui.tool;
 using ni.utils;
 using ni.ui;
 using UnityEngine;
-using ni.ui.texture;
 using ni.utils.camera;
-using ni.game.@base.co.dynamic;
 
 namespace ni.game.based {
 	[ExecuteInEditMode]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ni.algo.data;
 using ni.editors;
-using ni.framework.@event;
 using ni.fonts;
 using ni.game.based;
 using ni.resources;

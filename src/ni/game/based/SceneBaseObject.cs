@@ -4,7 +4,6 @@ using UnityEngine;
 using ni.algo.data;
 using ni.audio;
 using ni.editors;
-using ni.framework.@event;
 using ni.game.based;
 using ni.ui;
 using ni.utils.calc;

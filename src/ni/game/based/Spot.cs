@@ -1,6 +1,5 @@
 using UnityEngine;
 using ni.utils.mesh;
-using ni.utils.geom;
 using ni.algo.data;
 using ni.resources;
 using ni.@async;

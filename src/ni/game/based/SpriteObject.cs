@@ -1,6 +1,5 @@
 using UnityEngine;
 using ni.algo.data;
-using ni.debugging;
 using ni.resources;
 using ni.ui;
 using ni.utils.color;

@@ -1,14 +1,7 @@
 using System;
 using ni.game.based.text;
-using ni.ui.font;
-using ni.ui.text.types;
 using UnityEngine;
-using ni.ui.texture;
-using ni.ui.text;
-using ni.reflect;
-using ni.utils.assets;
 using ni.utils.str;
-using ni.ui.tool;
 using ni.serialization;
 
 namespace ni.game.based {

@@ -3,20 +3,16 @@ using ni.algo;
 using ni.algo.types;
 using ni.game.based;
 using ni.game.based.text;
-using ni.similators.student.ale;
 using ni.utils;
 using ni.ui;
 using UnityEngine;
 using System.Collections.Generic;
 using ni.utils.log;
-using ni.ui.text;
 using ni.serialization;
 using ni.utils.str;
 using ni.tween;
-using ni.tween.easing;
 using ni.@async;
 using ni.tween.ease;
-using ni.tween.converters;
 
 
 namespace ni.game.briefings {

@@ -1,12 +1,6 @@
 using System;
-using ni.algo.filters.interfaces;
 using ni.algo;
-using ni.utils.filesystem;
-using ni.io;
-using ni.property;
-using ni.reflect;
 using ni.serialization;
-using ni.similators.student.ale;
 using ni.utils.calc;
 using ni.utils.math;
 using ni.utils.str;

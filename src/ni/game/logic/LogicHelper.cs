@@ -3,7 +3,6 @@ using System;
 using ni.utils.str;
 using ni.serialization;
 using ni.utils.calc;
-using ni.utils.special;
 using ni.@async;
 
 using UnityEngine;
@@ -28,7 +27,7 @@ namespace ni.game.logic
 			{
 				// Queued with zero delay rather than opened inline, so the window opens from the
 				// job processor.
-				Core.jobProcessor.queueJob(0f, delegate
+				Core.jobProcessor.queueJob(0, delegate
 				{
 					Core.windowManager.openWindow<CreatePlayerBox>("Data/Windows/CreatePlayerBox0", WindowType.System, default(Vector3));
 				}, "OpenWindowsCreatePlayerJob", false, 0);
@@ -40,7 +39,7 @@ namespace ni.game.logic
 			}
 			catch (IllegalStateException)
 			{
-				Core.jobProcessor.queueJob(0f, delegate
+				Core.jobProcessor.queueJob(0, delegate
 				{
 					UIWindowInfo uiwindowInfo = Core.windowManager.openWindow<UIWindowInfo>("Data/Windows/InfoBox", WindowType.System, default(Vector3));
 					uiwindowInfo.setInfoText(StringUtils.replaceFirst(Core.locale.get("%PROFILE_ERROR%"), "{}", Core.userProfile.getPlayerName(playerIndex)));

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 
 using ni.utils.str;
-using ni.algo.sort;
 using ni.utils.calc;
 
 using ni.serialization;
 using ni.exceptions;
-using ni.game.rendering;
-using ni.utils.animation;
 
 using UnityEngine;
 

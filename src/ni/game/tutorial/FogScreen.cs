@@ -2,7 +2,6 @@ using ni.ui;
 using UnityEngine;
 using ni.game.based;
 
-using Queries = ni.messages.Queries;
 
 namespace ni.game.tutorial
 {

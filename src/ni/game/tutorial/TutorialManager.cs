@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 
-using ni.game.gameflow.screens;
 using ni.ui.tooltip;
 using ni.game.logic;
 using UnityEngine;
 using ni.game.based;
 using ni.ui;
 using ni.game.gameresources;
-using ni.algo.collection.iter;
 
 namespace ni.game.tutorial
 {

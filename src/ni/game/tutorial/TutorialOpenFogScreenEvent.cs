@@ -3,8 +3,6 @@ using ni.game.based;
 using ni.ui;
 using UnityEngine;
 using ni.algo.collection;
-using ni.algo.collection.iter;
-using GlobalStateManager = ni.game.gameflow.screens.GlobalStateManager;
 
 
 namespace ni.game.tutorial

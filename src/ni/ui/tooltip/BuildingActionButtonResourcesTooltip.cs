@@ -1,5 +1,4 @@
 using game.grid;
-using ni.core.application;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.ui.tooltip;

@@ -20,7 +20,7 @@ namespace ni.ui.tooltip {
 		override protected BaseObject getContent()
 		{
 			string path = "Data/Windows/TextTooltipFixedSize";
-			UIWindowBaseObject window = ni.ui.Core.windowManager.createAsControl<UIWindowBaseObject>(path);
+			UIWindowBaseObject window = ni.Core.windowManager.createAsControl<UIWindowBaseObject>(path);
 			window.loadFromFile(path);
 			return window;
 		}

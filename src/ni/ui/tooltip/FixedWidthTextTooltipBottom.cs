@@ -13,7 +13,7 @@ namespace ni.ui.tooltip {
 		override protected BaseObject getContent()
 		{
 			string path = "Data/Windows/TextTooltipFixedSizeBottom";
-			UIWindowBaseObject window = ni.ui.Core.windowManager.createAsControl<UIWindowBaseObject>(path);
+			UIWindowBaseObject window = ni.Core.windowManager.createAsControl<UIWindowBaseObject>(path);
 			window.loadFromFile(path);
 			return window;
 		}

@@ -2,12 +2,10 @@ using UnityEngine;
 using ni;
 using ni.@async;
 using ni.events;
-using ni.etc;
 using ni.game.based;
 using ni.game.logic;
 using ni.game.gameresources;
 using ni.game.gameresources.events;
-using ni.game.sprites;
 using ni.ui;
 using ni.ui.tooltip;
 

@@ -16,7 +16,7 @@ namespace ni.ui.tooltip {
 
 		override protected BaseObject getContent()
 		{
-			return ni.ui.Core.windowManager.openWindow<UIWindowBaseObject>(
+			return ni.Core.windowManager.openWindow<UIWindowBaseObject>(
 				"Data/Windows/TextTooltip", WindowType.Tooltip
 			);
 		}

@@ -1,7 +1,4 @@
-using ni.game.modifiers;
-using ni.messages;
 using ni.utils.str;
-using ni.config.modifiers;
 
 using UnityEngine;
 using ni.game.based;
@@ -15,10 +12,6 @@ using ni.tween.ease;
 using ni.game.tutorial;
 using ni.utils.camera;
 
-using VariableNames = ni.game.gameresources.VariableNames;
-using BuildingNames = ni.game.gameresources.BuildingNames;
-using UnitNames = ni.game.gameresources.UnitNames;
-using ni.game.gameflow.screens;
 
 namespace ni.ui.tooltip
 {

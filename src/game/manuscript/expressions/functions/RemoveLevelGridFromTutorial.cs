@@ -2,7 +2,6 @@ using app;
 using ni.game.based;
 using ni.manuscript;
 using ni.manuscript.expressions;
-using ni.utils.game;
 using ni.utils.math;
 
 namespace game.manuscript.expressions.functions

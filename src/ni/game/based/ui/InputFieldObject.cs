@@ -4,7 +4,6 @@ using ni.events;
 using ni.fonts;
 using ni.game.gameresources.events;
 using ni.game.based;
-using ni.game.based.audio;
 using ni.ui;
 using ni.serialization;
 using UnityEngine;

@@ -3,9 +3,7 @@ using ni.events;
 using ni.game.gameresources.events;
 using ni.ui;
 using ni.serialization;
-using ni.utils.reflection;
 using UnityEngine;
-using Input = ni.playerinput.Input;
 
 namespace ni.game.based.ui {
     /// <summary>

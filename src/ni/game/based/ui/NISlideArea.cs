@@ -2,10 +2,8 @@ using ni.game.based;
 using ni.game.logic;
 using ni.ui;
 using UnityEngine;
-using ni.ui.texture;
 using ni.tween;
 using ni.tween.ease;
-using ni.tween.converters;
 using ni.utils.camera;
 
 

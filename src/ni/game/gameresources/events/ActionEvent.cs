@@ -1,5 +1,4 @@
 using ni.events;
-using ni.dev;
 using ni.game.based;
 
 namespace ni.game.gameresources.events

@@ -4,7 +4,6 @@ using ni.manuscript;
 using ni.serialization;
 
 using ni.game.tutorial;
-using ni.logic.level;
 using ni.utils.math;
 
 namespace ni.manuscript.expressions.functions

@@ -1,0 +1,25 @@
+// Stand-in for the Unity engine: the 2D rectangle, only the members the game calls.
+namespace UnityEngine {
+	public struct Rect {
+		public float x { get; set; }
+		public float y { get; set; }
+		public float width { get; set; }
+		public float height { get; set; }
+
+		public Rect(float x, float y, float width, float height) {
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+
+		public Vector2 size {
+			get { return new Vector2(width, height); }
+			set { width = value.x; height = value.y; }
+		}
+
+		public override string ToString() {
+			return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+		}
+	}
+}

@@ -1,0 +1,130 @@
+// Stand-in for the Unity engine: the 2D texture, only the members the game calls. It keeps its pixels
+// (rows from the bottom up, as the engine gives them), encodes them as PNG or JPG and reads PNG files.
+using System;
+
+namespace UnityEngine {
+	public enum TextureFormat {
+		ARGB32 = 5
+	}
+
+	public sealed class Texture2D : Texture {
+		private Color[] myPixels;
+
+		public Texture2D(int width, int height) {
+			resize(width, height);
+		}
+
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) {
+			resize(width, height);
+		}
+
+		private void resize(int width, int height) {
+			this.width = width;
+			this.height = height;
+			myPixels = new Color[width * height];
+		}
+
+		// Uploads to the graphics card in the engine; nothing to do here.
+		public void Apply() {
+		}
+
+		public Color[] GetPixels() {
+			return (Color[])myPixels.Clone();
+		}
+
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors) {
+			for (int row = 0; row < blockHeight; row++) {
+				Array.Copy(colors, row * blockWidth, myPixels, (y + row) * width + x, blockWidth);
+			}
+		}
+
+		public byte[] EncodeToPNG() {
+			return ImageConversion.encodeToPNG(width, height, myPixels);
+		}
+
+		public byte[] EncodeToJPG(int quality) {
+			return ImageConversion.encodeToJPG(width, height, myPixels, quality);
+		}
+
+		// Takes the size and pixels of the PNG; the texture is left as it was when the data cannot be read.
+		public bool LoadImage(byte[] data) {
+			int w, h;
+			Color[] colors = ImageConversion.decodePNG(data, out w, out h);
+			if (colors == null) {
+				return false;
+			}
+			width = w;
+			height = h;
+			myPixels = colors;
+			return true;
+		}
+
+		/// <summary>
+		/// Packs the textures in rows, tallest first, into the smallest square power-of-two atlas that
+		/// holds them, at most maximumAtlasSize wide; when they do not fit even then, they are halved
+		/// until they do. This texture becomes the atlas; the rects come back normalized, in the order
+		/// of the textures.
+		/// </summary>
+		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize) {
+			int scale = 1;
+			int size = 1;
+			RectInt[] places = null;
+			while (places == null) {
+				places = place(textures, padding, size, scale);
+				if (places == null) {
+					if (size < maximumAtlasSize) {
+						size *= 2;
+					} else {
+						scale *= 2;
+					}
+				}
+			}
+			resize(size, size);
+			Rect[] rects = new Rect[textures.Length];
+			for (int i = 0; i < textures.Length; i++) {
+				Texture2D t = textures[i];
+				RectInt r = places[i];
+				for (int y = 0; y < r.h; y++) {
+					for (int x = 0; x < r.w; x++) {
+						myPixels[(r.y + y) * size + r.x + x] = t.myPixels[(y * scale) * t.width + x * scale];
+					}
+				}
+				rects[i] = new Rect((float)r.x / size, (float)r.y / size, (float)r.w / size, (float)r.h / size);
+			}
+			return rects;
+		}
+
+		private struct RectInt {
+			public int x, y, w, h;
+		}
+
+		private static RectInt[] place(Texture2D[] textures, int padding, int size, int scale) {
+			int[] order = new int[textures.Length];
+			for (int i = 0; i < order.Length; i++) {
+				order[i] = i;
+			}
+			Array.Sort(order, (a, b) => textures[b].height.CompareTo(textures[a].height));
+			RectInt[] places = new RectInt[textures.Length];
+			int x = 0, y = 0, rowHeight = 0;
+			foreach (int i in order) {
+				int w = Math.Max(1, textures[i].width / scale);
+				int h = Math.Max(1, textures[i].height / scale);
+				if (w > size) {
+					return null;
+				}
+				if (x + w > size) {
+					x = 0;
+					y += rowHeight + padding;
+					rowHeight = 0;
+				}
+				if (y + h > size) {
+					return null;
+				}
+				places[i] = new RectInt { x = x, y = y, w = w, h = h };
+				x += w + padding;
+				rowHeight = Math.Max(rowHeight, h);
+			}
+			return places;
+		}
+	}
+}
