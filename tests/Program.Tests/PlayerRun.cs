@@ -1,0 +1,64 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Program.Tests {
+	// Runs the game as a user does: the player (stubs/Player) in a child process from the repository root,
+	// with a script, and an application-data folder of its own (profiles, PlayerPrefs, errors.txt).
+	public sealed class PlayerRun {
+		public static readonly string RepoRoot = findRepoRoot();
+
+		public readonly string AppData;
+		public string Output { get; private set; }
+		public int ExitCode { get; private set; }
+
+		public PlayerRun() {
+			AppData = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(AppData);
+		}
+
+		// Runs the script's lines; a later run of the same PlayerRun sees what the earlier one saved.
+		public string run(params string[] script) {
+			string scriptFile = Path.Combine(AppData, "script.txt");
+			File.WriteAllLines(scriptFile, script);
+			ProcessStartInfo info = new ProcessStartInfo("dotnet") {
+				WorkingDirectory = RepoRoot,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				UseShellExecute = false,
+			};
+			info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+			info.ArgumentList.Add(scriptFile);
+			info.Environment["XDG_CONFIG_HOME"] = AppData;
+			using (Process process = Process.Start(info)) {
+				System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
+				Output = process.StandardOutput.ReadToEnd() + error.Result;
+				if (!process.WaitForExit(120000)) {
+					process.Kill(true);
+				}
+				ExitCode = process.ExitCode;
+			}
+			return Output;
+		}
+
+		// The part of the output after the script's line `> command` (its n-th occurrence, from 1).
+		public string after(string command, int n = 1) {
+			int at = -1;
+			for (int i = 0; i < n; i++) {
+				at = Output.IndexOf("> " + command + "\n", at + 1, StringComparison.Ordinal);
+				if (at < 0) {
+					return string.Empty;
+				}
+			}
+			return Output.Substring(at);
+		}
+
+		private static string findRepoRoot() {
+			string dir = AppContext.BaseDirectory;
+			while (dir != null && !File.Exists(Path.Combine(dir, "src", "Program.csproj"))) {
+				dir = Path.GetDirectoryName(dir);
+			}
+			return dir;
+		}
+	}
+}
