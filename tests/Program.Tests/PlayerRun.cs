@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace Program.Tests {
 	// Runs the game as a user does: the player (stubs/Player) in a child process from the repository root,
@@ -53,12 +54,9 @@ namespace Program.Tests {
 			return Output.Substring(at);
 		}
 
-		private static string findRepoRoot() {
-			string dir = AppContext.BaseDirectory;
-			while (dir != null && !File.Exists(Path.Combine(dir, "src", "Program.csproj"))) {
-				dir = Path.GetDirectoryName(dir);
-			}
-			return dir;
+		// The repository root, two folders above this source file.
+		private static string findRepoRoot([CallerFilePath] string sourceFile = "") {
+			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", ".."));
 		}
 	}
 }
