@@ -355,6 +355,11 @@ namespace app
                     Core.gameplayProcessor.cancelAllJobs();
                     myBuildingsManager.reset();
                     EgyptUnitsManager.returnAllocatedUnits();
+                    if (bird != null)
+                    {
+                        bird.destroy();
+                        bird = null;
+                    }
                 }, false);
 
             Core.eventRouter.registerListener<SetGameplayModeEvent>(onSetGameplayModeHandler, false);
@@ -1171,6 +1176,11 @@ namespace app
         {
             Core.globalLogicManager.setVariableValue("lastLevelNum", levelObject.getLevelNum());
             myLastLoadedLevelNum = levelObject.getLevelNum();
+
+            if (EgyptSourcesConstants.useSecondaryCharacters)
+            {
+                justSmile();
+            }
 
             if (EgyptSourcesConstants.useSecondaryCharacters && EgyptSourcesConstants.useCrocodile)
             {

@@ -6,11 +6,15 @@
 //   click NAME       mouse down at the screen point of the centre of the collider of the active GameObject
 //                    NAME (one frame), up the next frame;
 //   click X Y        the same at a screen point (pixels from the bottom left corner);
+//   drag NAME X Y    mouse down at the centre of the collider of NAME (one frame), moved to the screen point
+//                    X Y with the button held (one frame), up the next frame;
 //   key KEYCODE      key down (one frame), up the next frame;
 //   hold KEYCODE     key down (one frame);
 //   release KEYCODE  key up (one frame);
 //   type TEXT        TEXT typed (one frame);
-//   tree             prints the scene: names, component types and world positions of the active objects;
+//   tree             prints the scene: names, component types and world positions of the active objects
+//                    (and what an audio source holds: clip, volume, whether it plays; the text a text mesh
+//                    shows);
 //   quit             ends the run.
 // Blank lines and lines starting with # are skipped; each command is printed as it is run.
 using System;
@@ -93,6 +97,9 @@ namespace player {
 				case "click":
 					click(rest);
 					break;
+				case "drag":
+					drag(rest);
+					break;
 				case "key":
 					if (parseKey(rest, out key)) {
 						EngineLoop.KeyDown(key);
@@ -161,6 +168,30 @@ namespace player {
 			EngineLoop.RunFrame();
 		}
 
+		private static void drag(string args) {
+			string[] parts = args.Split(' ');
+			float x, y;
+			if (parts.Length < 3 || !float.TryParse(parts[parts.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(parts[parts.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
+				Console.WriteLine("drag: NAME X Y expected: " + args);
+				return;
+			}
+			string target = string.Join(" ", parts, 0, parts.Length - 2);
+			Collider collider = findCollider(target);
+			if (collider == null) {
+				Console.WriteLine("drag: no active GameObject named '" + target + "' with an enabled collider");
+				return;
+			}
+			Vector3 point = Camera.main.WorldToScreenPoint(collider.bounds.center);
+			Console.WriteLine("drag: '" + target + "' from " + format(point.x) + " " + format(point.y));
+			EngineLoop.SetMousePosition(point.x, point.y);
+			EngineLoop.SetMouseButton(0, true);
+			EngineLoop.RunFrame();
+			EngineLoop.SetMousePosition(x, y);
+			EngineLoop.RunFrame();
+			EngineLoop.SetMouseButton(0, false);
+			EngineLoop.RunFrame();
+		}
+
 		// The first in scene order.
 		private static Collider findCollider(string name) {
 			List<Transform> open = new List<Transform>();
@@ -194,7 +225,14 @@ namespace player {
 			}
 			List<string> types = new List<string>();
 			foreach (Component c in go.GetComponents<Component>()) {
-				if (!(c is Transform)) {
+				AudioSource source = c as AudioSource;
+				if (source != null) {
+					// Nothing is heard, so the tree tells what a source holds.
+					types.Add("AudioSource(" + (source.clip != null ? source.clip.name : "no clip") + ", volume " + format(source.volume) + (source.isPlaying ? ", playing" : "") + ")");
+				} else if (c is TextMesh) {
+					// Nothing is drawn, so the tree tells the text.
+					types.Add("TextMesh(\"" + ((TextMesh)c).text.Replace("\n", "\\n") + "\")");
+				} else if (!(c is Transform)) {
 					types.Add(c.GetType().Name);
 				}
 			}

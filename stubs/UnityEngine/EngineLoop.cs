@@ -15,6 +15,7 @@ namespace UnityEngine {
 		public static void SetScreenSize(int width, int height) {
 			Screen.myWidth = width;
 			Screen.myHeight = height;
+			Screen.restoreFullScreen();
 		}
 
 		// Seconds per frame; Time.deltaTime is always this.

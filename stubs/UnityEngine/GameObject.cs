@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 	public sealed class GameObject : Object {
@@ -15,6 +16,8 @@ namespace UnityEngine {
 		private int myLayer;
 		private string myTag = "Untagged";
 		internal bool myDontDestroyOnLoad;
+		// Set on the root of a prefab asset: nothing under it is ever active.
+		internal bool myIsAsset;
 
 		public GameObject() : this("New Game Object") {
 		}
@@ -31,6 +34,23 @@ namespace UnityEngine {
 			foreach (Type type in components) {
 				AddComponent(type);
 			}
+		}
+
+		// A prefab asset: kept out of the scene, and its behaviours get no messages; copies made by
+		// Instantiate are ordinary scene objects.
+		internal static GameObject createAsset(string name) {
+			GameObject go = new GameObject(name);
+			go.myIsAsset = true;
+			myAll.Remove(go);
+			return go;
+		}
+
+		internal Component addAssetComponent(Type componentType) {
+			Component component = (Component)createComponent(componentType);
+			component.myGameObject = this;
+			myComponents.Add(component);
+			component.onAdded();
+			return component;
 		}
 
 		internal static List<GameObject> all {
@@ -65,7 +85,7 @@ namespace UnityEngine {
 		public bool activeInHierarchy {
 			get {
 				for (Transform t = myTransform; t != null; t = t.myParent) {
-					if (!t.myGameObject.myActiveSelf) {
+					if (!t.myGameObject.myActiveSelf || t.myGameObject.myIsAsset) {
 						return false;
 					}
 				}
@@ -102,6 +122,24 @@ namespace UnityEngine {
 				MonoBehaviour.register(behaviour);
 				if (activeInHierarchy) {
 					behaviour.awake();
+				}
+			}
+			return component;
+		}
+
+		// As the engine does, a class without a parameterless constructor is made without running its own
+		// constructor; the nearest base class's parameterless one initializes the object.
+		private static object createComponent(Type type) {
+			BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			if (type.GetConstructor(flags, null, Type.EmptyTypes, null) != null) {
+				return Activator.CreateInstance(type, true);
+			}
+			object component = RuntimeHelpers.GetUninitializedObject(type);
+			for (Type t = type.BaseType; t != null; t = t.BaseType) {
+				ConstructorInfo constructor = t.GetConstructor(flags, null, Type.EmptyTypes, null);
+				if (constructor != null) {
+					constructor.Invoke(component, null);
+					break;
 				}
 			}
 			return component;

@@ -2,15 +2,20 @@
 // the members the game calls. As in the engine a path has no extension and any letter case, and a path loaded
 // twice gives the same object. What a file becomes:
 //   .txt .bytes .json  TextAsset (text and bytes);
-//   .png .jpg          Texture2D of the image's size (pixels are not read), or a Sprite of the whole image
+//   .png .jpg          Texture2D of the image's size (a PNG's pixels are read when first used), or a Sprite of the whole image
 //                      (pivot at the centre, 100 pixels per unit) when a Sprite is asked for;
 //   .wav .ogg .mp3     AudioClip with the length read from the file (0 for .mp3);
-//   .ttf .otf          Font.
-// Nothing else is read: prefabs (GameObject), animation clips and controllers load as null.
+//   .ttf .otf          Font;
+//   .prefab            GameObject prefab, the stand-in's own form: JSON {"name", "components": [{"type":
+//                      assembly-qualified class name, then public fields of the component by name, or a
+//                      Material property by its shader's name}], "children": [the same, each with a "name"]}.
+// Nothing else is read: animation clips and controllers load as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine {
 	public static class Resources {
@@ -124,9 +129,13 @@ namespace UnityEngine {
 					}
 					return cached(file, delegate {
 						int width, height;
-						readImageSize(File.ReadAllBytes(file), out width, out height);
+						byte[] data = File.ReadAllBytes(file);
+						readImageSize(data, out width, out height);
 						Texture2D texture = new Texture2D(width, height);
 						texture.name = name;
+						if (extension == ".png") {
+							texture.myFileData = data;
+						}
 						return texture;
 					});
 				case ".wav":
@@ -146,8 +155,51 @@ namespace UnityEngine {
 					return cached(file, delegate {
 						return new Font(name);
 					});
+				case ".prefab":
+					if (!type.IsAssignableFrom(typeof(GameObject))) {
+						return null;
+					}
+					return cached(file, delegate {
+						return loadPrefab(name, File.ReadAllText(file));
+					});
 			}
 			return null;
+		}
+
+		private static GameObject loadPrefab(string name, string text) {
+			JsonElement root = JsonDocument.Parse(text).RootElement;
+			JsonElement value;
+			GameObject prefab = GameObject.createAsset(root.TryGetProperty("name", out value) ? value.GetString() : name);
+			addPrefabParts(prefab, root);
+			return prefab;
+		}
+
+		// The components of an entry, then its children, each made from its own entry.
+		private static void addPrefabParts(GameObject go, JsonElement description) {
+			JsonElement value;
+			JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+			if (description.TryGetProperty("components", out value)) {
+				foreach (JsonElement entry in value.EnumerateArray()) {
+					Type componentType = Type.GetType(entry.GetProperty("type").GetString(), true);
+					Component component = go.addAssetComponent(componentType);
+					foreach (JsonProperty property in entry.EnumerateObject()) {
+						FieldInfo field = componentType.GetField(property.Name);
+						PropertyInfo member = componentType.GetProperty(property.Name);
+						if (field != null) {
+							field.SetValue(component, JsonSerializer.Deserialize(property.Value.GetRawText(), field.FieldType, options));
+						} else if (member != null && member.PropertyType == typeof(Material)) {
+							member.SetValue(component, new Material(Shader.Find(property.Value.GetString())));
+						}
+					}
+				}
+			}
+			if (description.TryGetProperty("children", out value)) {
+				foreach (JsonElement entry in value.EnumerateArray()) {
+					GameObject child = new GameObject(entry.GetProperty("name").GetString());
+					child.transform.SetParent(go.transform, false);
+					addPrefabParts(child, entry);
+				}
+			}
 		}
 
 		private static Object cached(string cacheKey, Func<Object> load) {

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the player's window, only the members the game calls. The player sets its
 // first size (EngineLoop); a change asked for by the game takes effect at the end of the frame, as in the engine.
+// As a built player does, it keeps the fullscreen mode in PlayerPrefs and starts in the mode it was left in.
 namespace UnityEngine {
 	public sealed class Screen {
 		internal static int myWidth = 1024;
@@ -8,6 +9,7 @@ namespace UnityEngine {
 		private static int myNewWidth = -1;
 		private static int myNewHeight;
 		private static bool myNewFullScreen;
+		private const string FULLSCREEN_KEY = "Screenmanager Is Fullscreen mode";
 
 		public static int width {
 			get { return myWidth; }
@@ -28,6 +30,11 @@ namespace UnityEngine {
 			myNewFullScreen = fullscreen;
 		}
 
+		// Called by EngineLoop when the player sets the first size.
+		internal static void restoreFullScreen() {
+			myFullScreen = PlayerPrefs.GetInt(FULLSCREEN_KEY, 0) == 1;
+		}
+
 		// Called by EngineLoop at the end of the frame.
 		internal static void applyResolution() {
 			if (myNewWidth < 0) {
@@ -35,6 +42,9 @@ namespace UnityEngine {
 			}
 			myWidth = myNewWidth;
 			myHeight = myNewHeight;
+			if (myFullScreen != myNewFullScreen) {
+				PlayerPrefs.SetInt(FULLSCREEN_KEY, myNewFullScreen ? 1 : 0);
+			}
 			myFullScreen = myNewFullScreen;
 			myNewWidth = -1;
 		}

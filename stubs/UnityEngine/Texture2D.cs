@@ -10,6 +10,9 @@ namespace UnityEngine {
 	public sealed class Texture2D : Texture {
 		private Color[] myPixels;
 
+		// A PNG loaded by Resources: its pixels are read from it when they are first used.
+		internal byte[] myFileData;
+
 		public Texture2D(int width, int height) {
 			resize(width, height);
 		}
@@ -29,21 +32,31 @@ namespace UnityEngine {
 		}
 
 		public Color[] GetPixels() {
-			return (Color[])myPixels.Clone();
+			return (Color[])pixels().Clone();
+		}
+
+		private Color[] pixels() {
+			if (myFileData != null) {
+				byte[] data = myFileData;
+				myFileData = null;
+				LoadImage(data);
+			}
+			return myPixels;
 		}
 
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors) {
+			pixels();
 			for (int row = 0; row < blockHeight; row++) {
 				Array.Copy(colors, row * blockWidth, myPixels, (y + row) * width + x, blockWidth);
 			}
 		}
 
 		public byte[] EncodeToPNG() {
-			return ImageConversion.encodeToPNG(width, height, myPixels);
+			return ImageConversion.encodeToPNG(width, height, pixels());
 		}
 
 		public byte[] EncodeToJPG(int quality) {
-			return ImageConversion.encodeToJPG(width, height, myPixels, quality);
+			return ImageConversion.encodeToJPG(width, height, pixels(), quality);
 		}
 
 		// Takes the size and pixels of the PNG; the texture is left as it was when the data cannot be read.
@@ -79,6 +92,7 @@ namespace UnityEngine {
 					}
 				}
 			}
+			myFileData = null;
 			resize(size, size);
 			Rect[] rects = new Rect[textures.Length];
 			for (int i = 0; i < textures.Length; i++) {
@@ -86,7 +100,7 @@ namespace UnityEngine {
 				RectInt r = places[i];
 				for (int y = 0; y < r.h; y++) {
 					for (int x = 0; x < r.w; x++) {
-						myPixels[(r.y + y) * size + r.x + x] = t.myPixels[(y * scale) * t.width + x * scale];
+						myPixels[(r.y + y) * size + r.x + x] = t.pixels()[(y * scale) * t.width + x * scale];
 					}
 				}
 				rects[i] = new Rect((float)r.x / size, (float)r.y / size, (float)r.w / size, (float)r.h / size);

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 
 namespace Program.Tests {
 	// Runs the game as a user does: the player (stubs/Player) in a child process from the repository root,
@@ -10,6 +11,7 @@ namespace Program.Tests {
 		public static readonly string RepoRoot = findRepoRoot();
 
 		public readonly string AppData;
+		private string myWorkingDirectory = RepoRoot;
 		public string Output { get; private set; }
 		public int ExitCode { get; private set; }
 
@@ -18,12 +20,41 @@ namespace Program.Tests {
 			Directory.CreateDirectory(AppData);
 		}
 
+		// From now on the player runs from a copy of the repository's Assets whose sysConfig has these
+		// settings changed, e.g. setSysConfig("DebugMode", "true", "CheatMode", "true").
+		public void setSysConfig(params string[] keysAndValues) {
+			changeConfig("sysConfig", keysAndValues);
+		}
+
+		// The same for appConfig, e.g. setAppConfig("useFish", "true").
+		public void setAppConfig(params string[] keysAndValues) {
+			changeConfig("appConfig", keysAndValues);
+		}
+
+		private void changeConfig(string name, string[] keysAndValues) {
+			if (myWorkingDirectory == RepoRoot) {
+				myWorkingDirectory = Path.Combine(AppData, "repo");
+				string assets = Path.Combine(RepoRoot, "Assets");
+				foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories)) {
+					string copy = Path.Combine(myWorkingDirectory, Path.GetRelativePath(RepoRoot, file));
+					Directory.CreateDirectory(Path.GetDirectoryName(copy));
+					File.Copy(file, copy, true);
+				}
+			}
+			string config = Path.Combine(myWorkingDirectory, "Assets/Resources/Common/Config/" + name + ".txt");
+			string text = File.ReadAllText(config);
+			for (int i = 0; i + 1 < keysAndValues.Length; i += 2) {
+				text = Regex.Replace(text, "\"" + keysAndValues[i] + "\":[^,\n]*", "\"" + keysAndValues[i] + "\": " + keysAndValues[i + 1]);
+			}
+			File.WriteAllText(config, text);
+		}
+
 		// Runs the script's lines; a later run of the same PlayerRun sees what the earlier one saved.
 		public string run(params string[] script) {
 			string scriptFile = Path.Combine(AppData, "script.txt");
 			File.WriteAllLines(scriptFile, script);
 			ProcessStartInfo info = new ProcessStartInfo("dotnet") {
-				WorkingDirectory = RepoRoot,
+				WorkingDirectory = myWorkingDirectory,
 				RedirectStandardOutput = true,
 				RedirectStandardError = true,
 				UseShellExecute = false,

@@ -26,7 +26,7 @@ namespace game.ai
 			Node enjoy = new IfThenElse(new IfBoolVar("IsWorkingNow"), workingNow, ifSetJob, new AlwaysSuccess());
 			Node mainSequance = new IfThenElse(new IfEnjoying(), new Enjoy(), enjoy, new AlwaysSuccess());
 			
-			Node wander = new Sequence("runAround", new NegationDecorator(new MoveByPath()));
+			Node wander = new Sequence("runAround", new MoveByPath());
 			Node passerBehaviour = new Selector("", new Sequence("", new IfHasPath(), wander), new FindWanderPath());
 			
 			Node goHome = new Sequence("goHome", new MoveMode(true), new NegationDecorator(new MoveByPath()), new Parking());

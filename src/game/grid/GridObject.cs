@@ -451,6 +451,7 @@ namespace game.grid
                     {
                         int ind = j * myGridData.size_x + i;
                         SpriteObject obj = createObject<SpriteObject>();
+                        obj.addComponent<SpriteRenderer>();
 
                         // A very low sorting order keeps cell sprites behind the other scene
                         // sprites.

@@ -198,7 +198,7 @@ namespace ni.animation
                         JsonSerializer frame = seqFrames.addItem();
 
                         frame.add("px", float.Parse(values[0])); // no pivot in tpSheet
-                        frame.add("py", float.Parse(values[0])); // no pivot in tpSheet
+                        frame.add("py", float.Parse(values[1])); // no pivot in tpSheet
 
                         // Sizes are divided by 100 as in the Lua path. UVs are pixels over texture
                         // size, e.g. x=128 on a 512-wide sheet gives u=0.25. v is not flipped

@@ -181,6 +181,7 @@ namespace ni.user
                 log.i("blue", "core", "User profile for delete not found: " + playerFilePath);
             }
             myUsers.removeItem(index);
+            saveUserProfilesInfo();
             Core.eventRouter.fireEvent(new DeletePlayerEvent(index));
         }
 

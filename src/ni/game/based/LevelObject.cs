@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using ni.game.gameresources.events;
 using ni.game.logic;
 using ni.serialization;
 using ni.utils.calc;
@@ -66,17 +67,15 @@ namespace ni.game.based {
 
 		/// <summary>
 		/// Loads the file as the played level: after the objects are built, the logic variables
-		/// take the level's start values, the variables tagged "clearAfterLevelLoading" and
-		/// levelTime are reset. loadFromFile only builds the objects.
+		/// take the level's start values (a ResourceSetEvent each, which the game's listener
+		/// applies), the variables tagged "clearAfterLevelLoading" and levelTime are reset.
+		/// loadFromFile only builds the objects.
 		/// </summary>
 		public override void load(string path) {
 			base.load(path);
 			if (myProperties != null) {
 				myProperties.forEach((Variable variable) => {
-					CalcVarBase calcVar = Core.logicManager.tryGetVariable(variable.getName());
-					if (calcVar != null) {
-						calcVar.setValue(variable.getValue());
-					}
+					Core.eventRouter.fireEvent(new ResourceSetEvent(variable.getName(), variable.getValue()));
 				});
 			}
 			foreach (CalcVarBase calcVar in Core.logicManager.getVariables("clearAfterLevelLoading")) {

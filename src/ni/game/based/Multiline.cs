@@ -37,6 +37,7 @@ namespace ni.game.based {
 			addFloats(serializer, "heights", myHeights);
 			addFloats(serializer, "uvx", myUVX);
 			addFloats(serializer, "uvy", myUVY);
+			serializer.add("isColliderEnabled", GetComponent<BoxCollider>() != null);
 		}
 
 		protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate) {
@@ -51,6 +52,13 @@ namespace ni.game.based {
 				setTexture(texturePath);
 			}
 			rebuild();
+			// A collider, when asked for, covers the parts as they are now; later size changes
+			// leave it as it is.
+			if (serializer.getBool("isColliderEnabled", false)) {
+				BoxCollider collider = gameObject.GetOrCreate<BoxCollider>();
+				collider.size = new Vector3(getWindowWidth(), getWindowHeight(), 0);
+				collider.center = new Vector3(getWindowWidth() / 2, -getWindowHeight() / 2, 0);
+			}
 			if (callOnCreate) onCreated();
 		}
 

@@ -6,7 +6,7 @@ namespace ni.manuscript.expressions
 {
 /// <summary>
 /// Unconditional jump. This myLabel hides the base field, so "label" names the target, not this
-/// command.
+/// command: the base does not read it, or a jump forward would find this command first.
 /// </summary>
 public class GotoExpression : BaseExpression
 {
@@ -31,7 +31,6 @@ public class GotoExpression : BaseExpression
     public override void unSerialize(JsonSerializer serializer)
     {
         myLabel = serializer.getString("label", string.Empty);
-        base.unSerialize(serializer);
     }
     #endregion
 

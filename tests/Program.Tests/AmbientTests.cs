@@ -1,0 +1,308 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using game;
+using game.ai;
+using game.ai.nodes;
+using game.ee;
+using game.ee.components;
+using game.ee.systems;
+using game.features;
+using ni.ai.b3;
+using ni.ai.b3.nodes;
+using ni.ee;
+using ni.ee.components;
+using ni.serialization;
+using ni.time;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+	/// <summary>
+	/// Ambient life: the game's AI nodes deciding for one unit, frame by frame, as the brain and the
+	/// move system of a Person drive them.
+	/// </summary>
+	public class AmbientTests : System.IDisposable
+	{
+		private const float Frame = 1f / 60f;
+		private readonly float myStartTime = TimeManager.realtimeSinceStartup;
+		private float myTime;
+
+		public AmbientTests()
+		{
+			// The units read their speeds from appConfig, which the game opens from its working folder.
+			string folder = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(PlayerRun.RepoRoot);
+			try
+			{
+				RuntimeHelpers.RunClassConstructor(typeof(EgyptSourcesConstants).TypeHandle);
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(folder);
+			}
+			TimeManager.setPause(false);
+			myTime = myStartTime;
+			EgyptAI.initAI();
+		}
+
+		public void Dispose()
+		{
+			TimeManager.setPause(false);
+			TimeManager._system_resetTime(myStartTime);
+		}
+
+		// An entity with the components a Person gives its unit, standing at the position.
+		private static Entity unit(Vector3 position)
+		{
+			Entity entity = new Entity();
+			GameObject go = new GameObject("unit");
+			go.transform.position = position;
+			entity.addComponent(new TransformComponent { myTransform = go.transform });
+			entity.addComponent(new TargetComponent());
+			entity.addComponent(new PathFollowerComponent());
+			entity.addComponent(new OrientationComponent());
+			entity.addComponent(new AnimationComponent());
+			entity.addComponent(new EnjoyComponent());
+			entity.addComponent(new JobComponent());
+			entity.addComponent(new IslandsComponent());
+			return entity;
+		}
+
+		private static Vector3 position(Entity entity)
+		{
+			return entity.getComponent<TransformComponent>(TransformComponent.index).myTransform.position;
+		}
+
+		private static PathFollowerComponent follower(Entity entity)
+		{
+			return entity.getComponent<PathFollowerComponent>(PathFollowerComponent.index);
+		}
+
+		private static List<EgyptPathNode> path(params Vector2[] points)
+		{
+			List<EgyptPathNode> nodes = new List<EgyptPathNode>();
+			foreach (Vector2 point in points)
+			{
+				nodes.Add(new EgyptPathNode(null, 0, 0, 0, point));
+			}
+			return nodes;
+		}
+
+		// One frame of a unit: its brain thinks, then it moves, as Person.updatePerson does.
+		private NodeResult frame(Entity entity, Blackboard blackboard, Node tree, MoveByPathSystem move)
+		{
+			myTime += Frame;
+			TimeManager._system_setTime(myTime);
+			NodeResult result = tree.tick(entity, blackboard);
+			move._processEntity(entity);
+			follower(entity).myMoving = false;
+			return result;
+		}
+
+		[Fact]
+		public void Explore()
+		{
+			PlayerRun player = new PlayerRun();
+			player.setAppConfig("useSecondaryCharacters", "true", "usePassers", "true", "useCitizens", "true", "useChasingParty", "true",
+				"useCaravan", "true", "useCrocodile", "true", "useFish", "true", "useWinners", "true");
+			player.setSysConfig("DebugMode", "true", "CheatMode", "true");
+			string level = Path.Combine(player.AppData, "repo/Assets/Resources/Common/Data/Levels/level001.txt");
+			File.WriteAllText(level, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(level), "\"gridground\": \\{\\s*\"children\": \\[", "\"gridground\": {\"children\": [{\"class\": \"ni.game.based.DisplayObject\", \"name\": \"WorkersBase2\", \"transform.position.x\": 4.0, \"transform.position.y\": 1.77, \"features\": [{\"class\": \"game.features.WorkerBaseFeature\"}]},"));
+			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120", "click level1", "frames 120",
+				"click NextButton", "frames 30", "click NextButton", "frames 300", "click 1463 931", "frames 60", "tree",
+				"hold LeftAlt", "key P", "key K", "release LeftAlt", "frames 400", "tree", "frames 100", "tree", "frames 1200", "tree", "quit");
+			File.WriteAllText("/work/scratch/ambient/explore.txt", player.Output);
+		}
+
+		[Fact]
+		public void UnitWaitsItsDelayThenWalksEveryCheckpointAndTheTreeGoesOn()
+		{
+			// As "goHome" without the parking: walk speed, move until the path ends.
+			Entity entity = unit(new Vector3(0, 0, 0));
+			Blackboard blackboard = new Blackboard(entity, null);
+			Node goHome = new Sequence("goHome", new MoveMode(true), new NegationDecorator(new MoveByPath()), new SetAnimation("win"));
+			MoveByPathSystem move = new MoveByPathSystem();
+			PathFollowerComponent pfc = follower(entity);
+			entity.getComponent<TargetComponent>(TargetComponent.index).myTarget =
+				pfc.prepareCheckpoints(path(new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1)));
+			pfc.myWalkSpeed = 0.02f;
+			pfc.setMovingDelay(myTime + 0.5f);
+
+			for (int i = 0; i < 29; i++)
+			{
+				Assert.Equal(NodeResult.Failure, frame(entity, blackboard, goHome, move));
+			}
+			Assert.Equal(new Vector3(0, 0, 0), position(entity));
+			Assert.Equal(0.02f, pfc.mySpeed);
+
+			int frames = 0;
+			float x = 0;
+			while (frame(entity, blackboard, goHome, move) == NodeResult.Failure)
+			{
+				frames++;
+				Assert.True(frames < 200, "still walking at " + position(entity));
+				// Along the path: first x grows to 1, then y does; no step is longer than the speed.
+				Vector3 p = position(entity);
+				Assert.True(p.x <= 1.0001f && p.y >= -0.0001f && p.y <= 1.0001f, "off the path at " + p);
+				Assert.True(p.x >= x - 0.0001f, "walked back at " + p);
+				x = p.x;
+			}
+			Assert.InRange(frames, 90, 110);
+			Assert.Equal(3, pfc.myCurrentCheckpoint);
+			Assert.True((position(entity) - new Vector3(1, 1, 0)).magnitude < MoveByPathSystem.myDistance + 0.02f);
+			Assert.Equal("win", entity.getComponent<AnimationComponent>(AnimationComponent.index).mySetAnimation);
+		}
+
+		[Fact]
+		public void WanderingPasserKeepsItsPathUntilItsEnd()
+		{
+			// "passerBehaviour": follow the path while there is one, else find another (which needs a
+			// level, so here it would throw).
+			Entity passer = unit(new Vector3(0, 0, 0));
+			Blackboard blackboard = new Blackboard(passer, null);
+			Node tree = AIEngine.getBTree("passerBehaviour");
+			MoveByPathSystem move = new MoveByPathSystem();
+			PathFollowerComponent pfc = follower(passer);
+			List<EgyptPathNode> checkpoints = path(new Vector2(0, 0), new Vector2(0.5f, 0), new Vector2(0.5f, 0.5f));
+			passer.getComponent<TargetComponent>(TargetComponent.index).myTarget = pfc.prepareCheckpoints(checkpoints);
+			pfc.mySpeed = 0.02f;
+
+			int frames = 0;
+			while (new IfHasPath().tick(passer, blackboard) == NodeResult.Success)
+			{
+				Assert.Equal(NodeResult.Success, frame(passer, blackboard, tree, move));
+				Assert.Same(checkpoints, pfc.myCheckpoints);
+				frames++;
+				Assert.True(frames < 100, "still walking at " + position(passer));
+			}
+			Assert.True((position(passer) - new Vector3(0.5f, 0.5f, 0)).magnitude < MoveByPathSystem.myDistance + 0.02f);
+		}
+
+		[Fact]
+		public void FishSwimsOnlyOnWaterAwayFromTheIslands()
+		{
+			IslandsManager islands = new IslandsManager();
+			islands.unSerialize(JsonSerializer.createFromText(
+				"{\"polygons\": [{\"points\": [{\"x\": -1, \"y\": -1}, {\"x\": 1, \"y\": -1}, {\"x\": 1, \"y\": 1}, {\"x\": -1, \"y\": 1}]}]}"));
+			Assert.False(islands.findWaterPoint(new Vector2(0, 0)));
+			Assert.True(islands.findWaterPoint(new Vector2(3, 0)));
+			Assert.False(islands.distanceMoreThan(new Vector2(1.5f, 0), 0.6f));
+			Assert.True(islands.distanceMoreThan(new Vector2(3, 0), 0.6f));
+
+			Entity fish = unit(new Vector3(-8, 0, 904.5f));
+			fish.getComponent<IslandsComponent>(IslandsComponent.index).myIslands = islands;
+			follower(fish).mySpeed = 0.02f;
+			TransformComponent transform = fish.getComponent<TransformComponent>(TransformComponent.index);
+			TargetComponent target = fish.getComponent<TargetComponent>(TargetComponent.index);
+			OrientationComponent orientation = fish.getComponent<OrientationComponent>(OrientationComponent.index);
+			orientation.myRealOrientation = 0;
+			Blackboard blackboard = new Blackboard(fish, null);
+			Node swimWander = AIEngine.getBTree("swimWander");
+			MoveByPathSystem move = new MoveByPathSystem();
+
+			int paths = 0;
+			float travelled = 0;
+			Vector3 last = position(fish);
+			for (int i = 0; i < 600; i++)
+			{
+				List<EgyptPathNode> checkpoints = follower(fish).myCheckpoints;
+				frame(fish, blackboard, swimWander, move);
+				// as Fish.updateFace: the fish faces where it swims
+				ZOrderCorrectorSystem.calculateOrientation(target.myTarget, transform, orientation);
+				if (follower(fish).myCheckpoints != checkpoints)
+				{
+					paths++;
+					// A new path goes to water more than 1.6 from any shore, inside the playfield.
+					Vector2 to = follower(fish).myCheckpoints[1].myPoint;
+					Assert.True(islands.findWaterPoint(to) && islands.distanceMoreThan(to, 1.6f), "target " + to);
+					Assert.InRange(to.x, -10f, 10f);
+					Assert.InRange(to.y, -5.4f, 5.4f);
+				}
+				Vector3 p = position(fish);
+				Assert.True(islands.distanceMoreThan(p, 0.6f) && islands.findWaterPoint(p), "at the island at " + p);
+				Assert.Equal(904.5f, p.z);
+				travelled += (p - last).magnitude;
+				last = p;
+			}
+			Assert.True(paths >= 3, "paths " + paths);
+			Assert.True(travelled > 2, "travelled " + travelled);
+		}
+
+		[Fact]
+		public void DancingBanditTurnsOneStepBackEvery172Thinks()
+		{
+			Entity bandit = unit(Vector3.zero);
+			Blackboard blackboard = new Blackboard(bandit, null);
+			blackboard.setRootTask(AIEngine.getBTree("banditDance"));
+			OrientationComponent orientation = bandit.getComponent<OrientationComponent>(OrientationComponent.index);
+			orientation.mySetOrientation = 1;
+			orientation.setup();
+
+			List<int> turns = new List<int>();
+			for (int i = 1; i <= 3 * 172; i++)
+			{
+				blackboard.think();
+				if (orientation.mySetOrientation != orientation.myOrientation)
+				{
+					turns.Add(i);
+					// as the animation system takes the new orientation
+					orientation.setup();
+				}
+			}
+			Assert.Equal(new[] { 172, 344, 516 }, turns);
+			Assert.Equal(6, orientation.myOrientation);
+			Assert.Equal("win", bandit.getComponent<AnimationComponent>(AnimationComponent.index).mySetAnimation);
+
+			// no turn while the game is paused
+			TimeManager.setPause(true);
+			for (int i = 0; i < 400; i++)
+			{
+				blackboard.think();
+			}
+			TimeManager.setPause(false);
+			Assert.Equal(6, orientation.mySetOrientation);
+		}
+
+		[Fact]
+		public void UnitWithDoneJobCelebratesTwoSecondsOfGameplayThenGoesOn()
+		{
+			// The top of "workerBehaviour": enjoying comes before anything else.
+			Entity worker = unit(Vector3.zero);
+			Blackboard blackboard = new Blackboard(worker, null);
+			AnimationComponent animation = worker.getComponent<AnimationComponent>(AnimationComponent.index);
+			Node tree = new IfThenElse(new IfEnjoying(), new Enjoy(), new SetAnimation("run"), new AlwaysSuccess());
+			blackboard.setBoolVar("IsWorkingNow", true);
+
+			new RemoveJob().tick(worker, blackboard);
+			Assert.False(blackboard.getBoolVar("IsWorkingNow"));
+			Assert.Null(worker.getComponent<JobComponent>(JobComponent.index).myCommand);
+
+			MoveByPathSystem move = new MoveByPathSystem();
+			for (int i = 0; i < 60; i++)
+			{
+				Assert.Equal(NodeResult.Success, frame(worker, blackboard, tree, move));
+				Assert.Equal("win", animation.mySetAnimation);
+			}
+			// paused time does not count
+			TimeManager.setPause(true);
+			for (int i = 0; i < 120; i++)
+			{
+				frame(worker, blackboard, tree, move);
+			}
+			TimeManager.setPause(false);
+			Assert.Equal("win", animation.mySetAnimation);
+
+			int frames = 0;
+			while (frame(worker, blackboard, tree, move) == NodeResult.Success)
+			{
+				frames++;
+			}
+			Assert.InRange(frames, 58, 61);
+			Assert.False(worker.getComponent<EnjoyComponent>(EnjoyComponent.index).isEnjoying());
+			Assert.Equal(NodeResult.Success, frame(worker, blackboard, tree, move));
+			Assert.Equal("run", animation.mySetAnimation);
+		}
+	}
+}
