@@ -1817,7 +1817,7 @@ namespace app
             
             if (LogicHelper.isExtraMode())
             {
-                briefingFilepath = "Data/Levels/briefingExtra" + levelNum;
+                briefingFilepath = "Data/LevelsExtra/briefingExtra" + levelNum;
                 briefingFilepath2 = @"Assets/Resources/Common/Data/LevelsExtra/briefingExtra" + levelNum + ".txt";
             }
             else

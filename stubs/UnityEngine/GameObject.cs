@@ -109,7 +109,7 @@ namespace UnityEngine {
 
 		public Component AddComponent(Type componentType) {
 			checkAlive();
-			Component component = (Component)Activator.CreateInstance(componentType, true);
+			Component component = (Component)createComponent(componentType);
 			// The engine's UI elements live on a RectTransform.
 			if (!(myTransform is RectTransform) && (componentType.Namespace == "UnityEngine.UI" || componentType == typeof(Canvas))) {
 				replaceTransform(new RectTransform());

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using game;
 using game.ai;
 using game.ai.nodes;
@@ -20,8 +22,8 @@ using Xunit;
 namespace Program.Tests
 {
 	/// <summary>
-	/// Ambient life: the game's AI nodes deciding for one unit, frame by frame, as the brain and the
-	/// move system of a Person drive them.
+	/// Ambient life: a level's units from the player's start; then the game's AI nodes deciding for
+	/// one unit, frame by frame, as the brain and the move system of a Person drive them.
 	/// </summary>
 	public class AmbientTests : System.IDisposable
 	{
@@ -101,19 +103,86 @@ namespace Program.Tests
 			return result;
 		}
 
+		// The tree's active units of that kind, as "x, y" positions.
+		private static List<string> positions(string tree, string kind)
+		{
+			List<string> found = new List<string>();
+			foreach (Match match in Regex.Matches(tree.Substring(0, tree.IndexOf("> ", 2)), kind + " \\[" + kind + "[^\\]]*\\] \\(([^,]+, [^,]+),"))
+			{
+				found.Add(match.Groups[1].Value);
+			}
+			return found;
+		}
+
 		[Fact]
-		public void Explore()
+		public void LevelGetsItsAmbientUnitsThatMoveAndGoBackToThePoolWhenItUnloads()
 		{
 			PlayerRun player = new PlayerRun();
-			player.setAppConfig("useSecondaryCharacters", "true", "usePassers", "true", "useCitizens", "true", "useChasingParty", "true",
-				"useCaravan", "true", "useCrocodile", "true", "useFish", "true", "useWinners", "true");
-			player.setSysConfig("DebugMode", "true", "CheatMode", "true");
+			// cheat keys add the passers and the camel at once; no tutorial holds the level
+			player.setSysConfig("DebugMode", "true", "CheatMode", "true", "ShowHints", "false");
+			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
+				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
+				// the first click starts the level's time
+				"click 1463 931", "hold LeftAlt", "key P", "key K", "release LeftAlt", "frames 400", "tree", "frames 120", "tree",
+				"key Escape", "frames 30", "click GotoMapButton", "frames 30", "click action_button", "frames 120", "tree", "quit");
+
+			string first = player.after("tree");
+			string second = player.after("tree", 2);
+			foreach (string kind in new[] { "Crocodile", "BirdUnit", "Camel" })
+			{
+				Assert.Single(positions(first, kind));
+			}
+			// the fish of appConfig useFishCount, the passers of the cheat key's five turns
+			Assert.Equal(3, positions(first, "Fish").Count);
+			Assert.Equal(5, positions(first, "Passer").Count);
+			foreach (string kind in new[] { "Crocodile", "Fish", "BirdUnit", "Passer", "Camel" })
+			{
+				Assert.NotEqual(positions(first, kind), positions(second, kind));
+			}
+			// walkers are on the level's ground, the water animals swim under it
+			Assert.Matches("Passer \\[Passer\\] \\([^)]*, 890\\)", second);
+			Assert.Matches("Crocodile \\[Crocodile\\] \\([^)]*, 903\\)", second);
+
+			string map = player.after("tree", 3);
+			Assert.Contains("Data_Windows_map [UIWindowMapObject]", map);
+			foreach (string kind in new[] { "Crocodile", "Fish", "BirdUnit", "Passer", "Camel" })
+			{
+				Assert.Empty(positions(map, kind));
+			}
+			// parked in the pool under the boot manager
+			Assert.Equal(5, Regex.Matches(map, "\n    Passer \\(inactive\\)").Count);
+			Assert.Equal(3, Regex.Matches(map, "\n    Fish \\(inactive\\)").Count);
+		}
+
+		[Fact]
+		public void BanditTakesTheJobOfTheOccupiedHutAndDancesAtItsRoad()
+		{
+			PlayerRun player = new PlayerRun();
+			player.setSysConfig("ShowHints", "false");
+			// level 1 with an occupied hut next to its road
 			string level = Path.Combine(player.AppData, "repo/Assets/Resources/Common/Data/Levels/level001.txt");
-			File.WriteAllText(level, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(level), "\"gridground\": \\{\\s*\"children\": \\[", "\"gridground\": {\"children\": [{\"class\": \"ni.game.based.DisplayObject\", \"name\": \"WorkersBase2\", \"transform.position.x\": 4.0, \"transform.position.y\": 1.77, \"features\": [{\"class\": \"game.features.WorkerBaseFeature\"}]},"));
-			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120", "click level1", "frames 120",
-				"click NextButton", "frames 30", "click NextButton", "frames 300", "click 1463 931", "frames 60", "tree",
-				"hold LeftAlt", "key P", "key K", "release LeftAlt", "frames 400", "tree", "frames 100", "tree", "frames 1200", "tree", "quit");
-			File.WriteAllText("/work/scratch/ambient/explore.txt", player.Output);
+			File.WriteAllText(level, Regex.Replace(File.ReadAllText(level), "\"gridground\": \\{\\s*\"children\": \\[",
+				"\"gridground\": {\"children\": [{\"class\": \"game.BuildingSubstitute\", \"name\": \"occupiedHut\", "
+				+ "\"buildingName\": \"hut\", \"cellIndex\": 298, \"occupied\": true},"));
+			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
+				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
+				"click 1463 931", "frames 600", "tree", "quit");
+
+			string log = player.after("click 1463 931");
+			Match bandit = Regex.Match(log, "Character: game.Bandit/(\\d+) : setup place for security\n");
+			Assert.True(bandit.Success, "no bandit took the job");
+			string id = "Character: game.Bandit/" + bandit.Groups[1].Value + " : ";
+			int unParking = log.IndexOf(id + "unParking");
+			int occupied = log.IndexOf("Action: banditOccupiedBuilding");
+			int arrived = log.IndexOf(id + "atPlaceToWork");
+			int dance = log.IndexOf(id + "time to dance");
+			Assert.True(bandit.Index < unParking && unParking < occupied && occupied < arrived && arrived < dance, log);
+			// appConfig BanditsPerBuilding: one bandit, on a road cell beside the hut (cell 298 is at -0.32, 0.32)
+			Assert.Single(Regex.Matches(log, "\\nCharacter: game.Bandit/\\d+ : setup place for security"));
+			Match place = Regex.Match(player.after("tree"), "Bandit \\[Bandit\\] \\(([^,]+), ([^,]+),");
+			Vector2 at = new Vector2(float.Parse(place.Groups[1].Value, CultureInfo.InvariantCulture),
+				float.Parse(place.Groups[2].Value, CultureInfo.InvariantCulture));
+			Assert.InRange((at - new Vector2(-0.32f, 0.32f)).magnitude, 0.2f, 0.8f);
 		}
 
 		[Fact]

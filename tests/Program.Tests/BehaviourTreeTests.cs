@@ -145,9 +145,9 @@ namespace Program.Tests
 			for (int i = 0; i < 500; i++)
 			{
 				Vector3 target = wander.calculate(position, orientation);
-				// The target lies on the wander circle, 1 ahead of the unit.
-				Vector3 center = position + new Vector3(MathF.Cos(orientation), MathF.Sin(orientation), 0);
-				Assert.Equal(0.3f, (target - center).magnitude, 3);
+				// The target lies on the wander circle of radius 1, 0.3 ahead of the unit.
+				Vector3 center = position + new Vector3(MathF.Cos(orientation), MathF.Sin(orientation), 0) * 0.3f;
+				Assert.Equal(1f, (target - center).magnitude, 3);
 
 				if (target.x < -10 || target.x > 10 || target.y < -5.4f || target.y > 5.4f)
 				{

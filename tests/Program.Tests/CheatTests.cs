@@ -14,6 +14,14 @@ namespace Program.Tests
 			"frames 40", "tree",
 			"hold LeftAlt", "key S", "key C", "release LeftAlt", "tree", "quit" };
 
+		// The n-th tree the script printed, up to the next command.
+		private static string tree(PlayerRun player, int n)
+		{
+			string output = player.after("tree", n);
+			int end = output.IndexOf("\n> ", 1);
+			return end < 0 ? output : output.Substring(0, end);
+		}
+
 		private static string camera(string tree)
 		{
 			return Regex.Match(tree, "Main Camera \\[[^\\]]*\\]").Value;
@@ -32,6 +40,33 @@ namespace Program.Tests
 			// the earthquake stops after half a second; sunshine and clouds stay until pressed again
 			Assert.Equal("Main Camera [Camera, VellaLioSunSunRays, VellaLioCloudsClouds]", camera(player.after("tree", 2)));
 			Assert.Equal("Main Camera [Camera]", camera(player.after("tree", 3)));
+		}
+
+		[Fact]
+		public void LeftAltKeysChangeTheLevel()
+		{
+			PlayerRun player = new PlayerRun();
+			player.setSysConfig("DebugMode", "true", "CheatMode", "true", "ShowHints", "false");
+			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
+				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
+				"click 1463 931", "frames 10",
+				"hold LeftAlt", "key R", "key U", "key P", "key K", "key T", "release LeftAlt", "frames 400", "tree",
+				"hold LeftAlt", "key U", "key F", "release LeftAlt", "frames 60", "tree", "frames 900", "tree", "quit");
+
+			string level = tree(player, 1);
+			// resources: gold goes up by appConfig CheatModeGoldIncrement; the UI hides
+			Assert.Contains("statusPanel (inactive)", level);
+			Assert.Equal(5, Regex.Matches(level, "Passer \\[Passer\\]").Count);
+			Assert.Single(Regex.Matches(level, "Camel \\[Camel\\]"));
+			// the test passer: a worker that follows right clicks
+			Assert.Single(Regex.Matches(level, "Worker \\[Worker\\]"));
+
+			level = tree(player, 2);
+			Assert.Contains("statusPanel [UIWindowStatusPanel", level);
+			Assert.Contains("gold [TextObject, TextMesh(\"1300\")", level);
+			Assert.Contains("Rocket(Clone)", level);
+			Assert.DoesNotContain("Data_Windows_LevelWinPopup", level);
+			Assert.Contains("Data_Windows_LevelWinPopup [UIWindowLevelWinObject", tree(player, 3));
 		}
 
 		[Fact]

@@ -202,7 +202,7 @@ namespace game.features
 				// base is destroyed.
 				FunctionJob checkQueue = Core.gameplayProcessor.queueJob(50,
 					new JobDelegate(() => { EgyptCore.tick(); }),
-					"check job queue");
+					"check job queue", true);
 				addDestroyHandler(new HookHandler(
 					() =>
 					{

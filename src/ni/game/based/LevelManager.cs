@@ -127,7 +127,7 @@ namespace ni.game.based {
 
 		/// <summary>
 		/// The level number comes from the digits that end the path, e.g. 7 for
-		/// "Data/Levels/level007".
+		/// "Data/Levels/level007". Once loaded it waits inactive until the game activates it.
 		/// </summary>
 		private void loadLevel(string path) {
 			unloadAllScenes();
@@ -142,6 +142,7 @@ namespace ni.game.based {
 			levelObject.load(path);
 			levelObject.onLoaded();
 			Core.eventRouter.fireEvent(new LevelLoadedEvent(levelObject));
+			levelObject.setActive(false);
 		}
 
 		/// <summary>

@@ -66,22 +66,22 @@ namespace ni.game.based {
 		}
 
 		/// <summary>
-		/// Loads the file as the played level: after the objects are built, the logic variables
-		/// take the level's start values (a ResourceSetEvent each, which the game's listener
-		/// applies), the variables tagged "clearAfterLevelLoading" and levelTime are reset.
-		/// loadFromFile only builds the objects.
+		/// Loads the file as the played level: the variables tagged "clearAfterLevelLoading" and
+		/// levelTime are reset, the objects are built (so buildings the file places count), then
+		/// the logic variables take the level's start values (a ResourceSetEvent each, which the
+		/// game's listener applies). loadFromFile only builds the objects.
 		/// </summary>
 		public override void load(string path) {
+			foreach (CalcVarBase calcVar in Core.logicManager.getVariables("clearAfterLevelLoading")) {
+				calcVar.setDefaultValue();
+			}
+			Core.logicManager.getVariable("levelTime").setDefaultValue();
 			base.load(path);
 			if (myProperties != null) {
 				myProperties.forEach((Variable variable) => {
 					Core.eventRouter.fireEvent(new ResourceSetEvent(variable.getName(), variable.getValue()));
 				});
 			}
-			foreach (CalcVarBase calcVar in Core.logicManager.getVariables("clearAfterLevelLoading")) {
-				calcVar.setDefaultValue();
-			}
-			Core.logicManager.getVariable("levelTime").setDefaultValue();
 		}
 
 		/// <summary>

@@ -6,17 +6,14 @@ namespace ni.utils.calc
 {
     public class LessCalcCondition : BinaryCalcCondition
     {
-        /// <summary>
-        /// The base gets "&gt;" as its op text, but check tests variable &lt; value.
-        /// </summary>
         public LessCalcCondition(LogicManager logicManager, CalcVarBase var, IComparable value) :
-            base(logicManager, var, value, ">")
+            base(logicManager, var, value, "<")
         {
 
         }
 
         public LessCalcCondition(LogicManager logicManager) :
-            base(logicManager, ">")
+            base(logicManager, "<")
         {
 
         }

@@ -16,14 +16,15 @@ namespace ni.ai.steering.velocity
 		private float myWanderOrientation;
 
 		/// <summary>
-		/// offset: distance of the circle ahead of the unit; radius: radius of the circle; rate: the
-		/// most the point on the circle turns in one call, in radians; orientation: where on the
-		/// circle it starts, relative to the unit's heading.
+		/// radius: radius of the circle; offset: distance of the circle ahead of the unit (as
+		/// WanderJitterController takes radius, then distance); rate: the most the point on the circle
+		/// turns in one call, in radians; orientation: where on the circle it starts, relative to the
+		/// unit's heading.
 		/// </summary>
-		public WanderController(float offset, float radius, float rate, float orientation)
+		public WanderController(float radius, float offset, float rate, float orientation)
 		{
-			myWanderOffset = offset;
 			myWanderRadius = radius;
+			myWanderOffset = offset;
 			myWanderRate = rate;
 			myWanderOrientation = orientation;
 		}

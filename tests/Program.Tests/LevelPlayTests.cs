@@ -1,0 +1,97 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Program.Tests {
+	public class LevelPlayTests {
+		// A new player, the standard mode and the first level of the map, then the rest.
+		private static string[] inLevel1(params string[] rest) {
+			string[] start = {
+				"frames 240", "type Tester", "key Return", "frames 30",
+				"click StandardModePlay", "frames 120", "click level1",
+			};
+			string[] all = new string[start.Length + rest.Length];
+			start.CopyTo(all, 0);
+			rest.CopyTo(all, start.Length);
+			return all;
+		}
+
+		// The screen point of level cell (column, row) of a 24x24 level: the grid is turned by -45
+		// degrees and the camera shows 90.83 pixels a unit about (872.5, 490.5).
+		private static string cell(int column, int row) {
+			float x = 0.32173f * (column + row - 23);
+			float y = 0.16087f * (row - column);
+			return "click " + (872.5f + 90.83f * x).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " " +
+				(490.5f + 90.83f * y).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		// The text of the HUD line named name in the n-th tree of the run.
+		private static string hud(PlayerRun player, string name, int n) {
+			string tree = player.after("tree", n);
+			Match match = Regex.Match(tree, "\n +" + Regex.Escape(name) + " \\[TextObject, TextMesh\\(\"([^\"]*)\"\\)");
+			return match.Success ? match.Groups[1].Value : null;
+		}
+
+		[Fact]
+		public void HutPlacedOnTheGridIsBuiltByAWorkerAndChangesTheResources() {
+			PlayerRun player = new PlayerRun();
+			player.run(inLevel1(
+				"frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300", "tree",
+				"click hutButton", "frames 30", cell(4, 15), "frames 30",
+				// the first click on the level starts its time
+				"click 872 800", "frames 600", "tree", "quit"));
+			Assert.Equal("300", hud(player, "gold", 1));
+			Assert.Equal("3/3", hud(player, "workers", 1));
+			Assert.Equal("0/1", hud(player, "tasksNum0", 1));
+			string built = player.after("click hutButton");
+			Assert.Matches("Character: game.Worker/[0-9]+ : atPlaceToWork", built);
+			Assert.Contains("Action: buildingCreated:hut", built);
+			Assert.Equal("250", hud(player, "gold", 2));
+			Assert.Equal("5", hud(player, "people", 2));
+			Assert.Equal("1/1", hud(player, "tasksNum0", 2));
+		}
+
+		// A level of plenty with a quarry already built: the tools exchanger asks half the gold while it
+		// stands; selling pays the selling price, buying back costs the buying price, and demolishing
+		// gives back half of what it cost to build.
+		private const string QuarryLevel = @"{
+	""grid"": { ""gridX"": 24, ""gridY"": 24, ""cells"": ""CELLS"" },
+	""properties"": { ""gold"": 1000, ""workers"": 3, ""tools"": 0, ""favor"": 0, ""people"": 0 },
+	""tasks"": { ""op"": ""AND"", ""action"": ""levelCompleted"", ""conditions"": [
+		{ ""name"": ""global.palace.created.counter"", ""op"": "">="", ""value"": 1, ""text"": ""%TASK_BUILD_HUTS%"" } ] },
+	""background"": {},
+	""gridground"": { ""children"": [
+		{ ""class"": ""ni.game.based.DisplayObject"", ""name"": ""WorkersBase"", ""transform.position.x"": -3.86,
+			""transform.position.y"": 1.77, ""features"": [ { ""class"": ""game.features.WorkerBaseFeature"" } ] },
+		{ ""class"": ""game.BuildingSubstitute"", ""buildingName"": ""quarry"", ""cellIndex"": 374,
+			""hoverCenterX"": 2.27, ""hoverCenterY"": -0.16 } ] },
+	""foreground"": {}
+}";
+
+		[Fact]
+		public void ExchangerSellAndBuyBackAndDemolishChangeTheGoldByTheirPrices() {
+			PlayerRun player = new PlayerRun();
+			player.setSysConfig();
+			string levels = Path.Combine(player.AppData, "repo", "Assets/Resources/Common/Data/Levels");
+			File.WriteAllText(Path.Combine(levels, "level001.txt"),
+				QuarryLevel.Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
+			File.Delete(Path.Combine(levels, "briefing001.txt"));
+			string quarry = cell(14, 15);
+			player.run(inLevel1(
+				"frames 300", "click 872 800", "frames 30", "tree",
+				"click resourcesButtonInactive", "frames 30", "click tools 0Button", "frames 300", "tree",
+				quarry, "frames 10", "click SellButton", "frames 400", "tree",
+				quarry, "frames 10", "click BuyButton", "frames 400", "tree",
+				quarry, "frames 10", "click DemolishButton", "frames 700", "tree", "quit"));
+			Assert.Equal("1000", hud(player, "gold", 1));
+			Assert.Equal("975", hud(player, "gold", 2));
+			Assert.Equal("1", hud(player, "tools", 2));
+			Assert.Equal("1125", hud(player, "gold", 3));
+			Assert.Contains("Action: buildingSold:quarry", player.Output);
+			Assert.Equal("825", hud(player, "gold", 4));
+			Assert.Contains("Action: buildingBought:quarry", player.Output);
+			Assert.Equal("975", hud(player, "gold", 5));
+			Assert.Contains("Action: buildingDemolished:quarry", player.Output);
+		}
+	}
+}
