@@ -120,6 +120,8 @@ namespace Program.Tests
 			PlayerRun player = new PlayerRun();
 			// cheat keys add the passers and the camel at once; no tutorial holds the level
 			player.setSysConfig("DebugMode", "true", "CheatMode", "true", "ShowHints", "false");
+			// only the cheat keys' units: no passers, camels or chasers of the level's own spawners
+			player.setAppConfig("usePassers", "false", "useCaravan", "false", "useChasingParty", "false");
 			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
 				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
 				// the first click starts the level's time
@@ -155,18 +157,38 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void BanditTakesTheJobOfTheOccupiedHutAndDancesAtItsRoad()
+		public void LevelWithTwoBasesGetsPassersOrCamelsWithoutCheatKeys()
 		{
 			PlayerRun player = new PlayerRun();
 			player.setSysConfig("ShowHints", "false");
-			// level 1 with an occupied hut next to its road
+			// with the shipped appConfig each 5 s a passer or camel walks between the level's two bases with a
+			// chance of 1 in 5: none in 200 s has a chance of 0.8^40, about 1 in 10000
+			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
+				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
+				"click 1463 931", "frames 12000", "quit");
+
+			string log = player.after("click 1463 931");
+			Assert.Matches("Character: game\\.(Passer|Camel)/\\d+ : unParking\n", log);
+		}
+
+		[Fact]
+		public void BanditTakesTheJobOfTheOccupiedHutAndDancesAtItsRoadUntilSecurityRescuesIt()
+		{
+			PlayerRun player = new PlayerRun();
+			player.setSysConfig("ShowHints", "false");
+			// no chasing party, whose bandit and guards would walk too
+			player.setAppConfig("useChasingParty", "false");
+			// level 1 with an occupied hut next to its road, and barracks, which the rescue needs
 			string level = Path.Combine(player.AppData, "repo/Assets/Resources/Common/Data/Levels/level001.txt");
 			File.WriteAllText(level, Regex.Replace(File.ReadAllText(level), "\"gridground\": \\{\\s*\"children\": \\[",
 				"\"gridground\": {\"children\": [{\"class\": \"game.BuildingSubstitute\", \"name\": \"occupiedHut\", "
-				+ "\"buildingName\": \"hut\", \"cellIndex\": 298, \"occupied\": true},"));
+				+ "\"buildingName\": \"hut\", \"cellIndex\": 298, \"occupied\": true}, "
+				+ "{\"class\": \"game.BuildingSubstitute\", \"buildingName\": \"barracks\", \"cellIndex\": 374},"));
 			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
 				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
-				"click 1463 931", "frames 600", "tree", "quit");
+				"click 1463 931", "frames 600", "tree",
+				// the hut at cell 298, then its rescue
+				"click 843.3 519.7", "frames 30", "click RescueButton", "frames 900", "tree", "quit");
 
 			string log = player.after("click 1463 931");
 			Match bandit = Regex.Match(log, "Character: game.Bandit/(\\d+) : setup place for security\n");
@@ -183,6 +205,17 @@ namespace Program.Tests
 			Vector2 at = new Vector2(float.Parse(place.Groups[1].Value, CultureInfo.InvariantCulture),
 				float.Parse(place.Groups[2].Value, CultureInfo.InvariantCulture));
 			Assert.InRange((at - new Vector2(-0.32f, 0.32f)).magnitude, 0.2f, 0.8f);
+
+			// the rescue costs the hut's 50 gold; a guard comes to the hut, frees it, and the bandit is gone
+			string rescue = player.after("click RescueButton");
+			Match guard = Regex.Match(rescue, "Character: game.Security/(\\d+) : unParking\n");
+			Assert.True(guard.Success, "no guard came");
+			int guardArrived = rescue.IndexOf("Character: game.Security/" + guard.Groups[1].Value + " : atPlaceToWork");
+			int freed = rescue.IndexOf("Action: buildingFreed:hut");
+			Assert.True(guard.Index < guardArrived && guardArrived < freed, rescue);
+			string after = player.after("tree", 2);
+			Assert.Matches("\n +gold \\[TextObject, TextMesh\\(\"250\"\\)", after);
+			Assert.DoesNotMatch("Bandit \\[Bandit\\]", after);
 		}
 
 		[Fact]
