@@ -1,0 +1,86 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using ni.user;
+using Xunit;
+
+namespace Program.Tests {
+	public class LevelRulesTests {
+		// Three huts on a road in the timed mode, with one worker and one tool: hut A (cell 4, 15) and
+		// hut B (9, 15) stand, hut C (14, 15) is broken. Upgrading a hut to its second level wins.
+		private const string HutsLevel = @"{
+	""grid"": { ""gridX"": 24, ""gridY"": 24, ""cells"": ""CELLS"" },
+	""properties"": { ""gold"": 1000, ""workers"": 1, ""tools"": 1, ""favor"": 0, ""people"": 0, ""3stars.level.time"": STARS },
+	""tasks"": { ""op"": ""AND"", ""action"": ""levelCompleted"", ""conditions"": [
+		{ ""name"": ""global.hut.level2.created.counter"", ""op"": "">="", ""value"": 1, ""text"": ""%TASK_BUILD_HUTS%"" } ] },
+	""background"": {},
+	""gridground"": { ""children"": [
+		{ ""class"": ""ni.game.based.DisplayObject"", ""name"": ""WorkersBase"", ""transform.position.x"": -3.86,
+			""transform.position.y"": 1.77, ""features"": [ { ""class"": ""game.features.WorkerBaseFeature"" } ] },
+		{ ""class"": ""game.BuildingSubstitute"", ""buildingName"": ""hut"", ""cellIndex"": 364, ""hoverCenterX"": 2.27, ""hoverCenterY"": -0.16 },
+		{ ""class"": ""game.BuildingSubstitute"", ""buildingName"": ""hut"", ""cellIndex"": 369, ""hoverCenterX"": 2.27, ""hoverCenterY"": -0.16 },
+		{ ""class"": ""game.BuildingSubstitute"", ""buildingName"": ""hut"", ""cellIndex"": 374, ""hoverCenterX"": 2.27, ""hoverCenterY"": -0.16,
+			""buildingBroken"": true } ] },
+	""foreground"": {}
+}";
+
+		// The screen point of level cell (column, row), as in LevelPlayTests.
+		private static string cell(int column, int row) {
+			float x = 0.32173f * (column + row - 23);
+			float y = 0.16087f * (row - column);
+			return "click " + (872.5f + 90.83f * x).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " " +
+				(490.5f + 90.83f * y).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		private static string hud(PlayerRun player, string name, int n) {
+			string tree = player.after("tree", n);
+			Match match = Regex.Match(tree, "\n +" + Regex.Escape(name) + " \\[TextObject, TextMesh\\(\"([^\"]*)\"\\)");
+			return match.Success ? match.Groups[1].Value : null;
+		}
+
+		private static PlayerRun inHutsLevel(int threeStarsTime, params string[] rest) {
+			PlayerRun player = new PlayerRun();
+			player.setSysConfig();
+			string levels = Path.Combine(player.AppData, "repo", "Assets/Resources/Common/Data/Levels");
+			File.WriteAllText(Path.Combine(levels, "level001.txt"), HutsLevel.Replace("STARS", threeStarsTime.ToString())
+				.Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
+			File.Delete(Path.Combine(levels, "briefing001.txt"));
+			string[] start = { "frames 240", "type Tester", "key Return", "frames 30", "click MulticlickMode", "frames 60",
+				"click level1", "frames 300", "click 872 800", "frames 30", "tree" };
+			string[] all = new string[start.Length + rest.Length];
+			start.CopyTo(all, 0);
+			rest.CopyTo(all, start.Length);
+			player.run(all);
+			return player;
+		}
+
+		// Income: after the first income period the two standing huts have paid 10 gold each and the broken
+		// one nothing. Repair and upgrade take their costs when asked; the second upgrade is refused for
+		// want of a tool. With one worker, the upgrade waits until the repair is done. The win at 26.8 s
+		// gives the stars of the three-star time T: 3 below T, 2 below 2.5 T, 1 below 4.5 T.
+		[Theory]
+		[InlineData(7000, 1)]
+		[InlineData(12000, 2)]
+		public void HutsProduceRepairAndUpgradeWaitForTheWorkerAndTheTimeGivesTheStars(int threeStarsTime, int stars) {
+			PlayerRun player = inHutsLevel(threeStarsTime,
+				"frames 700", "tree",
+				cell(14, 15), "frames 10", "click RepairButton", "frames 10",
+				cell(4, 15), "frames 10", "click UpgradeButton", "frames 10",
+				cell(9, 15), "frames 10", "click UpgradeButton", "frames 30", "tree",
+				"frames 1500", "quit");
+			Assert.Equal("1000", hud(player, "gold", 1));
+			Assert.Equal("1/1", hud(player, "workers", 1));
+			Assert.Equal("1020", hud(player, "gold", 2));
+			Assert.Equal("895", hud(player, "gold", 3));
+			Assert.Equal("0", hud(player, "tools", 3));
+			Assert.Equal("0/1", hud(player, "workers", 3));
+			int fixedAt = player.Output.IndexOf("Action: buildingFixed:hut");
+			int upgradedAt = player.Output.IndexOf("Action: buildingUpgrade:1:hut");
+			Assert.True(fixedAt > 0 && upgradedAt > fixedAt);
+			Assert.Single(Regex.Matches(player.Output, "^\\[core\\] Action: buildingUpgrade:1:hut$", RegexOptions.Multiline));
+			Assert.Contains("LEVEL COMPLETED FOR: ", player.Output);
+			string saves = Path.Combine(player.AppData, "EgyptCity", "SE");
+			string profile = new UserProfile().decrypt(File.ReadAllText(Path.Combine(saves, "profile0.txt")).Trim());
+			Assert.Contains("\"multiclick_COINS_LEVEL_1\": " + stars, profile);
+		}
+	}
+}
