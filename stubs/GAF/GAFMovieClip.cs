@@ -63,10 +63,6 @@ namespace GAF.Core {
 			myIsPlaying = false;
 		}
 
-		public uint getCurrentFrameNumber() {
-			return myFrame;
-		}
-
 		public void play() {
 			myIsPlaying = true;
 		}

@@ -8,10 +8,6 @@ namespace UnityEngine {
 			get { return myCollider; }
 		}
 
-		public Transform transform {
-			get { return myCollider != null ? myCollider.transform : null; }
-		}
-
 		public Vector3 point { get; set; }
 
 		public float distance { get; set; }

@@ -47,6 +47,8 @@ namespace Program.Tests
 		{
 			PlayerRun player = new PlayerRun();
 			player.setSysConfig("DebugMode", "true", "CheatMode", "true", "ShowHints", "false");
+			// only the cheat keys bring passers and camels
+			player.setAppConfig("usePassers", "false", "useCaravan", "false", "useChasingParty", "false");
 			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
 				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
 				"click 1463 931", "frames 10",

@@ -1,5 +1,9 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using events;
+using game;
 using ni.user;
 using Xunit;
 
@@ -38,7 +42,10 @@ namespace Program.Tests {
 		}
 
 		private static PlayerRun inHutsLevel(int threeStarsTime, params string[] rest) {
-			PlayerRun player = new PlayerRun();
+			return inHutsLevel(new PlayerRun(), threeStarsTime, rest);
+		}
+
+		private static PlayerRun inHutsLevel(PlayerRun player, int threeStarsTime, params string[] rest) {
 			player.setSysConfig();
 			string levels = Path.Combine(player.AppData, "repo", "Assets/Resources/Common/Data/Levels");
 			File.WriteAllText(Path.Combine(levels, "level001.txt"), HutsLevel.Replace("STARS", threeStarsTime.ToString())
@@ -81,6 +88,78 @@ namespace Program.Tests {
 			string saves = Path.Combine(player.AppData, "EgyptCity", "SE");
 			string profile = new UserProfile().decrypt(File.ReadAllText(Path.Combine(saves, "profile0.txt")).Trim());
 			Assert.Contains("\"multiclick_COINS_LEVEL_1\": " + stars, profile);
+		}
+
+		// With repair and upgrade offered from level 2, neither is done on level 1: the broken hut keeps
+		// the worker home and the hut keeps its tool, and no gold is spent.
+		[Fact]
+		public void RepairAndUpgradeOfferedFromALaterLevelAreNotDoneEarlier() {
+			PlayerRun player = new PlayerRun();
+			player.setAppConfig("RepairAvailableFromLevel", "2", "UpgradeAvailableFromLevel", "2");
+			inHutsLevel(player, 7000,
+				cell(14, 15), "frames 10", "click RepairButton", "frames 10",
+				cell(4, 15), "frames 10", "click UpgradeButton", "frames 30", "tree", "quit");
+			Assert.Equal("1000", hud(player, "gold", 2));
+			Assert.Equal("1", hud(player, "tools", 2));
+			Assert.Equal("1/1", hud(player, "workers", 2));
+			Assert.DoesNotContain("Action: buildingUpgrade:1:hut", player.Output);
+		}
+
+		// A job wanting workers; the exchange reads no more of it.
+		private static WorkersJobEvent job(int workersCount) {
+			WorkersJobEvent job = (WorkersJobEvent)RuntimeHelpers.GetUninitializedObject(typeof(WorkersJobEvent));
+			job.WORKERS_COUNT = workersCount;
+			return job;
+		}
+
+		// The labor exchange fed as WorkerBaseFeature feeds it: each tick asks for as many free workers as
+		// the head job still needs and wakes those granted; a woken worker takes the head job (as FindJob
+		// does) and the job leaves the queue when it has all its workers.
+		[Fact]
+		public void LaborExchangeServesOnlyTheHeadJob() {
+			WorkersJobEvent first = job(2);
+			WorkersJobEvent second = job(1);
+
+			int free = 0;
+			List<int> asked = new List<int>();
+			List<WorkersJobEvent> taken = new List<WorkersJobEvent>();
+			LaborExchange exchange = new LaborExchange();
+			exchange.setup(() => {
+				WorkersJobEvent head = exchange.getJob();
+				taken.Add(head);
+				if (--head.WORKERS_COUNT == 0) {
+					exchange.removeJob();
+				}
+			}, necessaryCount => {
+				asked.Add(necessaryCount);
+				int granted = System.Math.Min(free, necessaryCount);
+				free -= granted;
+				return granted;
+			});
+			exchange.addJob(first);
+			exchange.addJob(second);
+
+			// No worker free: the head job waits and the later one does not jump ahead.
+			exchange.tick();
+			Assert.Equal(new[] { 2 }, asked);
+			Assert.Empty(taken);
+			Assert.Same(first, exchange.getJob());
+
+			// One worker free: it goes to the head job, which still waits for its second worker.
+			free = 1;
+			exchange.tick();
+			exchange.tick();
+			Assert.Equal(new[] { 2, 2, 1 }, asked);
+			Assert.Equal(new[] { first }, taken);
+			Assert.Equal(2, exchange.jobsCount());
+			Assert.Same(first, exchange.getJob());
+
+			// The worker freed again goes to the head job too; only then the second job comes up.
+			free = 1;
+			exchange.tick();
+			Assert.Equal(new[] { first, first }, taken);
+			Assert.Same(second, exchange.getJob());
+			Assert.Equal(1, second.WORKERS_COUNT);
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace ni.ee {
 	/// <summary>
 	/// Holds the entities and the systems, keeps the entity list of every group that a system asked
 	/// for, and runs the systems on update.
-	/// While it updates (or notifies listeners) added and removed entities and component changes are
+	/// While it updates added and removed entities and component changes are
 	/// held back and applied after the current system, so systems never see their lists change.
 	/// </summary>
 	public class EntityEngine {
@@ -14,15 +14,11 @@ namespace ni.ee {
 		private List<EntitySystem> mySystems = new List<EntitySystem>();
 		private Dictionary<Group, AutoArray<Entity>> myGroups = new Dictionary<Group, AutoArray<Entity>>();
 		
-		private List<EntityListenerData> myEntityListeners = new List<EntityListenerData>();
-		private List<SystemListener> mySystemListeners = new List<SystemListener>();
-		
 		private EntityOperationPool myEntityOperationPool = new EntityOperationPool();
 		private AutoArray<EntityOperation> myEntityOperations = new AutoArray<EntityOperation>(16);
 		private ComponentOperationHandler myComponentOperationHandler;
 		
 		private bool myUpdating = false;
-		private bool myNotifying = false;
 		
 		public EntityEngine() {
 			myComponentOperationHandler = new ComponentOperationHandler(new UpdatingInformer(this));
@@ -41,7 +37,7 @@ namespace ni.ee {
 		}
 		
 		public void addEntity(Entity entity) {
-			if (myUpdating || myNotifying) {
+			if (myUpdating) {
 				EntityOperation operation = (EntityOperation) myEntityOperationPool.alloc();
 				operation.myType = EntityOperation.Type.Add;
 				operation.myEntity = entity;
@@ -55,7 +51,7 @@ namespace ni.ee {
 		/// A removal held back marks the entity SCHEDULED_TO_REMOVE until it is done.
 		/// </summary>
 		public void removeEntity(Entity entity) {
-			if (myUpdating || myNotifying) {
+			if (myUpdating) {
 				if (entity.SCHEDULED_TO_REMOVE) {
 					return;
 				}
@@ -80,19 +76,11 @@ namespace ni.ee {
 			}
 			mySystems.Insert(index, system);
 			system.addedToEngine(this);
-			
-			for (int i = 0; i < mySystemListeners.Count; i++) {
-				mySystemListeners[i].systemAdded(system);
-			}
 		}
 		
 		public void removeSystem(EntitySystem system) {
 			if (mySystems.Remove(system)) {
 				system.removedFromEngine(this);
-				
-				for (int i = 0; i < mySystemListeners.Count; i++) {
-					mySystemListeners[i].systemRemoved(system);
-				}
 			}
 		}
 		
@@ -115,33 +103,6 @@ namespace ni.ee {
 				}
 			}
 			return entities;
-		}
-		
-		/// <summary>
-		/// Listeners of lower priority hear of added and removed entities first.
-		/// </summary>
-		public void addEntityListener(int priority, EntityListener listener) {
-			EntityListenerData data = new EntityListenerData();
-			data.listener = listener;
-			data.priority = priority;
-			
-			int index = 0;
-			while (index < myEntityListeners.Count && myEntityListeners[index].priority <= priority) {
-				index++;
-			}
-			myEntityListeners.Insert(index, data);
-		}
-		
-		public void removeEntityListener(EntityListener listener) {
-			myEntityListeners.RemoveAll(data => data.listener == listener);
-		}
-		
-		public void addSystemListener(SystemListener listener) {
-			mySystemListeners.Add(listener);
-		}
-		
-		public void removeSystemListener(SystemListener listener) {
-			mySystemListeners.Remove(listener);
 		}
 		
 		public void update(float deltaTime) {
@@ -168,12 +129,6 @@ namespace ni.ee {
 			entity.onComponentAdded += onComponentChanged;
 			entity.onComponentRemoved += onComponentChanged;
 			entity.componentOperationHandler = myComponentOperationHandler;
-			
-			myNotifying = true;
-			for (int i = 0; i < myEntityListeners.Count; i++) {
-				myEntityListeners[i].listener.entityAdded(entity);
-			}
-			myNotifying = false;
 		}
 		
 		/// <summary>
@@ -192,12 +147,6 @@ namespace ni.ee {
 			entity.onComponentAdded -= onComponentChanged;
 			entity.onComponentRemoved -= onComponentChanged;
 			entity.componentOperationHandler = null;
-			
-			myNotifying = true;
-			for (int i = 0; i < myEntityListeners.Count; i++) {
-				myEntityListeners[i].listener.entityRemoved(entity);
-			}
-			myNotifying = false;
 			
 			entity.IN_REMOVING_PROCESS = false;
 		}
