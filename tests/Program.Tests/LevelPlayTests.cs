@@ -18,7 +18,7 @@ namespace Program.Tests {
 
 		// The screen point of level cell (column, row) of a 24x24 level: the grid is turned by -45
 		// degrees and the camera shows 90.83 pixels a unit about (872.5, 490.5).
-		private static string cell(int column, int row) {
+		internal static string cell(int column, int row) {
 			float x = 0.32173f * (column + row - 23);
 			float y = 0.16087f * (row - column);
 			return "click " + (872.5f + 90.83f * x).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " " +
@@ -26,7 +26,7 @@ namespace Program.Tests {
 		}
 
 		// The text of the HUD line named name in the n-th tree of the run.
-		private static string hud(PlayerRun player, string name, int n) {
+		internal static string hud(PlayerRun player, string name, int n) {
 			string tree = player.after("tree", n);
 			Match match = Regex.Match(tree, "\n +" + Regex.Escape(name) + " \\[TextObject, TextMesh\\(\"([^\"]*)\"\\)");
 			return match.Success ? match.Groups[1].Value : null;

@@ -27,20 +27,6 @@ namespace Program.Tests {
 	""foreground"": {}
 }";
 
-		// The screen point of level cell (column, row), as in LevelPlayTests.
-		private static string cell(int column, int row) {
-			float x = 0.32173f * (column + row - 23);
-			float y = 0.16087f * (row - column);
-			return "click " + (872.5f + 90.83f * x).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " " +
-				(490.5f + 90.83f * y).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
-		}
-
-		private static string hud(PlayerRun player, string name, int n) {
-			string tree = player.after("tree", n);
-			Match match = Regex.Match(tree, "\n +" + Regex.Escape(name) + " \\[TextObject, TextMesh\\(\"([^\"]*)\"\\)");
-			return match.Success ? match.Groups[1].Value : null;
-		}
-
 		private static PlayerRun inHutsLevel(int threeStarsTime, params string[] rest) {
 			return inHutsLevel(new PlayerRun(), threeStarsTime, rest);
 		}
@@ -70,16 +56,16 @@ namespace Program.Tests {
 		public void HutsProduceRepairAndUpgradeWaitForTheWorkerAndTheTimeGivesTheStars(int threeStarsTime, int stars) {
 			PlayerRun player = inHutsLevel(threeStarsTime,
 				"frames 700", "tree",
-				cell(14, 15), "frames 10", "click RepairButton", "frames 10",
-				cell(4, 15), "frames 10", "click UpgradeButton", "frames 10",
-				cell(9, 15), "frames 10", "click UpgradeButton", "frames 30", "tree",
+				LevelPlayTests.cell(14, 15), "frames 10", "click RepairButton", "frames 10",
+				LevelPlayTests.cell(4, 15), "frames 10", "click UpgradeButton", "frames 10",
+				LevelPlayTests.cell(9, 15), "frames 10", "click UpgradeButton", "frames 30", "tree",
 				"frames 1500", "quit");
-			Assert.Equal("1000", hud(player, "gold", 1));
-			Assert.Equal("1/1", hud(player, "workers", 1));
-			Assert.Equal("1020", hud(player, "gold", 2));
-			Assert.Equal("895", hud(player, "gold", 3));
-			Assert.Equal("0", hud(player, "tools", 3));
-			Assert.Equal("0/1", hud(player, "workers", 3));
+			Assert.Equal("1000", LevelPlayTests.hud(player, "gold", 1));
+			Assert.Equal("1/1", LevelPlayTests.hud(player, "workers", 1));
+			Assert.Equal("1020", LevelPlayTests.hud(player, "gold", 2));
+			Assert.Equal("895", LevelPlayTests.hud(player, "gold", 3));
+			Assert.Equal("0", LevelPlayTests.hud(player, "tools", 3));
+			Assert.Equal("0/1", LevelPlayTests.hud(player, "workers", 3));
 			int fixedAt = player.Output.IndexOf("Action: buildingFixed:hut");
 			int upgradedAt = player.Output.IndexOf("Action: buildingUpgrade:1:hut");
 			Assert.True(fixedAt > 0 && upgradedAt > fixedAt);
@@ -97,11 +83,11 @@ namespace Program.Tests {
 			PlayerRun player = new PlayerRun();
 			player.setAppConfig("RepairAvailableFromLevel", "2", "UpgradeAvailableFromLevel", "2");
 			inHutsLevel(player, 7000,
-				cell(14, 15), "frames 10", "click RepairButton", "frames 10",
-				cell(4, 15), "frames 10", "click UpgradeButton", "frames 30", "tree", "quit");
-			Assert.Equal("1000", hud(player, "gold", 2));
-			Assert.Equal("1", hud(player, "tools", 2));
-			Assert.Equal("1/1", hud(player, "workers", 2));
+				LevelPlayTests.cell(14, 15), "frames 10", "click RepairButton", "frames 10",
+				LevelPlayTests.cell(4, 15), "frames 10", "click UpgradeButton", "frames 30", "tree", "quit");
+			Assert.Equal("1000", LevelPlayTests.hud(player, "gold", 2));
+			Assert.Equal("1", LevelPlayTests.hud(player, "tools", 2));
+			Assert.Equal("1/1", LevelPlayTests.hud(player, "workers", 2));
 			Assert.DoesNotContain("Action: buildingUpgrade:1:hut", player.Output);
 		}
 
