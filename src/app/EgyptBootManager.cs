@@ -415,6 +415,8 @@ namespace app
                             // The fog window is only destroyed inside the delayed popup job, so it
                             // stays up through the fireworks and the afterword.
                             FogScreen fogScreen = Core.windowManager.openWindow<FogScreen>("Data/Windows/FogScreen", WindowType.Popup);
+                            // The afterword and its comics, opened above it in the modal layer, take clicks past its collider.
+                            Core.windowManager.addColliderToIgnoreList(fogScreen.getHoverCollider());
                             SpriteObject fogSprite = fogScreen.getChildByName<SpriteObject>("FogSprite");
                             fogSprite.removeSprite();
 
@@ -663,6 +665,7 @@ namespace app
                                                     Core.audioManager.stopBackgroundMusic();
                                                     Core.audioManager.playSound("level_finished");
 
+                                                    Core.windowManager.removeColliderFromIgnoreList(fogScreen.getHoverCollider());
                                                     fogScreen.destroy();
 
                                                 }, "myJobLevelCompleted");

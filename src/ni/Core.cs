@@ -194,6 +194,7 @@ namespace ni {
 		public static void setGameplayMode(string mode) {
 			myCurrentGameplayMode = mode;
 			userProfile.setString("gameplayMode", mode);
+			userProfile.save();
 
 			SetGameplayModeEvent evt = new SetGameplayModeEvent();
 			evt.gameplayMode = mode;

@@ -184,6 +184,7 @@ namespace ui
 							coins -= getItemCost(itemNum);
 							Core.userProfile.setInt(prefix + "_TOTAL_COINS", coins);
 							Core.userProfile.setBool(prefix + "_SCIENCE_EXPLORED_" + itemNum, true);
+							Core.userProfile.save();
 							
 							// Raises the logic counter for this item so game logic can react to
 							// the research.

@@ -6,6 +6,8 @@
 //   click NAME       mouse down at the screen point of the centre of the collider of the active GameObject
 //                    NAME (one frame), up the next frame;
 //   click X Y        the same at a screen point (pixels from the bottom left corner);
+//   rclick X Y       the same with the right button;
+//   wheel N          the wheel turned by N (Input.GetAxis("Mouse ScrollWheel"), one frame);
 //   drag NAME X Y    mouse down at the centre of the collider of NAME (one frame), moved to the screen point
 //                    X Y with the button held (one frame), up the next frame;
 //   key KEYCODE      key down (one frame), up the next frame;
@@ -95,7 +97,19 @@ namespace player {
 					}
 					break;
 				case "click":
-					click(rest);
+					click(rest, 0);
+					break;
+				case "rclick":
+					click(rest, 1);
+					break;
+				case "wheel":
+					float amount;
+					if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out amount)) {
+						Console.WriteLine("wheel: not a number: " + rest);
+						break;
+					}
+					EngineLoop.ScrollWheel(amount);
+					EngineLoop.RunFrame();
 					break;
 				case "drag":
 					drag(rest);
@@ -147,7 +161,7 @@ namespace player {
 		}
 
 		// "X Y" is a screen point; anything else names a GameObject.
-		private static void click(string target) {
+		private static void click(string target, int button) {
 			string[] parts = target.Split(' ');
 			float x, y;
 			if (parts.Length != 2 || !float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
@@ -162,9 +176,9 @@ namespace player {
 				Console.WriteLine("click: '" + target + "' at " + format(x) + " " + format(y));
 			}
 			EngineLoop.SetMousePosition(x, y);
-			EngineLoop.SetMouseButton(0, true);
+			EngineLoop.SetMouseButton(button, true);
 			EngineLoop.RunFrame();
-			EngineLoop.SetMouseButton(0, false);
+			EngineLoop.SetMouseButton(button, false);
 			EngineLoop.RunFrame();
 		}
 

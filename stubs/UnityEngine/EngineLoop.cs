@@ -33,6 +33,11 @@ namespace UnityEngine {
 			Input.setMouseButton(button, held);
 		}
 
+		// The wheel axis of the next frame.
+		public static void ScrollWheel(float amount) {
+			Input.scroll(amount);
+		}
+
 		public static void KeyDown(KeyCode key) {
 			myEvents.Add(new Event { type = EventType.KeyDown, keyCode = key });
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: mouse and typed text, only the members the game calls. The player feeds it
+// Stand-in for the Unity engine: mouse, wheel and typed text, only the members the game calls. The player feeds it
 // (EngineLoop); the button edges are worked out at the start of each frame. Keys reach the game as Events
 // in OnGUI.
 using System.Text;
@@ -11,6 +11,8 @@ namespace UnityEngine {
 		private static bool[] myButtonsDown = new bool[3];
 		private static StringBuilder myTyped = new StringBuilder();
 		private static string myInputString = string.Empty;
+		private static float myScrolled;
+		private static float myScrollWheel;
 
 		public static Vector3 mousePosition {
 			get { return myMousePosition; }
@@ -24,9 +26,9 @@ namespace UnityEngine {
 			return myButtonsDown[button];
 		}
 
-		// No axes are fed by the player.
+		// Only the wheel ("Mouse ScrollWheel") is fed by the player.
 		public static float GetAxis(string axisName) {
-			return 0f;
+			return axisName == "Mouse ScrollWheel" ? myScrollWheel : 0f;
 		}
 
 		// The characters typed this frame.
@@ -42,6 +44,10 @@ namespace UnityEngine {
 			myHeldButtons[button] = held;
 		}
 
+		internal static void scroll(float amount) {
+			myScrolled += amount;
+		}
+
 		internal static void type(string text) {
 			myTyped.Append(text);
 		}
@@ -53,10 +59,13 @@ namespace UnityEngine {
 			}
 			myInputString = myTyped.ToString();
 			myTyped.Clear();
+			myScrollWheel = myScrolled;
+			myScrolled = 0f;
 		}
 
 		internal static void endFrame() {
 			myInputString = string.Empty;
+			myScrollWheel = 0f;
 		}
 	}
 }

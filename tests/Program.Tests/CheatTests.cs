@@ -52,7 +52,8 @@ namespace Program.Tests
 			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
 				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
 				"click 1463 931", "frames 10",
-				"hold LeftAlt", "key R", "key U", "key P", "key K", "key T", "release LeftAlt", "frames 400", "tree",
+				"hold LeftAlt", "key R", "key U", "key P", "key K", "key T", "release LeftAlt", "frames 100",
+				"rclick 1200 700", "frames 300", "tree",
 				"hold LeftAlt", "key U", "key F", "release LeftAlt", "frames 60", "tree", "frames 900", "tree", "quit");
 
 			string level = tree(player, 1);
@@ -60,8 +61,9 @@ namespace Program.Tests
 			Assert.Contains("statusPanel (inactive)", level);
 			Assert.Equal(5, Regex.Matches(level, "Passer \\[Passer\\]").Count);
 			Assert.Single(Regex.Matches(level, "Camel \\[Camel\\]"));
-			// the test passer: a worker that follows right clicks
+			// the test passer: a worker that walks to the world point of a right click
 			Assert.Single(Regex.Matches(level, "Worker \\[Worker\\]"));
+			Assert.Contains("Worker [Worker] (3.61, 2.31, 0)", level);
 
 			level = tree(player, 2);
 			Assert.Contains("statusPanel [UIWindowStatusPanel", level);

@@ -122,27 +122,5 @@ namespace Program.Tests
 			Assert.Equal("%NO_SUCH_KEY%", Core.locale.get("%NO_SUCH_KEY%"));
 			Assert.Equal("plain text", Core.locale.get("plain text"));
 		}
-
-		[Fact]
-		public void GameplayModeSwitchFiresTheEventAndIsKeptInTheProfile()
-		{
-			Assert.Equal("standard", Core.getGameMode(0));
-			if (Core.getGameModesCount() == 1)
-			{
-				Core.registerGameMode("multiclick");
-			}
-			string mode = Core.getGameMode(1);
-			SetGameplayModeEvent fired = null;
-			IListenerHolder listener = Core.eventRouter.registerListener<SetGameplayModeEvent>(evt => fired = evt);
-
-			Core.setGameplayMode(mode);
-			listener.unlisten();
-
-			Assert.NotNull(fired);
-			Assert.Equal(mode, fired.gameplayMode);
-			Assert.Equal(mode, Core.getCurrentGameplayMode());
-			Assert.Equal(1, Core.getCurrentGameplayModeIndex());
-			Assert.Equal(mode, Core.userProfile.getString("gameplayMode"));
-		}
 	}
 }

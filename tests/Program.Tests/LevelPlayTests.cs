@@ -37,7 +37,7 @@ namespace Program.Tests {
 			PlayerRun player = new PlayerRun();
 			player.run(inLevel1(
 				"frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300", "tree",
-				"click hutButton", "frames 30", cell(4, 15), "frames 30",
+				"click hutButton", "frames 30", cell(4, 15), "frames 30", "click villa", "frames 10", "tree",
 				// the first click on the level starts its time
 				"click 872 800", "frames 600", "tree", "quit"));
 			Assert.Equal("300", hud(player, "gold", 1));
@@ -46,9 +46,11 @@ namespace Program.Tests {
 			string built = player.after("click hutButton");
 			Assert.Matches("Character: game.Worker/[0-9]+ : atPlaceToWork", built);
 			Assert.Contains("Action: buildingCreated:hut", built);
-			Assert.Equal("250", hud(player, "gold", 2));
-			Assert.Equal("5", hud(player, "people", 2));
-			Assert.Equal("1/1", hud(player, "tasksNum0", 2));
+			// a locked building says when it opens
+			Assert.Contains("TooltipText [TextObject, TextMesh(\"Available from level 3\")", player.after("tree", 2));
+			Assert.Equal("250", hud(player, "gold", 3));
+			Assert.Equal("5", hud(player, "people", 3));
+			Assert.Equal("1/1", hud(player, "tasksNum0", 3));
 		}
 
 		// A level of plenty with a quarry already built: the tools exchanger asks half the gold while it

@@ -25,12 +25,41 @@ namespace Program.Tests {
 			Assert.Contains("\"multiclick_COMPLETED_LEVEL_1\": true", profile);
 			Assert.Contains("\"multiclick_COINS_LEVEL_1\": 3", profile);
 			string map = Trees.nth(player, 2);
-			Assert.Contains("horizontalBarText [TextObject, TextMesh(\"Levels passed: 1 of 50\")", map);
+			Assert.Contains("horizontalBarText [TextObject, TextMesh(\"Levels passed: 1 of 2\")", map);
 			Assert.Contains("level1 [NIButton, BoxCollider, SpriteRenderer]", map);
 			Assert.Contains("level2 [NIButton, BoxCollider, SpriteRenderer]", map);
 			string next = Trees.nth(player, 3);
 			Assert.Contains("Data_Levels_level002 [EgyptLevel]", next);
 			Assert.Contains("taskText1 [TextObject, TextMesh(\"Reach a population of 10\")", next);
+		}
+
+		// Level 2 is the last standard level: its continue button goes to the main menu. In the Collector's
+		// edition that opens the extra levels, with their unlock shown once behind a fog that takes the clicks.
+		[Fact]
+		public void LastLevelGoesToTheMenuWhereTheCollectorsEditionOpensTheExtraLevels() {
+			PlayerRun player = new PlayerRun();
+			player.setSysConfig("CollectorsEdition", "true", "DebugMode", "true", "CheatMode", "true");
+			// The cheat (Left Alt F) completes a level.
+			player.run("frames 240", "type Alice", "key Return", "frames 30", "click StandardModePlay", "frames 120",
+				"click level1", "frames 100", "click NextButton", "frames 30", "click NextButton", "frames 300",
+				"hold LeftAlt", "key F", "release LeftAlt", "frames 900", "click continue_button", "frames 200",
+				"hold LeftAlt", "key F", "release LeftAlt", "frames 900", "click continue_button", "frames 200", "tree", "quit");
+
+			Assert.Contains("[core] Action: GOTO_MENU", player.Output);
+			Assert.Contains("Data_Windows_mainMenu [MainMenuWindow", player.after("tree"));
+			Assert.DoesNotContain("ErrorWindow", player.Output);
+
+			player.setSysConfig("DebugMode", "false", "CheatMode", "false");
+			player.run("frames 200", "tree", "click ExtraModePlay", "frames 200", "tree", "click ExtraModePlay", "frames 60", "tree", "quit");
+
+			string unlocking = Trees.nth(player, 1);
+			Assert.Contains("Data_Windows_FogScreen [FogScreen, BoxCollider]", unlocking);
+			Assert.Contains("Collector_lock_btn [NIButton", unlocking);
+			Assert.DoesNotContain("Action: buttonClick", player.after("click ExtraModePlay").Substring(0, player.after("click ExtraModePlay").IndexOf("> tree")));
+			string unlocked = Trees.nth(player, 2);
+			Assert.DoesNotContain("FogScreen", unlocked);
+			Assert.Contains("Collector_lock_btn (inactive)", unlocked);
+			Assert.Contains("Data_Windows_mapExtra [UIWindowMapObject]", Trees.nth(player, 3));
 		}
 	}
 }

@@ -18,19 +18,22 @@ namespace Program.Tests {
 		[Fact]
 		public void FirstStartAsksForANameAndTheNextStartReadsTheEncryptedProfileBack() {
 			PlayerRun player = new PlayerRun();
-			player.run(MENU, "tree", "type Alice", "click OK_button", "frames 30", "tree", "quit");
+			// The name is cut at MaxPlayerNameLength (16); the mode chosen (Relax) is kept too.
+			player.run(MENU, "tree", "type AliceInWonderlandToo", "click OK_button", "frames 30", "tree",
+				"click Selector_right_btn", "frames 5", "click Selector_right_btn", "frames 5", "quit");
 
 			Assert.Contains("Data_Windows_CreatePlayerBox0 [CreatePlayerBox", player.after("tree"));
-			Assert.Contains("UserName [TextObject, TextMesh(\"Alice\")", player.after("tree", 2));
+			Assert.Contains("UserName [TextObject, TextMesh(\"AliceInWonderlan\")", player.after("tree", 2));
 			string info = File.ReadAllText(Path.Combine(saves(player), "UserProfilesInfo.txt"));
 			Assert.Matches("^[A-F0-9]+$", info);
 			Assert.Matches("^[A-F0-9]+$", File.ReadAllText(Path.Combine(saves(player), "profile0.txt")));
-			Assert.Contains("\"name\": \"Alice\"", profilesInfo(player));
+			Assert.Contains("\"name\": \"AliceInWonderlan\"", profilesInfo(player));
 
 			player.run(MENU, "tree", "quit");
 
 			Assert.DoesNotContain("CreatePlayerBox0", player.Output);
-			Assert.Contains("UserName [TextObject, TextMesh(\"Alice\")", player.after("tree"));
+			Assert.Contains("UserName [TextObject, TextMesh(\"AliceInWonderlan\")", player.after("tree"));
+			Assert.Contains("GameplayModeText [TextObject, TextMesh(\"Relax\")", player.after("tree"));
 		}
 
 		[Fact]
@@ -79,9 +82,13 @@ namespace Program.Tests {
 				"{ \"idGenerator\": \"8\", \"currentPlayerId\": \"profile0\", \"users\": [ " + users + " ] }"));
 			File.WriteAllText(Path.Combine(saves(player), "profile0.txt"), profile.encrypt("{}"));
 
-			player.run(MENU, "click Profile_btn", "frames 30", "click CreatePlayerButton", "frames 30", "tree", "quit");
+			// Eight rows where seven show: the wheel scrolls the list.
+			player.run(MENU, "click Profile_btn", "frames 30", "wheel -0.5", "frames 5", "tree",
+				"click CreatePlayerButton", "frames 30", "tree", "quit");
 
-			Assert.Contains("infoText [TextObject, TextMesh(\"No more players can be created.\")", player.after("tree"));
+			// half way down the track, from its top at 2.65
+			Assert.Contains("scroll_btn [NIButton, BoxCollider, SpriteRenderer] (2.5, 0.75,", player.after("tree"));
+			Assert.Contains("infoText [TextObject, TextMesh(\"No more players can be created.\")", player.after("tree", 2));
 			Assert.DoesNotContain("CreatePlayerBox1", player.Output);
 		}
 	}

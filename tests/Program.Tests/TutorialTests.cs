@@ -16,7 +16,7 @@ namespace Program.Tests {
 				"click hutButton", "frames 30", "tree", "click 1009 581", "frames 30", "tree", "quit");
 
 			string fog = player.after("tree");
-			Assert.Contains("Data_Windows_FogScreen [FogScreen]", fog);
+			Assert.Contains("Data_Windows_FogScreen [FogScreen, BoxCollider]", fog);
 			Assert.Contains("TooltipText [TextObject, TextMesh(\"Your people need homes. Click the hut to build one.\")", fog);
 			Assert.Contains("TutorialArrow [TutorialArrow", fog);
 			Assert.Contains("[core] Action: buttonClick:LevelMainUIWindow/hutButton", player.after("click hutButton"));

@@ -19,6 +19,7 @@ namespace ni.ui
         protected override void onCreated()
         {
             base.onCreated();
+            getChildByName<InputFieldObject>("nameInput").setCharacterLimit(SystemConstants.MaxPlayerNameLength);
 
             NIButton okButton = getChildByName<NIButton>("OK_button");
             if (okButton != null)

@@ -35,6 +35,8 @@ namespace ni.game.tutorial
 			TutorialManager.closeFogScreen();
 			Core.windowManager.blockKeyPressed(true);
 			TutorialManager.myTutorialWindow = Core.windowManager.openWindow<FogScreen>("Data/Windows/FogScreen", WindowType.SystemTop, default(Vector3));
+			// Clicks reach the tutorial objects through the fog window's dispatcher pump, not past its collider.
+			Core.windowManager.addColliderToIgnoreList(TutorialManager.myTutorialWindow.getHoverCollider());
 			// Offscreen 200x200 camera that renders only the "Tutorial" layer; the culling mask is
 			// cleared before that layer is added.
 			TutorialManager.myTutorial = BaseObject.createObject<OffscreenCameraTexture>(null, true);
@@ -177,6 +179,7 @@ namespace ni.game.tutorial
 			}
 			if (TutorialManager.myTutorialWindow != null)
 			{
+				Core.windowManager.removeColliderFromIgnoreList(TutorialManager.myTutorialWindow.getHoverCollider());
 				TutorialManager.myTutorialWindow.destroy();
 				TutorialManager.myTutorialWindow = null;
 			}
