@@ -86,14 +86,6 @@ namespace Program.Tests
 			engine.update(0.1f);
 			Assert.Equal(0, system.getEntities().size());
 			Assert.False(partial.hasComponent(typeof(PositionComponent)));
-
-			// A removed entity is emptied and goes back to the pool.
-			partial.addComponent(engine.createComponent<PositionComponent>());
-			Assert.Equal(1, system.getEntities().size());
-			engine.removeEntity(partial);
-			Assert.Equal(0, system.getEntities().size());
-			Assert.Equal(0, partial.getComponentsCount());
-			Assert.Same(partial, engine.createEntity());
 		}
 
 		[Fact]
@@ -120,13 +112,6 @@ namespace Program.Tests
 			engine.update(0.1f);
 			Assert.Equal(new[] { "early", "late" }, log);
 			Assert.Single(middle.processed);
-
-			middle.setProcessing(true);
-			engine.removeSystem(late);
-			log.Clear();
-			engine.update(0.1f);
-			Assert.Equal(new[] { "early", "middle" }, log);
-			Assert.Null(late.getEntities());
 		}
 	}
 }

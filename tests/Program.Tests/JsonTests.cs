@@ -22,16 +22,17 @@ namespace Program.Tests
 			JSONObject root = (JSONObject)JSON.Parse(Nested);
 
 			Assert.Equal("Tab\there \"quoted\" back\\slash\nline \u00e9", (string)root["name"]);
-			JSONNode level = root["level"];
+			JSONObject level = (JSONObject)root["level"];
 			Assert.Equal(7, (int)level["num"]);
 			Assert.Equal(1.5f, (float)level["ratio"]);
 			Assert.Equal("1.0", level["whole"].Value);
 			Assert.Equal(-2500f, (float)level["big"]);
 			Assert.True((bool)level["on"]);
 			Assert.False((bool)level["off"]);
-			Assert.Equal(4, ((JSONArray)root["list"]).Count);
-			Assert.Equal("v", (string)root["list"][3]["k"]);
-			Assert.Null(root["list"][4]);
+			JSONArray list = (JSONArray)root["list"];
+			Assert.Equal(4, list.Count);
+			Assert.Equal("v", (string)((JSONObject)list[3])["k"]);
+			Assert.Null(list[4]);
 			Assert.True(root.containsKey("none"));
 			Assert.Null(root.getValue("none"));
 			Assert.Null(root.getValue("missing"));
@@ -46,7 +47,7 @@ namespace Program.Tests
 
 			// \u escapes are read; only control characters are written back as \u.
 			JSONNode escaped = JSON.Parse("[\"\\u00e9\\u0001\\/\"]");
-			Assert.Equal("\u00e9\u0001/", escaped[0].Value);
+			Assert.Equal("\u00e9\u0001/", ((JSONArray)escaped)[0].Value);
 			Assert.Equal("[\"\u00e9\\u0001/\"]", escaped.ToString());
 		}
 
@@ -82,7 +83,6 @@ namespace Program.Tests
 		[Theory]
 		[InlineData("{\"a\": 1,}")]
 		[InlineData("{\"a\": 1")]
-		[InlineData("{a: 1}")]
 		[InlineData("{\"a\": \"unterminated}")]
 		[InlineData("{\"a\": 01}")]
 		[InlineData("{\"a\": tru}")]

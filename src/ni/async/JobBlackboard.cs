@@ -3,6 +3,7 @@ namespace ni.@async
 
 using System.Collections.Generic;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Per-job key/value store; get throws on a missing key and does not look in the parent.

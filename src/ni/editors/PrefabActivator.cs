@@ -2,6 +2,7 @@ using System;
 using ni.game.based;
 using ni.utils;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace ni.editors {
     /// <summary>

@@ -6,7 +6,7 @@ namespace ni.ee {
 	/// <summary>
 	/// Holds the entities and the systems, keeps the entity list of every group that a system asked
 	/// for, and runs the systems on update.
-	/// While it updates added and removed entities and component changes are
+	/// While it updates added entities and component changes are
 	/// held back and applied after the current system, so systems never see their lists change.
 	/// </summary>
 	public class EntityEngine {
@@ -48,25 +48,6 @@ namespace ni.ee {
 		}
 		
 		/// <summary>
-		/// A removal held back marks the entity SCHEDULED_TO_REMOVE until it is done.
-		/// </summary>
-		public void removeEntity(Entity entity) {
-			if (myUpdating) {
-				if (entity.SCHEDULED_TO_REMOVE) {
-					return;
-				}
-				entity.SCHEDULED_TO_REMOVE = true;
-				
-				EntityOperation operation = (EntityOperation) myEntityOperationPool.alloc();
-				operation.myType = EntityOperation.Type.Remove;
-				operation.myEntity = entity;
-				myEntityOperations.add(operation);
-			} else {
-				removeEntityInternal(entity);
-			}
-		}
-		
-		/// <summary>
 		/// The system runs from the next update, after every system of lower or equal priority.
 		/// </summary>
 		public void addSystem(EntitySystem system) {
@@ -76,12 +57,6 @@ namespace ni.ee {
 			}
 			mySystems.Insert(index, system);
 			system.addedToEngine(this);
-		}
-		
-		public void removeSystem(EntitySystem system) {
-			if (mySystems.Remove(system)) {
-				system.removedFromEngine(this);
-			}
 		}
 		
 		/// <summary>
@@ -179,9 +154,6 @@ namespace ni.ee {
 				switch (operation.myType) {
 					case EntityOperation.Type.Add:
 						addEntityInternal(operation.myEntity);
-						break;
-					case EntityOperation.Type.Remove:
-						removeEntityInternal(operation.myEntity);
 						break;
 				}
 				

@@ -9,11 +9,8 @@ namespace ni.ai.b3
 	/// </summary>
 	public abstract class Node
 	{
-		protected string myName;
-
 		public Node(string name)
 		{
-			myName = name;
 		}
 
 		/// <summary>

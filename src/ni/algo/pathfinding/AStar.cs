@@ -109,7 +109,7 @@ namespace ni.algo.pathfinding
 			List<TNode> path = new List<TNode>();
 			for(PathNode node = endNode; node != null; node = node.myCameFrom)
 			{
-				path.Add((TNode)node.UserData);
+				path.Add(node.UserData);
 			}
 			path.Reverse();
 			myOpen.Clear();
@@ -121,6 +121,30 @@ namespace ni.algo.pathfinding
 			int dx = a.X - b.X;
 			int dy = a.Y - b.Y;
 			return (float)Math.Sqrt(dx * dx + dy * dy);
+		}
+
+		/// <summary>
+		/// A cell of the search space: its grid position, the user's node, and the state of the
+		/// current search.
+		/// </summary>
+		public class PathNode
+		{
+			public int X { get; set; }
+			public int Y { get; set; }
+			public TNode UserData { get; set; }
+
+			// search state, valid only while mySearch matches the search in progress
+			internal int mySearch;
+			internal float myG;
+			internal bool myClosed;
+			internal PathNode myCameFrom;
+
+			internal PathNode(int x, int y, TNode userData)
+			{
+				X = x;
+				Y = y;
+				UserData = userData;
+			}
 		}
 	}
 }

@@ -3,9 +3,8 @@ namespace ni.algo.pathfinding
 	public interface IPathNode
 	{
 		/// <summary>
-		/// Pathfinding asks each node whether it can be passed and what stepping on it weighs.
+		/// Pathfinding asks each node only whether it can be passed.
 		/// </summary>
 		bool isPassable();
-		float getWeight();
 	}
 }

@@ -6,7 +6,7 @@ namespace ni.manuscript.expressions
 {
 /// <summary>
 /// Unconditional jump. This myLabel hides the base field, so "label" names the target, not this
-/// command: the base does not read it, or a jump forward would find this command first.
+/// command.
 /// </summary>
 public class GotoExpression : BaseExpression
 {

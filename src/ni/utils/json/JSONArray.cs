@@ -13,7 +13,7 @@ namespace ni.utils.json {
 			get { return myItems.Count; }
 		}
 
-		public override JSONNode this[int index] {
+		public JSONNode this[int index] {
 			get { return (index >= 0 && index < myItems.Count) ? myItems[index] : null; }
 		}
 

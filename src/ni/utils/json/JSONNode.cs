@@ -22,20 +22,6 @@ namespace ni.utils.json {
 		}
 
 		/// <summary>
-		/// Null when there is no such key or the node is not an object.
-		/// </summary>
-		public virtual JSONNode this[string key] {
-			get { return null; }
-		}
-
-		/// <summary>
-		/// Null when the index is out of range or the node is neither an object nor an array.
-		/// </summary>
-		public virtual JSONNode this[int index] {
-			get { return null; }
-		}
-
-		/// <summary>
 		/// Compact text on one line.
 		/// </summary>
 		public override string ToString() {

@@ -13,11 +13,11 @@ namespace ni.utils.json {
 			get { return JSONNodeType.Object; }
 		}
 
-		public override JSONNode this[string key] {
+		public JSONNode this[string key] {
 			get { return getValue(key); }
 		}
 
-		public override JSONNode this[int index] {
+		public JSONNode this[int index] {
 			get { return (index >= 0 && index < myKeys.Count) ? myValues[myKeys[index]] : null; }
 		}
 

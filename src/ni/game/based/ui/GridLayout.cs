@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using ni.ui;
 using UnityEngine;
+using Object = System.Object;
 
 namespace ni.game.based.ui
 {
