@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the 2D texture, only the members the game calls. It keeps its pixels
-// (rows from the bottom up, as the engine gives them), encodes them as PNG or JPG and reads PNG files.
+// (rows from the bottom up, as the engine gives them); SkiaSharp encodes them as PNG or JPG and reads image files.
 using System;
+using SkiaSharp;
 
 namespace UnityEngine {
 	public enum TextureFormat {
@@ -52,23 +53,61 @@ namespace UnityEngine {
 		}
 
 		public byte[] EncodeToPNG() {
-			return ImageConversion.encodeToPNG(width, height, pixels());
+			return encode(SKEncodedImageFormat.Png, 100);
 		}
 
 		public byte[] EncodeToJPG(int quality) {
-			return ImageConversion.encodeToJPG(width, height, pixels(), quality);
+			return encode(SKEncodedImageFormat.Jpeg, quality);
 		}
 
-		// Takes the size and pixels of the PNG; the texture is left as it was when the data cannot be read.
-		public bool LoadImage(byte[] data) {
-			int w, h;
-			Color[] colors = ImageConversion.decodePNG(data, out w, out h);
-			if (colors == null) {
-				return false;
+		// An image's rows go from the top down.
+		private byte[] encode(SKEncodedImageFormat format, int quality) {
+			Color[] colors = pixels();
+			byte[] bytes = new byte[width * height * 4];
+			for (int y = 0; y < height; y++) {
+				for (int x = 0; x < width; x++) {
+					Color c = colors[(height - 1 - y) * width + x];
+					int i = (y * width + x) * 4;
+					bytes[i] = toByte(c.r);
+					bytes[i + 1] = toByte(c.g);
+					bytes[i + 2] = toByte(c.b);
+					bytes[i + 3] = toByte(c.a);
+				}
 			}
-			width = w;
-			height = h;
-			myPixels = colors;
+			SKImageInfo info = new SKImageInfo(width, height, SKColorType.Rgba8888, SKAlphaType.Unpremul);
+			using (SKImage image = SKImage.FromPixelCopy(info, bytes))
+			using (SKData data = image.Encode(format, quality)) {
+				return data.ToArray();
+			}
+		}
+
+		private static byte toByte(float value) {
+			return (byte)Math.Round(Math.Clamp(value, 0f, 1f) * 255f);
+		}
+
+		// Takes the size and pixels of the image; the texture is left as it was when the data cannot be read.
+		public bool LoadImage(byte[] data) {
+			using (SKCodec codec = SKCodec.Create(new SKMemoryStream(data))) {
+				if (codec == null) {
+					return false;
+				}
+				SKImageInfo info = new SKImageInfo(codec.Info.Width, codec.Info.Height, SKColorType.Rgba8888, SKAlphaType.Unpremul);
+				using (SKBitmap bitmap = SKBitmap.Decode(codec, info)) {
+					if (bitmap == null) {
+						return false;
+					}
+					byte[] bytes = bitmap.Bytes;
+					width = info.Width;
+					height = info.Height;
+					myPixels = new Color[width * height];
+					for (int y = 0; y < height; y++) {
+						for (int x = 0; x < width; x++) {
+							int i = (y * width + x) * 4;
+							myPixels[(height - 1 - y) * width + x] = new Color(bytes[i] / 255f, bytes[i + 1] / 255f, bytes[i + 2] / 255f, bytes[i + 3] / 255f);
+						}
+					}
+				}
+			}
 			return true;
 		}
 

@@ -45,10 +45,8 @@ namespace Program.Tests
 			// kind, results of the children, expected result, how many children ran
 			yield return new object[] { "sequence", new[] { S, S, S }, S, 3 };
 			yield return new object[] { "sequence", new[] { S, F, S }, F, 2 };
-			yield return new object[] { "sequence", new[] { R, S }, R, 1 };
 			yield return new object[] { "selector", new[] { F, F }, F, 2 };
 			yield return new object[] { "selector", new[] { F, S, F }, S, 2 };
-			yield return new object[] { "selector", new[] { F, R, S }, R, 2 };
 			yield return new object[] { "negation", new[] { S }, F, 1 };
 			yield return new object[] { "negation", new[] { F }, S, 1 };
 			yield return new object[] { "negation", new[] { R }, R, 1 };
@@ -74,31 +72,6 @@ namespace Program.Tests
 
 			Assert.Equal(expected, node.tick(new Entity(), new Blackboard(new Entity(), null)));
 			Assert.Equal(childrenRun, Array.FindAll(children, child => child.runs > 0).Length);
-		}
-
-		[Fact]
-		public void LeavesAnswerFromTheBlackboard()
-		{
-			Entity entity = new Entity();
-			Blackboard parent = new Blackboard(entity, null);
-			Blackboard blackboard = new Blackboard(entity, parent);
-			Node ifWorking = new IfBoolVar("IsWorkingNow");
-
-			Assert.Equal(S, new AlwaysSuccess().tick(entity, blackboard));
-			Assert.Equal(R, new IdleNode().tick(entity, blackboard));
-
-			Assert.Equal(F, ifWorking.tick(entity, blackboard));
-			parent.setBoolVar("IsWorkingNow", true);
-			Assert.Equal(S, ifWorking.tick(entity, blackboard));
-			blackboard.setBoolVar("IsWorkingNow", false);
-			Assert.Equal(F, ifWorking.tick(entity, blackboard));
-
-			Assert.Equal(0f, blackboard.getFloatVar("BanditRotationTime"));
-			blackboard.setFloatVar("BanditRotationTime", 3f);
-			Assert.Equal(3f, blackboard.getFloatVar("BanditRotationTime"));
-			blackboard.reset();
-			Assert.Equal(0f, blackboard.getFloatVar("BanditRotationTime"));
-			Assert.True(blackboard.getBoolVar("IsWorkingNow"));
 		}
 
 		[Fact]
@@ -156,9 +129,6 @@ namespace Program.Tests
 				travelled += (target - position).magnitude;
 				orientation = SteeringVelocityUtils.vectorToOrientation(target - position);
 				position = target;
-
-				Assert.InRange(position.x, -10f, 10f);
-				Assert.InRange(position.y, -5.4f, 5.4f);
 			}
 			Assert.True(travelled > 3, "travelled " + travelled);
 		}

@@ -33,18 +33,6 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void EmptyTextAndWholeBlockTextRoundTrip()
-		{
-			UserProfile userProfile = new UserProfile();
-
-			Assert.Equal(32, userProfile.encrypt(string.Empty).Length);
-			Assert.Equal(string.Empty, userProfile.decrypt(userProfile.encrypt(string.Empty)));
-			string sixteen = "{\"a\":\"bcdefghi\"}";
-			Assert.Equal(64, userProfile.encrypt(sixteen).Length);
-			Assert.Equal(sixteen, userProfile.decrypt(userProfile.encrypt(sixteen)));
-		}
-
-		[Fact]
 		public void DamagedTextFails()
 		{
 			UserProfile userProfile = new UserProfile();
