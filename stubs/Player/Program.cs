@@ -6,7 +6,7 @@
 //   click NAME       mouse down at the screen point of the centre of the collider of the active GameObject
 //                    NAME (one frame), up the next frame;
 //   click X Y        the same at a screen point (pixels from the bottom left corner);
-//   rclick X Y       the same with the right button;
+//   rclick NAME, rclick X Y  the same with the right button;
 //   wheel N          the wheel turned by N (Input.GetAxis("Mouse ScrollWheel"), one frame);
 //   drag NAME X Y    mouse down at the centre of the collider of NAME (one frame), moved to the screen point
 //                    X Y with the button held (one frame), up the next frame;
