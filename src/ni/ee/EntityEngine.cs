@@ -39,7 +39,6 @@ namespace ni.ee {
 		public void addEntity(Entity entity) {
 			if (myUpdating) {
 				EntityOperation operation = (EntityOperation) myEntityOperationPool.alloc();
-				operation.myType = EntityOperation.Type.Add;
 				operation.myEntity = entity;
 				myEntityOperations.add(operation);
 			} else {
@@ -61,7 +60,7 @@ namespace ni.ee {
 		
 		/// <summary>
 		/// The returned list is kept up to date by the engine: entities join it when they get all the
-		/// components of the group and leave it when they lose one or are removed.
+		/// components of the group and leave it when they lose one.
 		/// </summary>
 		public AutoArray<Entity> getEntitiesFor(Group group) {
 			AutoArray<Entity> entities;
@@ -150,13 +149,7 @@ namespace ni.ee {
 			// Operations queued while these run are appended and done in the same pass.
 			for (int i = 0; i < myEntityOperations.size(); i++) {
 				EntityOperation operation = myEntityOperations.get(i);
-				
-				switch (operation.myType) {
-					case EntityOperation.Type.Add:
-						addEntityInternal(operation.myEntity);
-						break;
-				}
-				
+				addEntityInternal(operation.myEntity);
 				operation.myEntity = null;
 				myEntityOperationPool.dispose(operation);
 			}
