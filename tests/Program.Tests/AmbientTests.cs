@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using game;
@@ -122,14 +123,19 @@ namespace Program.Tests
 			player.setSysConfig("DebugMode", "true", "CheatMode", "true", "ShowHints", "false");
 			// only the cheat keys' units: no passers, camels or chasers of the level's own spawners
 			player.setAppConfig("usePassers", "false", "useCaravan", "false", "useChasingParty", "false");
+			// the crocodile faces the screen's centre until it has a target, so one that comes up within 0.9 of the
+			// island there finds no wander point 1.6 from its shore and stays: here the island is the bottom edge
+			File.WriteAllText(Path.Combine(player.AppData, "repo/Assets/Resources/Common/Config/Islands/001.txt"),
+				"{ \"polygons\": [ { \"points\": [ { \"x\": -20.0, \"y\": -20.0 }, { \"x\": 20.0, \"y\": -20.0 }, { \"x\": 20.0, \"y\": -4.0 }, { \"x\": -20.0, \"y\": -4.0 } ] } ] }");
 			player.run("frames 240", "type Tester", "key Return", "frames 30", "click StandardModePlay", "frames 120",
-				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
+				"click level1", "frames 120", "click NextButton", "frames 30", "click NextButton", "frames 60", "tree", "frames 240",
 				// the first click starts the level's time
 				"click 1463 931", "hold LeftAlt", "key P", "key K", "release LeftAlt", "frames 400", "tree", "frames 120", "tree",
 				"key Escape", "frames 30", "click GotoMapButton", "frames 30", "click action_button", "frames 120", "tree", "quit");
 
-			string first = player.after("tree");
-			string second = player.after("tree", 2);
+			string early = player.after("tree");
+			string first = player.after("tree", 2);
+			string second = player.after("tree", 3);
 			foreach (string kind in new[] { "Crocodile", "BirdUnit", "Camel" })
 			{
 				Assert.Single(positions(first, kind));
@@ -137,15 +143,20 @@ namespace Program.Tests
 			// the fish of appConfig useFishCount, the passers of the cheat key's five turns
 			Assert.Equal(3, positions(first, "Fish").Count);
 			Assert.Equal(5, positions(first, "Passer").Count);
-			foreach (string kind in new[] { "Crocodile", "Fish", "BirdUnit", "Passer", "Camel" })
+			foreach (string kind in new[] { "Crocodile", "Fish", "Passer", "Camel" })
 			{
 				Assert.NotEqual(positions(first, kind), positions(second, kind));
 			}
+			// the bird starts in the corner where its Update holds it, and its wander may hold it in a corner for
+			// seconds; a second after it came it has left the corner, so it moves when the three trees don't all
+			// show it in one place
+			Assert.Single(positions(early, "BirdUnit"));
+			Assert.NotEqual(1, new HashSet<string>(positions(early, "BirdUnit").Concat(positions(first, "BirdUnit")).Concat(positions(second, "BirdUnit"))).Count);
 			// walkers are on the level's ground, the water animals swim under it
 			Assert.Matches("Passer \\[Passer\\] \\([^)]*, 890\\)", second);
 			Assert.Matches("Crocodile \\[Crocodile\\] \\([^)]*, 903\\)", second);
 
-			string map = player.after("tree", 3);
+			string map = player.after("tree", 4);
 			Assert.Contains("Data_Windows_map [UIWindowMapObject]", map);
 			foreach (string kind in new[] { "Crocodile", "Fish", "BirdUnit", "Passer", "Camel" })
 			{

@@ -34,7 +34,8 @@ namespace Program.Tests {
 		}
 
 		// Level 2 is the last standard level: its continue button goes to the main menu. In the Collector's
-		// edition that opens the extra levels, with their unlock shown once behind a fog that takes the clicks.
+		// edition that opens the extra levels, with their unlock shown once behind a fog that takes the clicks. Both
+		// levels won, the standard map's Pyramid button opens the pyramid box without debug.
 		[Fact]
 		public void LastLevelGoesToTheMenuWhereTheCollectorsEditionOpensTheExtraLevels() {
 			PlayerRun player = new PlayerRun();
@@ -50,7 +51,8 @@ namespace Program.Tests {
 			Assert.DoesNotContain("ErrorWindow", player.Output);
 
 			player.setSysConfig("DebugMode", "false", "CheatMode", "false");
-			player.run("frames 200", "tree", "click ExtraModePlay", "frames 200", "tree", "click ExtraModePlay", "frames 60", "tree", "quit");
+			player.run("frames 200", "tree", "click ExtraModePlay", "frames 200", "tree", "click ExtraModePlay", "frames 60", "tree",
+				"click BackButton", "frames 60", "click StandardModePlay", "frames 120", "click PyramidButton", "frames 60", "tree", "quit");
 
 			string unlocking = Trees.nth(player, 1);
 			Assert.Contains("Data_Windows_FogScreen [FogScreen, BoxCollider]", unlocking);
@@ -60,6 +62,7 @@ namespace Program.Tests {
 			Assert.DoesNotContain("FogScreen", unlocked);
 			Assert.Contains("Collector_lock_btn (inactive)", unlocked);
 			Assert.Contains("Data_Windows_mapExtra [UIWindowMapObject]", Trees.nth(player, 3));
+			Assert.Contains("Data_Windows_pyramid [", Trees.nth(player, 4));
 		}
 	}
 }
