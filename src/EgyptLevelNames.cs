@@ -64,7 +64,7 @@ public static class EgyptLevelNames{
 			 myLevelNumName.Add(48,"48");
 			 myLevelNumName.Add(49,"49");
 			 myLevelNumName.Add(50,"50");
-			 myLevelNumName.Add(51,"511");
+			 myLevelNumName.Add(51,"51");
 		}
 		// Extra levels 51 to 53 restart their names at "1", so their display names repeat those of
 		// extra levels 1 to 3.
