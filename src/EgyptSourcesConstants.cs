@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using ni.serialization;
 using ni.utils.json;
@@ -173,9 +174,9 @@ public static class EgyptSourcesConstants{
 	{
 		JSONNode floatNode = json.getJSONNode(key);
 		float result = 0;
-		// float.TryParse uses the current culture, so the decimal separator it accepts depends on
-		// the device locale. On failure 0 is returned after logging.
-		if(!float.TryParse(floatNode.Value , out result ))
+		// float.TryParse uses the invariant culture, so the decimal separator it accepts does not
+		// depend on the device locale. On failure 0 is returned after logging.
+		if(!float.TryParse(floatNode.Value , NumberStyles.Float, CultureInfo.InvariantCulture, out result ))
 		{
 			Debug.LogError("Error parsing Float! Key: \"" + key + "\"");
 		}
