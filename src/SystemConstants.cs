@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ni.serialization;
 using UnityEngine;
 
@@ -81,9 +82,9 @@ public static class SystemConstants
 	private static float getFloat(string key) {
 		ni.utils.json.JSONNode node = json.getJSONNode(key);
 		float result = 0f;
-		// Single.TryParse uses the current culture, so a decimal point may fail to parse under
-		// some locales and the result is then 0.
-		if (!(Single.TryParse(node.Value, out result))) {
+		// Single.TryParse uses the invariant culture, so a decimal point parses the same under
+		// every locale; a failed parse leaves the result at 0.
+		if (!(Single.TryParse(node.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))) {
 			Debug.LogError("Error parsing Float! Key: \"" + key + "\"");
 		}
 		
