@@ -1480,6 +1480,11 @@ namespace game
                     myIsBuying = false;
                     applyCurrentState();
                 }
+                else
+                {
+                    myIsBuying = false;
+                    applyCurrentState();
+                }
             }, "buyBuildingJob");
         }
 

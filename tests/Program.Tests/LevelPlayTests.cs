@@ -95,5 +95,30 @@ namespace Program.Tests {
 			Assert.Equal("975", hud(player, "gold", 5));
 			Assert.Contains("Action: buildingDemolished:quarry", player.Output);
 		}
+
+		// Buying back is paid when its time is up: with the gold spent on tools meanwhile it fails,
+		// and the quarry can be bought once selling the second one has brought gold again.
+		[Fact]
+		public void BuyBackThatCanNoLongerBePaidCanBeTriedAgain() {
+			PlayerRun player = new PlayerRun();
+			player.setSysConfig();
+			string levels = Path.Combine(player.AppData, "repo", "Assets/Resources/Common/Data/Levels");
+			string secondQuarry = @"{ ""class"": ""game.BuildingSubstitute"", ""buildingName"": ""quarry"", ""cellIndex"": 368,
+			""hoverCenterX"": 0.34, ""hoverCenterY"": 0.8 } ] },";
+			File.WriteAllText(Path.Combine(levels, "level001.txt"), QuarryLevel.Replace("\"gold\": 1000", "\"gold\": 160")
+				.Replace("-0.16 } ] },", "-0.16 }, " + secondQuarry).Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
+			File.Delete(Path.Combine(levels, "briefing001.txt"));
+			string quarry = cell(14, 15);
+			player.run(inLevel1(
+				"frames 300", "click 872 800", "frames 30",
+				quarry, "frames 10", "click SellButton", "frames 400",
+				quarry, "frames 10", "click BuyButton", "frames 10",
+				"click resourcesButtonInactive", "frames 30", "click tools 0Button", "frames 400", "tree",
+				cell(8, 15), "frames 10", "click SellButton", "frames 400",
+				quarry, "frames 10", "click BuyButton", "frames 400", "tree", "quit"));
+			Assert.Equal("285", hud(player, "gold", 1));
+			Assert.Contains("Action: buildingBought:quarry", player.after("tree"));
+			Assert.Equal("135", hud(player, "gold", 2));
+		}
 	}
 }
