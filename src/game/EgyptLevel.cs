@@ -196,7 +196,8 @@ namespace game {
 							// A cell that needs ground is shown as accepted (frame 2) only when
 							// the grid cell holds 2. Otherwise it is shown as rejected (frame 3),
 							// and the whole placement is refused.
-							if (index >= 0 && myGridObject.myGridData.myCells[index] == 2)
+							if (index >= 0 && index < myGridObject.myGridData.myCells.Length &&
+								myGridObject.myGridData.myCells[index] == 2)
 							{
 								setUV(index, 2);
 							}
@@ -226,6 +227,11 @@ namespace game {
 							int fy = -i / myGridObject.myHoverX + myGridObject.myHoverY - 1;
 							int fx = i % myGridObject.myHoverX;
 							int index = pos - fy * myGridObject.myGridData.size_x + fx;
+							// The cover margin is left out: it is the same on every side, so the
+							// centre stays, and near the grid edge it may lie off the grid.
+							if (fx < myGridObject.myCoverGrid || fx >= myGridObject.myHoverX - myGridObject.myCoverGrid ||
+								fy < myGridObject.myCoverGrid || fy >= myGridObject.myHoverY - myGridObject.myCoverGrid)
+								continue;
 							SpriteObject gridEl = myGridObject.myElements [index];
 							Vector3 pp = gridEl.transform.position;
 							if (minX > pp.x)
