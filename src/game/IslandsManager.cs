@@ -22,17 +22,17 @@ namespace game
 		/// <returns> true, если точка удовлетворяет условиям. </returns>
 		public bool distanceMoreThan(Vector2 point, float distanceFromCoast)
 		{
-			// Returns true once any polygon reports that the point is farther than the distance.
-			// With no polygons it returns false.
+			// Returns true only when every polygon reports that the point is farther than the distance.
+			// With no polygons it returns true.
 			for (int i = 0; i < myPolygons.Count; i++)
 			{
-				if (myPolygons[i].distanceMoreThan(point, distanceFromCoast))
+				if (!myPolygons[i].distanceMoreThan(point, distanceFromCoast))
 				{
-					return true;
+					return false;
 				}
 			}
 
-			return false;
+			return true;
 		}
 
 		/// <summary>
