@@ -161,7 +161,7 @@ namespace game
 			//MoreOrEqual condition
 			myCanExchangeRule.addSourceValue(mySellVar);
 			myAndCondition .addCondition(new MoreOrEqualCalcCondition(Core.logicManager,
-				mySellVar, mySellAmount));
+				mySellVar, mySellAmount * (thereIsBonusBuilding ? 0.5f : 1f)));
 			
 			myCanExchangeRule.delegateCalcFunction = updateAvailability;
 
