@@ -106,6 +106,8 @@ namespace game.ai.nodes
                     if (closestBase == null)
                     {
                         Debug.LogError("Cannot find closest base to cell: " + jobPoint.index);
+                        job.unlockBuildingRoadCell(jobPoint);
+                        return NodeResult.Success;
                     }
 
                     closestRoadIndex = closestBase.getClosestRoad();
