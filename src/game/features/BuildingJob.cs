@@ -15,6 +15,7 @@ namespace game.features
     public class BuildingJob : FeatureObject
     {
         private FunctionJob myJob;
+        private FunctionJob mySoundJob;
 
         public BuildingJob()
         {
@@ -28,6 +29,11 @@ namespace game.features
             {
                 Core.gameplayProcessor.cancelJob( myJob );
                 myJob = null;
+            }
+            if ( mySoundJob != null )
+            {
+                Core.gameplayProcessor.cancelJob( mySoundJob );
+                mySoundJob = null;
             }
             base.onDestroyEvent();
         }
@@ -104,6 +110,8 @@ namespace game.features
                 break;
 
             }
+
+            mySoundJob = jobSound;
 
             // Completion order: mark the job done, stop the loop sound, apply the subclass result,
             // then destroy this feature.
