@@ -146,10 +146,10 @@ namespace game.features
 				for (int i = 0; i < allElements.Length; i++)
 				{
 					SpriteObject elem = allElements[i];
-					// Index is split by size_y for both x and y; this only matches the row-major
-					// layout from buildMesh (index = j * size_x + i) when the grid is square.
-					int x = i % myGridSize_y;
-					int y = (int)(i / myGridSize_y);
+					// Index is split by size_x for both x and y, matching the row-major
+					// layout from buildMesh (index = j * size_x + i).
+					int x = i % myGridSize_x;
+					int y = (int)(i / myGridSize_x);
 					myPathNodes[x, y] = new EgyptPathNode(cells, i, x, y, elem.transform.position);
 				}
 				myPathFinder = new PathFinder(myPathNodes);
@@ -225,8 +225,8 @@ namespace game.features
 		public static int getClosestCellForNeighbors(int currentCell, Vector2 pos)
 		{
 			int closestIndex = -1;
-			int x = currentCell % myGridSize_y;
-			int y = (int)(currentCell / myGridSize_y);
+			int x = currentCell % myGridSize_x;
+			int y = (int)(currentCell / myGridSize_x);
 			float minSqrMagnitude = float.PositiveInfinity;
 			for (int i = x - 1; i <= x + 1; i++)
 			{
