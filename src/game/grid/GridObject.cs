@@ -99,7 +99,7 @@ namespace game.grid
                 int index = beginIndex - myGridData.size_x * yCell + xCell;
                 // myAcceptanceGrid must have at least myHoverX * myHoverY cells; setHover pads it
                 // to that size only when a cover margin is set.
-                int visualGridType = myAcceptanceGrid.myCells[i];
+                int visualGridType = myAcceptanceGrid != null ? myAcceptanceGrid.myCells[i] : CELL_BUILDING_FREE;
                 int newType = CELL_BUILDING_BUSY;
                 switch (visualGridType)
                 {
