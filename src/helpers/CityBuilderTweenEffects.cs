@@ -20,7 +20,7 @@ namespace helpers
             // Elastic scale from 1.5 down to 1.0 over 1 second, applied relative to the starting
             // scale.
             return new TweenChain().chain(
-                new Tween(1.5f, 1.0f, 1.0f, EaseElastic.easeInOut(1.2f, 0.5f),
+                new Tween(1.0f, 1.5f, 1.0f, EaseElastic.easeInOut(1.2f, 0.5f),
                     value =>
                     {
                         // The null check stops the tween writing to an object that has been
