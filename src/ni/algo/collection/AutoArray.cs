@@ -135,9 +135,9 @@ namespace ni.algo.collection
                 // Grows to twice the index, e.g. set(20, v) at capacity 8 grows to 40.
                 grow(index << 1);
             }
-            // Size becomes index + 1 even when that is smaller, so later elements drop out of
-            // size() but stay in the array.
-            mySize = index + 1;
+            // Size grows to index + 1 when index is past the end; a smaller index leaves size
+            // as it is.
+            mySize = Math.Max(mySize, index + 1);
             myData[index] = item;
         }
 
