@@ -25,7 +25,7 @@ namespace ni.animation
             int start = line.IndexOf(key) + key.Length;
             int end = line.IndexOf(",", start);
             int end2 = line.IndexOf(" ", start);
-            if (end > end2)
+            if (end2 >= 0 && (end < 0 || end > end2))
             {
                 end = end2;
             }
@@ -118,7 +118,7 @@ namespace ni.animation
                     string line = lines[i].Trim();
                     if (line.StartsWith(BEGIN_SEQUENCE))
                     {
-                        i = importMeshAnimatorSequenceFromLua(sequences, lines, i);
+                        i = importMeshAnimatorSequenceFromLua(sequences, lines, i) - 1;
                     }
                 }
             }
