@@ -387,7 +387,7 @@ namespace ni.async
 			// construction.
 			float delta = currentTimeStamp - myLastTimeStamp;
 
-			for(int i = 0, cnt = myFrameListeners.Count; i < cnt; i ++)
+			for(int i = 0; i < myFrameListeners.Count; i ++)
 				myFrameListeners[i](delta);
 
 			myLastTimeStamp = currentTimeStamp;
