@@ -343,7 +343,7 @@ namespace ni.audio
 		/// </summary>
 		public bool isMusicPlayingFinished()
 		{
-			return isPlayingFinished(_musicSource);
+			return _musicSource == null || isPlayingFinished(_musicSource);
 		}
 
 		/// <summary>
