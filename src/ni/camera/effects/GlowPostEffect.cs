@@ -47,12 +47,14 @@ namespace ni.camera.effects
 
 			Graphics.Blit(m_highlightRT, temp, material);
 			m_highlightMaterial.SetTexture("_OccludeMap", m_highlightRT);
-			// Source and destination are the same texture here.
-			Graphics.Blit(temp, temp, m_highlightMaterial, 0 );
+			// Source and destination are separate textures here.
+			RenderTexture masked = RenderTexture.GetTemporary(Screen.width, Screen.height, 0);
+			Graphics.Blit(temp, masked, m_highlightMaterial, 0 );
 			
-			m_highlightMaterial.SetTexture("_OccludeMap", temp);
+			m_highlightMaterial.SetTexture("_OccludeMap", masked);
 			Graphics.Blit (src, dst, m_highlightMaterial, 1);
 			
+			RenderTexture.ReleaseTemporary(masked);
 			RenderTexture.ReleaseTemporary(temp);
 		}
 		
