@@ -36,7 +36,7 @@ namespace ni.ee
         protected override void removeEntityInternal(Entity entity) {
             base.removeEntityInternal(entity);
             var pooledEntity = entity as EntityPool.PooledEntity;
-            if(pooledEntity.myOwnerPool == myEntityPool)
+            if(pooledEntity != null && pooledEntity.myOwnerPool == myEntityPool)
                 myEntityPool.dispose(pooledEntity);
         }
 
