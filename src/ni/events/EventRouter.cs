@@ -36,7 +36,7 @@ namespace ni.events {
 
         /// <summary>
         /// The lookup uses the runtime type, so only listeners of the exact type are reached. If T
-        /// is a base of that type, the cast throws InvalidCastException.
+        /// is a base of that type, the channel is invoked through reflection.
         /// </summary>
         public void fireEvent<T>(T anEvent) where T : AbstractEvent
         {
@@ -44,7 +44,15 @@ namespace ni.events {
             log.i("white", "event", "FIRE: "+anEvent);
             var anEventType = anEvent.GetType();
             if (myChannels.ContainsKey(anEventType))
-                ((EventChannel<T>)myChannels[anEventType]).fireEvent(anEvent);
+            {
+                if (anEventType == typeof(T))
+                    ((EventChannel<T>)myChannels[anEventType]).fireEvent(anEvent);
+                else
+                {
+                    var aChannel = myChannels[anEventType];
+                    aChannel.GetType().GetMethod("fireEvent", new[] { anEventType }).Invoke(aChannel, new object[] { anEvent });
+                }
+            }
         }
     }
 
