@@ -66,8 +66,12 @@ namespace ni.game.achievements
 		
 		public static	void	loadConfig()
 		{
-			// Old holders are dropped without being destroyed, so their listeners stay attached to
+			// Old holders are destroyed before being dropped, so their listeners are detached from
 			// the source variables.
+			for (int i = 0; i < myHolders.Count; ++i)
+			{
+				myHolders[i].destroy();
+			}
 			myHolders.Clear();
  			
 			myLogicManager = new LogicManager();
