@@ -111,6 +111,10 @@ namespace ni.game.based
         /// </summary>
         public void registerHoverCollider(Collider collider)
         {
+            if (MOUSE_ENTERED_OBJECT == this)
+            {
+                _mouseLeave();
+            }
             myMouseEntered = false;
             myHoverCollider = collider;
         }
@@ -1065,7 +1069,6 @@ namespace ni.game.based
 
                     BaseObject feature = (BaseObject)gameObject.AddComponent(Type.GetType(className));
                     feature.unSerialize(featureSerializer);
-                    feature.onCreated();
                 }
             }
         }
