@@ -47,9 +47,9 @@ namespace ni.game.based {
 		}
 
 		protected override void onCreated() {
-			// Type i samples the texture at u = 0.25*i + 0.02, v = 0.5; for example, type 2 uses u
-			// = 0.52. Because of the 0.25 step, indices 4 and above reach u of 1 or more.
-			float stepUV = 0.25f;
+			// Type i samples the texture at u = i/TYPES_COUNT + 0.02, v = 0.5; for example, type 2
+			// uses u = 0.42. Every valid index stays below u of 1.
+			float stepUV = 1f / TYPES_COUNT;
 			uvPoints = new Vector2[TYPES_COUNT];
 			for (int i = 0; i < uvPoints.Length; i++) {
 				float val = (stepUV * i);
