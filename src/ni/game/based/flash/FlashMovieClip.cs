@@ -24,6 +24,7 @@ namespace ni.game.based.flash
 		private JobProcessor myJobProcessor;
 
 		private FunctionJob myFrameChanger;
+		private JobProcessor myFrameChangerProcessor;
 		private bool myIsGameplayTiming = true;
 
 		public FlashMovieClip()
@@ -76,6 +77,7 @@ namespace ni.game.based.flash
 			uint tick = timeToPlayInMillisec / framesCount;
 			uint frame = getSequenceStartFrame();
 			// Runs framesCount times, so the last run lands exactly on the end frame.
+			myFrameChangerProcessor = myJobProcessor;
 			myFrameChanger = myJobProcessor.queueJob((int)tick, delegate {
 				frame += 1;
 				myClip.gotoAndStop(frame);
@@ -222,7 +224,7 @@ namespace ni.game.based.flash
 		private void cancelAnimationChanger()
 		{
 			if (myFrameChanger != null) {
-				myJobProcessor.cancelJob(myFrameChanger);
+				myFrameChangerProcessor.cancelJob(myFrameChanger);
 				myFrameChanger = null;
 			}
 		}
