@@ -48,7 +48,7 @@ namespace ni.game.based.flash
 				myClip.gotoAndStop(myClip.currentSequence.startFrame);
 			}
 			// Same step math as FlashMovieClip: 500 ms over frames 0 to 4 gives 4 steps of 125 ms.
-			uint framesCount = getSequenceEndFrame() - getSequenceStartFrame();
+			uint framesCount = getSequenceEndFrame() > getSequenceStartFrame() ? getSequenceEndFrame() - getSequenceStartFrame() : 0;
 			if (framesCount == 0) {
 				return;
 			}
@@ -71,7 +71,7 @@ namespace ni.game.based.flash
 				if (frame == getSequenceEndFrame()) {
 					Core.eventRouter.fireEvent(new ActionEvent("LastFrame"));
 				}
-			}, "FrameChanger: " + sequenceName, true, (int)framesCount);
+			}, "FrameChanger: " + sequenceName, true, instantEnd ? 1 : (int)framesCount);
 		}
 
 		public int getSequenceIndex(string sequence)
