@@ -97,6 +97,7 @@ namespace ni.game.based.text {
 		}
 
 		public void setTextAsIs(string text) {
+			myOldText = null;
 			myText = text.Replace("\\n", "\n");
 			fitToWidth(myFitToWidth);
 		}
