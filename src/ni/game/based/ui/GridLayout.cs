@@ -174,7 +174,10 @@ namespace ni.game.based.ui
 			myOnProvideView = onProvideView;
 			// Adds to the existing count, so call resetContent first unless items are being
 			// appended.
-			myItemsCount += count;
+			uint totalCount = myItemsCount + count;
+			if (myRows.Count > 0)
+				resetContent();
+			myItemsCount = totalCount;
 
 			// The first view is made early because its size sets the row height and the number of
 			// visible rows.
@@ -205,7 +208,7 @@ namespace ni.game.based.ui
 			for (uint i = 1; i < myVisibleRows; ++i)
 				myRows.Add((int) i, new GridRow((int) i, myColumnCount, myColumnGap, myRowGap, myOnProvideView, this));
 			
-			if (myVisibleColumns < myColumnCount)
+			if (myVisibleColumns != myColumnCount)
 				myVisibleColumns = myColumnCount;
 
 			// generate visible elements
