@@ -156,7 +156,7 @@ namespace ni.game.based.ui {
 
         /// <summary>
         /// The font style and geometry are restored before onCreated builds the field, and the text
-        /// can only be set after that, once the Text component exists.
+        /// can only be set after that, once the InputField exists.
         /// </summary>
         protected override void _unSerializeImpl(serialization.JsonSerializer serializer, bool callOnCreate) {
             base._unSerializeImpl(serializer, false);
@@ -176,7 +176,7 @@ namespace ni.game.based.ui {
             }
 
             // This throws if callOnCreate was false and the field was never created, because
-            // myTextComponent is still null.
+            // myInputfield is still null.
             setText(myText);
         }
 
@@ -189,7 +189,7 @@ namespace ni.game.based.ui {
 
         public void setText(string text) {
 
-            myTextComponent.text = text;
+            myInputfield.text = text;
         }
 
         public InputField getInputField()
@@ -213,12 +213,12 @@ namespace ni.game.based.ui {
         }
 
         /// <summary>
-        /// Looks up the style only when the name changes, so repeating a name keeps the cached
-        /// style.
+        /// Looks up the style when the name changes or none is held yet, so repeating a name keeps
+        /// the cached style.
         /// </summary>
         public void setFontStyle(string fontStyle) {
             FontStyle.value = fontStyle;
-            if (fontStyle != myOldFontStyle) {
+            if (fontStyle != myOldFontStyle || myFontStyle == null) {
                 myOldFontStyle = fontStyle;
                 myFontStyle = Core.fontStyles.getFontStyle(fontStyle);
             }
