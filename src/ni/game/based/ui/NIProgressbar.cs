@@ -114,16 +114,20 @@ namespace ni.game.based.ui
 			// layer.
 			Resource<Sprite> background = Core.resourceManager.getResource<Sprite>(pathToImage + "_0");
 			
-			if (background.resObject == null)
+			if (background == null || background.resObject == null)
 			{
 				log.e("red", "NIProgressbar", "Sprite \"" + pathToImage + "_0\" not found in progressbar \"" + name + "\"");
 			}
 			
 			gameObject.GetOrCreate<SpriteRenderer>();
 			setCollider(gameObject.GetOrCreate<BoxCollider>());
-			setSprite(background.resObject);
-			// A missing background sprite was only logged above; this line still reads its bounds.
-			setColliderSize(background.resObject.bounds.size.x, background.resObject.bounds.size.y);
+			// A missing background sprite was only logged above; it is set and its bounds are read
+			// only when it exists.
+			if (background != null && background.resObject != null)
+			{
+				setSprite(background.resObject);
+				setColliderSize(background.resObject.bounds.size.x, background.resObject.bounds.size.y);
+			}
 
 			if (getMyBar())
 				getMyBar().setTexture(pathToImage + "_bar");
@@ -136,12 +140,14 @@ namespace ni.game.based.ui
 				
 				Resource<Sprite> upperLayer = Core.resourceManager.getResource<Sprite>(pathToImage + "_1");
 				
-				if (upperLayer.resObject == null)
+				if (upperLayer == null || upperLayer.resObject == null)
 				{
 					log.e("red", "NIProgressbar", "Sprite \"" + pathToImage + "_1\" not found in progressbar \"" + name + "\"" );
 				}
-				
-				myUpperLayer.setSprite(upperLayer.resObject);
+				else
+				{
+					myUpperLayer.setSprite(upperLayer.resObject);
+				}
 			}
 		}
 
