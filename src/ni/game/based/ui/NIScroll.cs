@@ -118,17 +118,16 @@ namespace ni.game.based.ui
 			// before the first update.
 			myBinder.bindControls();
 			NIButton ctrl = myBinder.getControl();
-			Vector3 ctrlPos = ctrl.transform.localPosition;
+			Vector3 ctrlPos = ctrl.transform.position;
 
 			if (SCROLL_HORIZONTAL)
 			{
-				float x = transform.localPosition.x;
+				float x = transform.position.x;
 				float left = x - TOP_OR_LEFT;
 				float right = x + BOTTOM_OR_RIGHT;
-				// Local coordinates here, while onDrag uses world coordinates; both match only
-				// when no parent scale or offset applies.
+				// World coordinates here, as in onDrag.
 				float newX = left + (right - left) * myPercent;
-				ctrl.transform.localPosition = new Vector3(newX, ctrlPos.y, ctrlPos.z);
+				ctrl.transform.position = new Vector3(newX, ctrlPos.y, ctrlPos.z);
 
 				if (myChangeScrollDelegate != null)
 				{
@@ -137,13 +136,13 @@ namespace ni.game.based.ui
 			}
 			else
 			{
-				float y = transform.localPosition.y;
+				float y = transform.position.y;
 				float up = y + TOP_OR_LEFT;
 				float down = y - BOTTOM_OR_RIGHT;
 				// 0 is the bottom end and 1 the top, so a vertical scroll reports 1 with the thumb
 				// at the top.
 				float newY = down + (up - down) * myPercent;
-				ctrl.transform.localPosition = new Vector3(ctrlPos.x, newY, ctrlPos.z);
+				ctrl.transform.position = new Vector3(ctrlPos.x, newY, ctrlPos.z);
 
 				if (myChangeScrollDelegate != null)
 				{
