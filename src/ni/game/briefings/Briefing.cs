@@ -145,6 +145,12 @@ namespace ni.game.briefings {
 					myBalloonStartPosition = myBalloon.transform.localPosition;
 				}
 				
+				TextObject frameText = framePopup.getChildByName<TextObject> ("Text");
+				if (frameText != null)
+					frameText.gameObject.SetActive (true);
+				if (myBalloon != null)
+					myBalloon.gameObject.SetActive (true);
+
 				// Left text takes precedence; the speaker is drawn at full alpha and the other at
 				// 0.3.
 				if (StringUtils.isValidString(frame.myLeftText)) {
