@@ -104,7 +104,7 @@ namespace ni.game.logic
 
 		public void serialize(JsonSerializer serializer)
 		{
-			serializer.add("action", "levelCompleted");
+			serializer.add("action", myAction);
 			myCondition.serialize(serializer);
 		}
 
