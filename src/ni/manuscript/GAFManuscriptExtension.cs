@@ -181,8 +181,13 @@ namespace ni.manuscript
 
 		public override bool execute(Manuscript script, float deltaTime)
 		{
-			// Needs an active GameObject with this name that carries a PrefabObject.
-			myGAFPrefab = GameObject.Find(myName).GetComponent<PrefabObject>();
+			// An absent or inactive GameObject of this name skips the command; a found one needs a
+			// PrefabObject.
+			GameObject found = GameObject.Find(myName);
+			if (found == null) {
+				return true;
+			}
+			myGAFPrefab = found.GetComponent<PrefabObject>();
 
 			GAFMovieClip clip = myGAFPrefab.getPrefabInstance<GAFMovieClip>();
 			myGAFPrefab.name = myName;
