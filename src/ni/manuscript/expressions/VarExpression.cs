@@ -1,3 +1,4 @@
+using System.Globalization;
 using ni.serialization;
 
 #pragma warning disable 1591
@@ -49,8 +50,8 @@ public class VarExpression : BaseExpression
     
     public float getValueAsFloat()
     {
-        // float.Parse uses the current culture and throws on empty or non-numeric text.
-        return float.Parse(myValue);
+        // float.Parse uses the invariant culture and throws on empty or non-numeric text.
+        return float.Parse(myValue, CultureInfo.InvariantCulture);
     }
     
     public object getValueAsObject()
@@ -71,9 +72,9 @@ public class VarExpression : BaseExpression
     
     public void setValue(float value)
     {
-        // float.ToString uses the current culture, which may not parse back the same way
-        // elsewhere.
-        myValue = value.ToString();
+        // float.ToString uses the invariant culture, so the text parses back the same way
+        // everywhere.
+        myValue = value.ToString(CultureInfo.InvariantCulture);
     }
 
     public void setValue(bool value)
