@@ -68,9 +68,9 @@ public class AddTutorialArrow : BinaryFunctionExpression
         }
         
         Vector3 direction = pointPos - finalPos;
-        // Scales the direction to length 1/d. With d = 2 the arrow sits 0.5 units back from the
-        // target. d = 0 or a zero-length direction divides by zero.
-        direction /= direction.magnitude * d;
+        // Scales the direction to length d. With d = 2 the arrow sits 2 units back from the
+        // target. A zero-length direction divides by zero.
+        direction *= d / direction.magnitude;
         
         ni.ai.steering.SteeringVelocityUtils.lookAtDirection(direction, ta.transform, 360f);
 
