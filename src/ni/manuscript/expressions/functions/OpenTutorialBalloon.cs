@@ -743,7 +743,7 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             // 3 with ">=" ends on the first call where the calc var is 3 or more. An op not listed
             // here is never met, so only the timeout ends the wait; with no timeout it does not
             // end.
-            switch(op.getValue())
+            switch(calcVar == null ? string.Empty : op.getValue())
             {
                 case "==":
                     if (TypeConvert.asFloat(calcVar.getValue()) == value.getValueAsFloat())
