@@ -295,7 +295,9 @@ namespace ni.resources
         /// </summary>
         public void loadResource()
         {
-            Core.resourceManager.loadResource<TObject>(myResPath, myObject.name);
+            int slash = myResPath.LastIndexOf('/');
+            string dirPath = slash >= 0 ? myResPath.Substring(0, slash) : "";
+            Core.resourceManager.loadResource<TObject>(dirPath, myObject.name);
         }
 
         public string localResPath
@@ -338,13 +340,13 @@ namespace ni.resources
 			accept(true, null);
 			}, "LoadResourceJob");
 
-			// The foreach casts each stored entry to Resource<UnityEngine.Object>, so the entries
-			// must be of that exact generic type.
-			foreach (Resource<UnityEngine.Object> item in myResourceList)
+			// Each stored entry is a Resource of its own concrete type, so loadResource is
+			// looked up on the entry's runtime type.
+			foreach (object item in myResourceList)
 			{
 				job.perform((result, blackboard) =>
 				{
-				item.loadResource();
+				item.GetType().GetMethod("loadResource").Invoke(item, null);
 				return item;
 				});
 			}
