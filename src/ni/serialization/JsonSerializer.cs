@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using ni.exceptions;
 using ni.utils.file;
@@ -163,7 +164,7 @@ namespace ni.serialization
                 else
                 {
                     float floatVal = 0;
-                    if (float.TryParse(val, out floatVal))
+                    if (float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out floatVal))
                     {
                         return floatVal;
                     }
