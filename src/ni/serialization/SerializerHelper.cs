@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using ni.utils.color;
 
@@ -171,8 +172,7 @@ namespace ni.serialization
         }
 
         /// <summary>
-        /// float.Parse uses the current culture, so the decimal separator depends on the machine's
-        /// locale.
+        /// float.Parse uses the invariant culture, so the decimal separator is always a dot.
         /// </summary>
         public static float[] floatArrayFromString(string arrayDecription)
         {
@@ -180,7 +180,7 @@ namespace ni.serialization
             float[] floatArr = new float[arr.Length];
             for (int i = 0; i < arr.Length; ++i)
             {
-                floatArr[i] = float.Parse(arr[i]);
+                floatArr[i] = float.Parse(arr[i], CultureInfo.InvariantCulture);
             }
             return floatArr;
         }
@@ -194,7 +194,8 @@ namespace ni.serialization
             string[] str = new string[array.Length];
             for (int i = 0; i < str.Length; ++i)
             {
-                str[i] = array[i].ToString();
+                IFormattable formattable = array[i] as IFormattable;
+                str[i] = formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : array[i].ToString();
             }
             return string.Join(",", str);
         }
