@@ -48,10 +48,10 @@ namespace ni.tex
                 string folder = Path.GetDirectoryName(file);
                 // Assumes every file lies under "Assets/Resources/Common/". The prefix is cut off
                 // to get the resource folder that the resource manager resolves.
-                folder = folder.Substring("Assets/Resources/Common/".Length);
+                folder = folder.Substring("Assets/Resources/Common".Length).TrimStart('/', '\\');
                 string fileName = Path.GetFileNameWithoutExtension(file);
                 fileNames[i] = fileName;
-                textures[i] = Core.resourceManager.getResource<Texture2D>(folder + "/" + fileName).resObject;
+                textures[i] = Core.resourceManager.getResource<Texture2D>((folder.Length > 0 ? folder + "/" : "") + fileName).resObject;
             }
 
             JsonSerializer serializer = new JsonSerializer();
