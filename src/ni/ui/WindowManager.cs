@@ -77,9 +77,11 @@ namespace ni.ui {
 			for (int i = this.myLayers.Count - 1; i >= 0; i--) {
 				WindowsLayer layer = this.myLayers[i];
 				ni.game.based.BaseObject windowOnTop = layer.getWindowOnTop();
-				if (windowOnTop != null && windowOnTop != this.myOnTopWindow) {
-					this.myOnTopWindow = windowOnTop;
-					this.myOnTopWindow.onWindowOnTopEvent();
+				if (windowOnTop != null) {
+					if (windowOnTop != this.myOnTopWindow) {
+						this.myOnTopWindow = windowOnTop;
+						this.myOnTopWindow.onWindowOnTopEvent();
+					}
 					return;
 				}
 			}
@@ -301,6 +303,9 @@ namespace ni.ui {
 					Core.jobProcessor.queueJob(50, () => {
 						if(this.myOptimization == false) {
 							Debug.LogWarning("block optimization");
+							return;
+						}
+						if(popupWindow == null || !popupWindow.isAlive()) {
 							return;
 						}
 						cameraTex.getCamera().enabled = false;
