@@ -97,7 +97,7 @@ namespace ni.ui
                 BaseObject win = myWindows[i];
                 if (win == obj)
                 {
-                    return true;
+                    return !myIsModal || activeWindows == 0;
                 }
                 if (win != null && win.isActiveDeeply())
                 {
