@@ -16,5 +16,19 @@ namespace UnityEngine {
 			}
 			set { myClips[name] = value; }
 		}
+
+		// Each set clip, keyed by a clip of the name it replaces.
+		public void GetOverrides(List<KeyValuePair<AnimationClip, AnimationClip>> overrides) {
+			overrides.Clear();
+			foreach (KeyValuePair<string, AnimationClip> pair in myClips) {
+				overrides.Add(new KeyValuePair<AnimationClip, AnimationClip>(new AnimationClip { name = pair.Key }, pair.Value));
+			}
+		}
+
+		public void ApplyOverrides(IList<KeyValuePair<AnimationClip, AnimationClip>> overrides) {
+			foreach (KeyValuePair<AnimationClip, AnimationClip> pair in overrides) {
+				this[pair.Key.name] = pair.Value;
+			}
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace ni.utils.anim
@@ -23,7 +24,14 @@ namespace ni.utils.anim
         public static void overrideAnimationClip(Animator animator, string name, AnimationClip clip)
         {
             AnimatorOverrideController aoc = new AnimatorOverrideController();
+            AnimatorOverrideController current = animator.runtimeAnimatorController as AnimatorOverrideController;
             aoc.runtimeAnimatorController = getEffectiveController(animator);
+            if (current != null)
+            {
+                List<KeyValuePair<AnimationClip, AnimationClip>> overrides = new List<KeyValuePair<AnimationClip, AnimationClip>>();
+                current.GetOverrides(overrides);
+                aoc.ApplyOverrides(overrides);
+            }
             aoc[name] = clip;
             animator.runtimeAnimatorController = aoc;
         }
