@@ -31,6 +31,8 @@ namespace ni.utils.calc
 
         private bool myMarkLock = false;
 
+        private bool myRemovingSource = false;
+
 
         public CalcRule(String name, CalcRulesManager manager, CalcVarBase targetVar)
         {
@@ -52,6 +54,10 @@ namespace ni.utils.calc
         /// </summary>
         public void removeRule()
         {
+            if (myRemovingSource)
+            {
+                return;
+            }
             myTargetVar.removeRule(this);
             // The field is swapped for an empty list before the loop, so any path back into this
             // rule sees no sources while the old list is walked.
@@ -97,7 +103,15 @@ namespace ni.utils.calc
 
         public void removeSourceValue(CalcVarBase sourceValue)
         {
-            sourceValue.removeRule(this);
+            myRemovingSource = true;
+            try
+            {
+                sourceValue.removeRule(this);
+            }
+            finally
+            {
+                myRemovingSource = false;
+            }
             mySourceValues.Remove(sourceValue);
         }
 
