@@ -109,6 +109,8 @@ namespace ni.utils.calc
                     mySetValueListeners.RemoveAt(i);
                 }
             }
+            mySetValueListeners.RemoveAll(h => myQueueToRemove.Contains(h.getId()));
+            myNewListeners.RemoveAll(h => myQueueToRemove.Contains(h.getId()));
             myQueueToRemove.Clear();
         }
 
