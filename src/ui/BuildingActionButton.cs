@@ -125,9 +125,8 @@ namespace ui
 
 		public void initialize()
 		{
-			// The window is dereferenced here before the null check below, so a null window throws
-			// at this line.
-			var clickedBuilding = EgyptBootManager.myLevelMainUIWindow.lastClickedBuilding;
+			// The window may be unset here, in which case there is no clicked building.
+			var clickedBuilding = EgyptBootManager.myLevelMainUIWindow != null ? EgyptBootManager.myLevelMainUIWindow.lastClickedBuilding : null;
 			if (EgyptBootManager.myLevelMainUIWindow != null && clickedBuilding != null)
 			{
 				// Only buttons whose tooltip class is a resources tooltip get a cost string; the
