@@ -53,11 +53,14 @@ namespace ui
 					myOnCompleted();
 				}
 			});
-			// Destroying the state also destroys the tween. Every start adds another handler, each
-			// referring to the field at that moment.
+			// Destroying the state also destroys the tween. Every start adds another handler; each
+			// reads the field when it runs, which is null once the tween has finished or been reset.
 			addHandler(delegate
 			{
-				myProgressTween.destroy();
+				if (myProgressTween != null)
+				{
+					myProgressTween.destroy();
+				}
 			});
 			TweenEngine.addTween(myProgressTween);
 		}
