@@ -223,21 +223,21 @@ namespace ui
 							// No tooltip on the extra button while the unlock animation plays.
 							myExtraModePlayButton.setUserData("TooltipClass", string.Empty);
 						}
+						myExtraUnlockingFogScreen = Core.windowManager.openWindow<FogScreen>("Data/Windows/FogScreen");
+						SpriteObject fogSprite = myExtraUnlockingFogScreen.getChildByName<SpriteObject>("FogSprite"); 
+						// The fog window is used only to block input during the animation;
+						// removing its sprite keeps it invisible.
+						fogSprite.removeSprite();
+						// While true, hover tooltips are suppressed in onWindowEvent.
+						isShowingLockAnimation = true;
 						if (myExtraUnlockingTween == null)
 						{
-							FogScreen fogScreen = Core.windowManager.openWindow<FogScreen>("Data/Windows/FogScreen");
-							SpriteObject fogSprite = fogScreen.getChildByName<SpriteObject>("FogSprite"); 
-							// The fog window is used only to block input during the animation;
-							// removing its sprite keeps it invisible.
-							fogSprite.removeSprite();
-							// While true, hover tooltips are suppressed in onWindowEvent.
-							isShowingLockAnimation = true;
 							DisplayObject collectorLockButton = collectorLockBtn;
 							myExtraUnlockingTween = TweenEngine.addTween(helpers.CityBuilderTweenEffects.zoomAndDisappearingEffect(ref collectorLockButton));
 							myExtraUnlockingTween.setTweenCompletedDelegate(delegate ()
 							{
 								isShowingLockAnimation = false;
-								fogScreen.destroy();
+								myExtraUnlockingFogScreen.destroy();
 								collectorLockBtn.setActive(false);
 								if (myExtraModePlayButton != null)
 								{
@@ -358,10 +358,9 @@ namespace ui
 				personageTooltipPlace.addChild(tooltip);
 				tooltip.setup(personageTooltipPlace);
 
-				Vector3 sr = personageTooltipPlace.transform.localRotation.eulerAngles;
-				// Each call turns the placeholder another 10 degrees around z, and the turn adds
-				// up over calls.
-				personageTooltipPlace.transform.localRotation = Quaternion.Euler(sr.x, sr.y, sr.z + 10);
+				Vector3 sr = tooltip.transform.localRotation.eulerAngles;
+				// Each new bubble is turned 10 degrees around z relative to its placeholder.
+				tooltip.transform.localRotation = Quaternion.Euler(sr.x, sr.y, sr.z + 10);
 
 				switch (personageName)
 				{
@@ -555,6 +554,8 @@ namespace ui
 		}
 
 		ITween myExtraUnlockingTween = null;
+
+		FogScreen myExtraUnlockingFogScreen = null;
 
 		bool isShowingLockAnimation = false;
 
