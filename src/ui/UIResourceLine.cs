@@ -52,7 +52,7 @@ namespace ui
                 myResPlus.transform.localRotation = Quaternion.Euler(axes.x, axes.y, 15.0f);
             }
             myResPlusValue = getChildByName<TextObject>("resPlusValue");
-            if (myResPlusValue != null)
+            if (myResPlusValue != null && myResPlus != null)
                 myResPlusValueDefaultWidth = myResPlus.getPartWidth(2);
         }
 
