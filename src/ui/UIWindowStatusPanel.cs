@@ -45,7 +45,7 @@ namespace ui
 		public void globalWorkersListenerHolder(CalcVarBase calcVar, IComparable oldValue, IComparable newValue)
 		{
 			globalWorkers = "/" + newValue;
-			myWorkersTextObject.setTextAsIs(calcVar.getValue() + globalWorkers);
+			myWorkersTextObject.setTextAsIs(myVariables.Find(v => v.getName() == "workers").getValue() + globalWorkers);
 		}
 		
 		/// <summary>

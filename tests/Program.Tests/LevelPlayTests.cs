@@ -53,6 +53,19 @@ namespace Program.Tests {
 			Assert.Equal("1/1", hud(player, "tasksNum0", 3));
 		}
 
+		// Workers that come while one builds: the label counts the free ones of the new total.
+		[Fact]
+		public void WorkersThatComeWhileOneBuildsAreCountedBesideTheBusyOne() {
+			PlayerRun player = new PlayerRun();
+			player.setSysConfig("DebugMode", "true", "CheatMode", "true");
+			player.run(inLevel1(
+				"frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
+				"click hutButton", "frames 30", cell(4, 15), "frames 30",
+				// the resources cheat adds 5 workers
+				"hold LeftAlt", "key R", "release LeftAlt", "frames 10", "tree", "quit"));
+			Assert.Equal("7/8", hud(player, "workers", 1));
+		}
+
 		// A level of plenty with a quarry already built: the tools exchanger asks half the gold while it
 		// stands; selling pays the selling price, buying back costs the buying price, and demolishing
 		// gives back half of what it cost to build.
