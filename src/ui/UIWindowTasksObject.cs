@@ -72,13 +72,12 @@ namespace ui
                 // window never shrinks and equal widths do not widen twice.
                 if (allowedWidth > ALLOWABLE_TASK_TEXT_WIDTH && allowedWidth > myElongatedTaskTextSize)
                 {
-                    // This is assigned before elongationSize is computed, so the second Max term
-                    // is always zero and the growth is measured from the 3 limit.
-                    myElongatedTaskTextSize = allowedWidth;
+                    // Growth is measured from the larger of the 3 limit and the earlier widest need.
+                    float elongationSize = Mathf.Min(allowedWidth - ALLOWABLE_TASK_TEXT_WIDTH, allowedWidth - myElongatedTaskTextSize);
 
-                    // Needing 3.6 adds 0.6 to part 2; a later 4.0 adds another 1.0, so total
-                    // growth exceeds the largest need minus 3.
-                    float elongationSize = Mathf.Max(allowedWidth - ALLOWABLE_TASK_TEXT_WIDTH, allowedWidth - myElongatedTaskTextSize);
+                    // Needing 3.6 adds 0.6 to part 2; a later 4.0 adds another 0.4, so total
+                    // growth equals the largest need minus 3.
+                    myElongatedTaskTextSize = allowedWidth;
 
                     if (myMainWindow != null)
                     {
