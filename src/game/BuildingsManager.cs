@@ -18,7 +18,7 @@ namespace game
     {
 
 
-        private int gridSizeY;
+        private int gridSizeX;
         public bool isInitialized = false;
 
         private List<BuildingObject> myBuildings = new List<BuildingObject>();
@@ -73,7 +73,7 @@ namespace game
             myAdjoiningIncomeBuildings.Clear();
 
             GridObject grid = EgyptLevel.getLevelGrid();
-            gridSizeY = grid.myGridData.size_y;
+            gridSizeX = grid.myGridData.size_x;
 
             for (int i = 0; i < myDeferredEvents.Count; ++i)
             {
@@ -100,7 +100,7 @@ namespace game
         }
 
         /// <summary>
-        /// The cell index splits by gridSizeY into x = index % gridSizeY and y = index / gridSizeY,
+        /// The cell index splits by gridSizeX into x = index % gridSizeX and y = index / gridSizeX,
         /// and the footprint runs up from y by the length. The special building's rectangle grows
         /// by the bonus distance minus 3, so a distance of 3 means only touching footprints, e.g.
         /// distance 5 widens each side by 2.
@@ -109,17 +109,17 @@ namespace game
         {
             int dist = special.getAdjoiningBonusDistance() - 3;
 
-            int x1 = special.getCellIndex() % gridSizeY;
+            int x1 = special.getCellIndex() % gridSizeX;
             int x2 = x1 + special.getBuildingInfo().myWidth;
 
-            int y2 = special.getCellIndex() / gridSizeY;
+            int y2 = special.getCellIndex() / gridSizeX;
             int y1 = y2 - special.getBuildingInfo().myLength;
 
 
-            int x3 = other.getCellIndex() % gridSizeY;
+            int x3 = other.getCellIndex() % gridSizeX;
             int x4 = x3 + other.getBuildingInfo().myWidth;
 
-            int y4 = other.getCellIndex() / gridSizeY;
+            int y4 = other.getCellIndex() / gridSizeX;
             int y3 = y4 - other.getBuildingInfo().myLength;
 
             return intersect(x1 - dist, y1 - dist, x2 + dist, y2 + dist, x3, y3, x4, y4);

@@ -150,25 +150,25 @@ namespace helpers
         }
 
         /// <summary>
-        /// Row-major indexing that strides by size_y, so x must stay below size_y. For example,
-        /// with size_y 10, (3, 2) gives 23.
+        /// Row-major indexing that strides by size_x, as the grid lays out its cells. For example,
+        /// with size_x 10, (3, 2) gives 23.
         /// </summary>
         public static int getIndex(int x, int y)
         {
-            int sizeY = EgyptLevel.getLevelGridData().size_y;
-            return y * sizeY + x;
+            int sizeX = EgyptLevel.getLevelGridData().size_x;
+            return y * sizeX + x;
         }
 
         public static int getX(int index)
         {
-            int sizeY = EgyptLevel.getLevelGridData().size_y;
-            return index % sizeY;
+            int sizeX = EgyptLevel.getLevelGridData().size_x;
+            return index % sizeX;
         }
 
         public static int getY(int index)
         {
-            int sizeY = EgyptLevel.getLevelGridData().size_y;
-            return index / sizeY;
+            int sizeX = EgyptLevel.getLevelGridData().size_x;
+            return index / sizeX;
         }
 
         /// <summary>
