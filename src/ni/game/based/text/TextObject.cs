@@ -161,12 +161,12 @@ namespace ni.game.based.text {
 		}
 
 		/// <summary>
-		/// The font style is looked up only when its name changes. The style must resolve, because
-		/// its font is used without a null check.
+		/// The font style is looked up when its name changes or none is held yet. The style must
+		/// resolve, because its font is used without a null check.
 		/// </summary>
 		public void setFontStyle(string fontStyle) {
 			FontStyle.value = fontStyle;
-			if (fontStyle != myOldFontStyle) {
+			if (fontStyle != myOldFontStyle || myFontStyle == null) {
 				myOldFontStyle = fontStyle;
 				myFontStyle = Core.fontStyles.getFontStyle(fontStyle);
 			}
