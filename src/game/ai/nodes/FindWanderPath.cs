@@ -40,13 +40,11 @@ namespace game.ai.nodes
                 // The route runs from the base closest to the random cell, not the one the worker
                 // is parked in.
                 List<features.EgyptPathNode> path = WorkerBaseFeature.getPathFromClosestBase(road[endRandomRoadCellIndex], out closestBase);
-                // The worker is unparked at that base before the path is checked, so it is out of
-                // the base even when this returns Failure.
-                faceComponent.myPerson.unParking(closestBase.transform.position);
                 if (path == null)
                 {
                     return NodeResult.Failure;
                 }
+                faceComponent.myPerson.unParking(closestBase.transform.position);
                 targetComponent.myTarget = pathFollowerComponent.prepareCheckpoints(path);
             }
             else
