@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 using ni.serialization;
@@ -30,7 +31,7 @@ namespace ni.animation
                 end = end2;
             }
 
-            return float.Parse(line.Substring(start, end - start)) / scale;
+            return float.Parse(line.Substring(start, end - start), CultureInfo.InvariantCulture) / scale;
         }
         
         /// <summary>
@@ -197,18 +198,18 @@ namespace ni.animation
 
                         JsonSerializer frame = seqFrames.addItem();
 
-                        frame.add("px", float.Parse(values[0])); // no pivot in tpSheet
-                        frame.add("py", float.Parse(values[1])); // no pivot in tpSheet
+                        frame.add("px", float.Parse(values[0], CultureInfo.InvariantCulture)); // no pivot in tpSheet
+                        frame.add("py", float.Parse(values[1], CultureInfo.InvariantCulture)); // no pivot in tpSheet
 
                         // Sizes are divided by 100 as in the Lua path. UVs are pixels over texture
                         // size, e.g. x=128 on a 512-wide sheet gives u=0.25. v is not flipped
                         // here.
-                        frame.add("w", float.Parse(values2[3]) / 100f);
-                        frame.add("h", float.Parse(values2[4]) / 100f);
-                        frame.add("u", float.Parse(values2[1]) /texWidth);
-                        frame.add("v", float.Parse(values2[2]) / texHeight);
-                        frame.add("cu", float.Parse(values2[3]) / texWidth);
-                        frame.add("cv", float.Parse(values2[4]) / texHeight);
+                        frame.add("w", float.Parse(values2[3], CultureInfo.InvariantCulture) / 100f);
+                        frame.add("h", float.Parse(values2[4], CultureInfo.InvariantCulture) / 100f);
+                        frame.add("u", float.Parse(values2[1], CultureInfo.InvariantCulture) /texWidth);
+                        frame.add("v", float.Parse(values2[2], CultureInfo.InvariantCulture) / texHeight);
+                        frame.add("cu", float.Parse(values2[3], CultureInfo.InvariantCulture) / texWidth);
+                        frame.add("cv", float.Parse(values2[4], CultureInfo.InvariantCulture) / texHeight);
                     }
                     else
                     {
@@ -220,8 +221,8 @@ namespace ni.animation
 
                             string[] values = texSize.Split('x');
 
-                            texWidth = float.Parse(values[0]);
-                            texHeight = float.Parse(values[1]);
+                            texWidth = float.Parse(values[0], CultureInfo.InvariantCulture);
+                            texHeight = float.Parse(values[1], CultureInfo.InvariantCulture);
                         }
                     }
                 }

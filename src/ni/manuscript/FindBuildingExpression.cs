@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using game;
 using ni.game.based;
 using ni.manuscript;
@@ -153,7 +154,7 @@ namespace ni.manuscript
                 else
                 {
                     // Any other non-numeric text makes float.Parse throw while loading the script.
-                    myTimeoutFloat = float.Parse(myTimeout) / 1000.0f;
+                    myTimeoutFloat = float.Parse(myTimeout, CultureInfo.InvariantCulture) / 1000.0f;
                 }
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ni.utils.debug;
 using ni.utils.math;
 
@@ -214,7 +215,7 @@ namespace ni.utils.calc
         public static CalcVarBase createFromStringValue(string name, string value)
         {
             float floatValue = 0.0f;
-            if (Single.TryParse(value, out floatValue))
+            if (Single.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out floatValue))
             {
                 return new CalcVarFloat(name, floatValue, floatValue);
             }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using ni.game.based;
 using ni.game.tutorial;
 using ni.serialization;
@@ -48,7 +49,7 @@ public class AddTutorialArrow : BinaryFunctionExpression
         
         // "distance" is in hundredths. For example, "150" becomes 1.5. An empty value makes
         // float.Parse throw.
-        float d = float.Parse(myDistance)/100;
+        float d = float.Parse(myDistance, CultureInfo.InvariantCulture)/100;
         
 		VarExpression varObjectEx = script.getVar(myPointObjectVarName);
 		GameObject varObject = varObjectEx.getValueAsObject() as GameObject;

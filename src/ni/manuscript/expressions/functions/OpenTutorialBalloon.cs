@@ -1,3 +1,4 @@
+using System.Globalization;
 using ni.game.based;
 using UnityEngine;
 using ni.manuscript;
@@ -56,7 +57,7 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
         {
             // The delay is in milliseconds, so "2500" gives 2.5 seconds. Text that is not a number
             // makes float.Parse throw while the script loads.
-            myFloatTime = float.Parse(myTime) / 1000f;
+            myFloatTime = float.Parse(myTime, CultureInfo.InvariantCulture) / 1000f;
         }
         // Starting the countdown at the full delay is what marks the next execute as the first
         // one.
@@ -80,13 +81,13 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             if (ni.utils.str.StringUtils.isValidString(myDistance))
             {
                 // Distance and move_x are given in hundredths, so "150" becomes 1.5.
-                float distance = float.Parse(myDistance) / 100f;
+                float distance = float.Parse(myDistance, CultureInfo.InvariantCulture) / 100f;
                 myMessageBox.setTargetDistance(distance);
             }
 
             if (ni.utils.str.StringUtils.isValidString(myMoveX))
             {
-                float moveX = float.Parse(myMoveX) / 100f;
+                float moveX = float.Parse(myMoveX, CultureInfo.InvariantCulture) / 100f;
                 myMessageBox.setMoveX(moveX);
             }
 
@@ -435,7 +436,7 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             else
             {
                 // "5000" gives 5 seconds.
-                myTimeoutFloat = float.Parse(myTimeout) / 1000f;
+                myTimeoutFloat = float.Parse(myTimeout, CultureInfo.InvariantCulture) / 1000f;
             }
             
             base.unSerialize(serializer);
@@ -701,7 +702,7 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             }
             else
             {
-                myTimeoutFloat = float.Parse(myTimeout)/1000f;
+                myTimeoutFloat = float.Parse(myTimeout, CultureInfo.InvariantCulture)/1000f;
             }
             base.unSerialize(serializer);
         }
@@ -863,7 +864,7 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             }
             else
             {
-                myTimeoutFloat = float.Parse(myTimeout)/1000f;
+                myTimeoutFloat = float.Parse(myTimeout, CultureInfo.InvariantCulture)/1000f;
             }
             base.unSerialize(serializer);
         }
@@ -958,7 +959,7 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             }
             else
             {
-                myTimeoutFloat = float.Parse(myTimeout) / 1000f;
+                myTimeoutFloat = float.Parse(myTimeout, CultureInfo.InvariantCulture) / 1000f;
             }
 
             base.unSerialize(serializer);
