@@ -74,7 +74,7 @@ namespace ui
 			}
 			else
 			{
-				halfBackSizeX = back.getSizeInPixels().x / 2.0f;
+				halfBackSizeX = back.getRectSizeInUnits().x / 2.0f;
 			}
 			NIButton lastAvaiableLevelButton = null;
 			int currentLevelFromProfile = LogicHelper.getFirstNotPassedLevel();

@@ -16,7 +16,7 @@ namespace ni.async
 	{
 		private RedBlackTree myJobsQueue = new RedBlackTree();
 		private float myAwaitingTime;
-		private const float FLOAT_MAX_VALUE = float.PositiveInfinity;
+		private const float INFINITE_TIME = float.PositiveInfinity;
 		private List<FrameListener> myFrameListeners = new List<FrameListener>();
 
 		/// <summary>
@@ -49,7 +49,7 @@ namespace ni.async
 			myLastTimeStamp = TimeManager.getRealtimeSinceStartup(myIsGameplayTime);
 			// Infinity means nothing is waiting, so the "awaiting < now" check never fires on an
 			// empty queue.
-			myAwaitingTime = FLOAT_MAX_VALUE;
+			myAwaitingTime = INFINITE_TIME;
 			log.i("blue", "core", "JobProcessor is up");
 
 			if(exceptionHandler == null)
@@ -95,7 +95,7 @@ namespace ni.async
 			myQueueOperations = null;
 			myQueueOperationsTail = null;
 			myJobsQueue.Clear();
-			myAwaitingTime = FLOAT_MAX_VALUE;
+			myAwaitingTime = INFINITE_TIME;
 		}
 
 		public int jobsCount()
@@ -229,11 +229,11 @@ namespace ni.async
 			myFixedObjectsRemoveFromUpdater.Clear();
 		}
 
-		private FunctionJob _queueFunctionJob(float timeInMillisec, FunctionJob functionJob)
+		private FunctionJob _queueFunctionJob(float timeInSeconds, FunctionJob functionJob)
 		{
 			// Generation increases on every (re)queue, including each repeat.
 			functionJob.myGeneration ++;
-			functionJob.myInTime = timeInMillisec;
+			functionJob.myInTime = timeInSeconds;
 			_queueOperation(functionJob, false);
 			return functionJob;
 		}
@@ -307,7 +307,7 @@ namespace ni.async
 			{
 				if(jobs.Count == 0)
 				{
-					myAwaitingTime = FLOAT_MAX_VALUE;
+					myAwaitingTime = INFINITE_TIME;
 				}
 				else
 				{
@@ -320,7 +320,7 @@ namespace ni.async
 			//process activities
 			if(myAwaitingTime < currentTimeStamp)
 			{	
-				myAwaitingTime = FLOAT_MAX_VALUE;
+				myAwaitingTime = INFINITE_TIME;
 				//delete min element from queue and run action
 				currentNode = jobs.GetMinimumNode();
 

@@ -605,8 +605,8 @@ namespace ni.game.based
                     // frame's myMousePressed. Down fires on a false-to-true change and up on a
                     // true-to-false change. That is why myMousePressed is only written at the end
                     // of the block.
-                    bool LB_JUST_PRESSED = Core.windowManager.isLBPressed();
-                    if (myMousePressed && !LB_JUST_PRESSED)
+                    bool leftButtonPressed = Core.windowManager.isLBPressed();
+                    if (myMousePressed && !leftButtonPressed)
                     {
                         // Mouse up reaches handlers only if the cursor is still over the object
                         // and the press started on it. The press and drag state are cleared on
@@ -637,7 +637,7 @@ namespace ni.game.based
                             });
                         }
                     }
-                    else if (!myMousePressed && LB_JUST_PRESSED)
+                    else if (!myMousePressed && leftButtonPressed)
                     {
                         // The press is captured only when the button goes down while this object
                         // holds the hover. The press point is stored as the start for measuring
@@ -657,7 +657,7 @@ namespace ni.game.based
                         }
                         cancelShowTooltipJob();
                     }
-                    myMousePressed = LB_JUST_PRESSED;
+                    myMousePressed = leftButtonPressed;
                 }
 
                 onUpdateEvent();

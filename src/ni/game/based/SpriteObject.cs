@@ -152,13 +152,13 @@ namespace ni.game.based {
 			return getRenderer().sprite.bounds.size;
 		}
 
-		public Vector2 getSizeInPixels() {
+		public Vector2 getRectSizeInUnits() {
 			Sprite sprite = getRenderer().sprite;
 			// This divides pixels by pixels per unit, giving world units; for example, a 64 px
 			// rect at 32 ppu gives 2.
-			Vector2 pixelSize = sprite.rect.size / sprite.pixelsPerUnit; 
-			return pixelSize;
+			return sprite.rect.size / sprite.pixelsPerUnit;
 		}
+
 
 		/// <summary>
 		/// The base settings are always stored, even while hovered, so leaving hover can restore
