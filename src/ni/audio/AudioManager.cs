@@ -159,7 +159,7 @@ namespace ni.audio
 			}
 			
 			GameObject soundGameObj = new GameObject("Sound: "+name);
-			AudioSource soundSrc = soundGameObj.AddComponent<AudioSource>() as AudioSource;
+			AudioSource soundSrc = soundGameObj.AddComponent<AudioSource>();
 			Resource<AudioClip> res = Core.resourceManager.getResource<AudioClip>(_settings.soundPath + Path.DirectorySeparatorChar + name);
 			if(res == null || res.resObject == null)
 			{
@@ -206,7 +206,7 @@ namespace ni.audio
 			{
 				Resource<AudioClip> res = Core.resourceManager.getResource<AudioClip>((StringUtils.isValidString(path) ? path : _settings.musicPath) + Path.DirectorySeparatorChar + name);
 				GameObject musicGameObj = new GameObject("Music: "+name);
-				AudioSource musicSrc = musicGameObj.AddComponent<AudioSource>() as AudioSource;
+				AudioSource musicSrc = musicGameObj.AddComponent<AudioSource>();
 				UnityEngine.Object.DontDestroyOnLoad(musicSrc.gameObject);
 				musicSrc.outputAudioMixerGroup = _settings.musicAudioMixerGroup;
 				musicSrc.loop = loop;
@@ -261,7 +261,7 @@ namespace ni.audio
 			{
 				Resource<AudioClip> res = Core.resourceManager.getResource<AudioClip>((StringUtils.isValidString(path) ? path : _settings.soundPath) + Path.DirectorySeparatorChar + name);
 				GameObject musicGameObj = new GameObject("Background Music: "+name);
-				AudioSource soundSrc = musicGameObj.AddComponent<AudioSource>() as AudioSource;
+				AudioSource soundSrc = musicGameObj.AddComponent<AudioSource>();
 				
 				if(res == null || res.resObject == null)
 				{

@@ -129,15 +129,14 @@ namespace ni.resources
                 throw new CannotFindException("Cannot load common resource: " + resPath);
             }
 
-            Resource<TObject> resource = new Resource<TObject>(obj, path, resPath);
-            return resource;
+            return new Resource<TObject>(obj, path, resPath);
         }
 
          public Resource<TObject> getResource<TObject>(string resPath) where TObject : UnityEngine.Object
          {
-             Resource<TObject> resource = _getResource<TObject>(resPath, 0);
-             return resource;
+             return _getResource<TObject>(resPath, 0);
          }
+
 
         /// <summary>
         /// retryCount is 0 on the first call. It is 1 only for the single recursive retry after a
@@ -246,7 +245,7 @@ namespace ni.resources
 
             // Copies the pixels into a fresh ARGB32 texture so it can be encoded. GetPixels
             // requires the source texture to be readable.
-            Texture2D tex = new Texture2D((int) originalTexture.width, (int) originalTexture.height, TextureFormat.ARGB32, false);
+            Texture2D tex = new Texture2D(originalTexture.width, originalTexture.height, TextureFormat.ARGB32, false);
 
             tex.SetPixels(0, 0, originalTexture.width, originalTexture.height, originalTexture.GetPixels());
             tex.Apply();

@@ -139,10 +139,8 @@ namespace ni.ui {
 			ni.game.based.IBaseObjectFabric factory;
 			this.myWindowFactories.TryGetValue(windowFile, out factory);
 			if (factory != null) {
-				ni.game.based.BaseObject bo = factory.createInstance();
-				UIWindowBaseObject win = null;
-				win = (UIWindowBaseObject)bo;
-				return win;
+				return (UIWindowBaseObject)factory.createInstance();
+
 			}
 			return ni.game.based.BaseObject.createObject<UIWindowBaseObject>(type, false);
 
@@ -186,10 +184,10 @@ namespace ni.ui {
 		/// </summary>
 		public void setFullscreen(bool isFullscreen) {
 			Core.screenManager.setScreenSize(isFullscreen);
-			WindowsLayer layer = this.myLayers[5];
+			WindowsLayer layer = this.myLayers[(int)WindowType.System];
 			ni.game.based.BaseObject topWindow = layer.getWindowOnTop();
 			if(topWindow != null) {
-				for(int i = 5; i >= 0; i--) {
+				for(int i = (int)WindowType.System; i >= 0; i--) {
 					WindowsLayer windowsLayer = this.myLayers[i];
 					windowsLayer.startUpdatingWindows();
 				}
@@ -219,8 +217,8 @@ namespace ni.ui {
 						}
 						// If the System window was removed during the delay, the lower layers are
 						// resumed instead of staying frozen.
-						bool windowsWasRemoved = this.myLayers[5].resetUpdatingWindowsAfterSystemRemoved();
-						if(windowsWasRemoved == false) {
+						bool systemWindowRemains = this.myLayers[(int)WindowType.System].resetUpdatingWindowsAfterSystemRemoved();
+						if(systemWindowRemains == false) {
 							this.startUpdatingWindows();
 						}
 					}, "stop off camera");
@@ -231,7 +229,7 @@ namespace ni.ui {
 		private void stopUpdatingWindows() {
 			// Stops layers 0 to 5, from Main up to System; the tooltip and SystemTop layers keep
 			// updating.
-			for(int i = 5; i >= 0; i--) {
+			for(int i = (int)WindowType.System; i >= 0; i--) {
 				WindowsLayer layer = this.myLayers[i];
 				layer.stopUpdatingWindows();
 			}
@@ -239,7 +237,7 @@ namespace ni.ui {
 
 		private void startUpdatingWindows() {
 			// Resumes layers 0 to 4 only; the System layer is not resumed here.
-			for(int i = 4; i >= 0; i--) {
+			for(int i = (int)WindowType.Tooltip; i >= 0; i--) {
 				WindowsLayer layer = this.myLayers[i];
 				layer.startUpdatingWindows();
 			}
@@ -250,8 +248,8 @@ namespace ni.ui {
 		/// otherwise the lower layers simply resume.
 		/// </summary>
 		private void resetUpdatingWindowsAfterSystemRemoved() {
-			bool windowsWasRemoved = this.myLayers[5].resetUpdatingWindowsAfterSystemRemoved();
-			if(windowsWasRemoved) {
+			bool systemWindowRemains = this.myLayers[(int)WindowType.System].resetUpdatingWindowsAfterSystemRemoved();
+			if(systemWindowRemains) {
 				this.setFullscreen(Screen.fullScreen);
 			}
 			else {

@@ -76,8 +76,8 @@ namespace ni.algo.collection
                 entry = new Entry(Key, Value);
                 // New keys go to the head of their chain. arrayIndex comes from the search that
                 // just failed.
-                entry.Next = m_HashTable[(int)arrayIndex];
-                m_HashTable[(int)arrayIndex] = entry;
+                entry.Next = m_HashTable[arrayIndex];
+                m_HashTable[arrayIndex] = entry;
                 // With 5 buckets the threshold is 18, so the 19th key moves the table to 11
                 // buckets.
                 if (++m_iCount > m_iMaxCountBeforeResize)

@@ -49,8 +49,8 @@ namespace ni.algo.collection
             {  // there is no duplicates
                 entry = new Entry(Key);
                 // New keys are prepended to their chain, in the bucket found by the failed search.
-                entry.Next = m_HashTable[(int)arrayIndex];
-                m_HashTable[(int)arrayIndex] = entry;
+                entry.Next = m_HashTable[arrayIndex];
+                m_HashTable[arrayIndex] = entry;
                 // With 11 buckets the threshold is 30, so the 31st key moves the table to 23
                 // buckets.
                 if (++m_iCount > m_iMaxCountBeforeResize)

@@ -69,8 +69,8 @@ namespace ni.algo.collection
             {  // create new entry in collision list
                 entry = new Entry(Key, Value);
                 // New keys are prepended to their chain, in the bucket found by the failed search.
-                entry.Next = m_HashTable[(int)arrayIndex];
-                m_HashTable[(int)arrayIndex] = entry;
+                entry.Next = m_HashTable[arrayIndex];
+                m_HashTable[arrayIndex] = entry;
                 // With 23 buckets the threshold is 54, so the 55th key moves the table to 47
                 // buckets.
                 if (++m_iCount > m_iMaxCountBeforeResize)

@@ -125,7 +125,7 @@ namespace ni.game.based {
 			}
 			GameObject go = res.resObject;
 			ni.utils.debug.Guard.NullLocalVariable(go, "go");
-			myPrefabInstance = (GameObject) Instantiate(go);
+			myPrefabInstance = Instantiate(go);
 			addChild(myPrefabInstance);
 			// The offsets must be set before this call; unSerialize reads them first for that
 			// reason.

@@ -52,7 +52,7 @@ namespace ni.game.logic
 
 		public TObject getOnBlackBoard<TObject>(string name)
 		{
-			return (TObject)((object)this.myBlackBoard[name]);
+			return (TObject)this.myBlackBoard[name];
 		}
 
 		private void addVariableByTag(string tag, CalcVarBase calcVar)

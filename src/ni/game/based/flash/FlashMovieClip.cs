@@ -97,7 +97,7 @@ namespace ni.game.based.flash
 			GameObject go = resource.resObject;
 			Guard.NullLocalVariable(go, "go");
 			// Copies the prefab so each movie clip owns its own instance.
-			myGAFObject = (GameObject)Object.Instantiate(go);
+			myGAFObject = Object.Instantiate(go);
 			myGAFObject.gameObject.name = "GAFMovieClip";
 
 			myClip = myGAFObject.GetComponent<GAFMovieClip>();
