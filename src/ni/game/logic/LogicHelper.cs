@@ -41,12 +41,12 @@ namespace ni.game.logic
 			{
 				Core.jobProcessor.queueJob(0, delegate
 				{
-					UIWindowInfo uiwindowInfo = Core.windowManager.openWindow<UIWindowInfo>("Data/Windows/InfoBox", WindowType.System, default(Vector3));
-					uiwindowInfo.setInfoText(StringUtils.replaceFirst(Core.locale.get("%PROFILE_ERROR%"), "{}", Core.userProfile.getPlayerName(playerIndex)));
+					UIWindowInfo infoWindow = Core.windowManager.openWindow<UIWindowInfo>("Data/Windows/InfoBox", WindowType.System, default(Vector3));
+					infoWindow.setInfoText(StringUtils.replaceFirst(Core.locale.get("%PROFILE_ERROR%"), "{}", Core.userProfile.getPlayerName(playerIndex)));
 					// The player is deleted after the name has been read for the message, since
 					// deletion comes next.
 					Core.userProfile.deletePlayer(playerIndex);
-					uiwindowInfo.setClosedDelegate(delegate
+					infoWindow.setClosedDelegate(delegate
 					{
 						LogicHelper.tryToChangePlayer(0);
 					});
@@ -88,9 +88,9 @@ namespace ni.game.logic
 			// A missing value or an unparsable string counts as not in extra mode.
 			if (Core.globalLogicManager.getVariableValue("extraModeFlag") != null)
 			{
-				int num = 0;
-				int.TryParse(Core.globalLogicManager.getVariableValue("extraModeFlag").ToString(), out num);
-				result = (num != 0);
+				int flagValue = 0;
+				int.TryParse(Core.globalLogicManager.getVariableValue("extraModeFlag").ToString(), out flagValue);
+				result = (flagValue != 0);
 			}
 			return result;
 		}
@@ -101,62 +101,62 @@ namespace ni.game.logic
 		/// </summary>
 		public static int getFirstNotPassedExtraLevel()
 		{
-			int num = 1;
-			while (num < 1000)
+			int levelNum = 1;
+			while (levelNum < 1000)
 			{
-				if (!Core.userProfile.getBool(Core.getCurrentGameplayMode() + "_COMPLETED_LEVEL_EXTRA_" + num.ToString()))
+				if (!Core.userProfile.getBool(Core.getCurrentGameplayMode() + "_COMPLETED_LEVEL_EXTRA_" + levelNum.ToString()))
 				{
 					break;
 				}
-				num++;
+				levelNum++;
 			}
-			return num;
+			return levelNum;
 		}
 
 		public static int getFirstNotPassedStandardLevel()
 		{
-			int num = 1;
-			while (num < 1000)
+			int levelNum = 1;
+			while (levelNum < 1000)
 			{
-				if (!Core.userProfile.getBool(Core.getCurrentGameplayMode() + "_COMPLETED_LEVEL_" + num.ToString()))
+				if (!Core.userProfile.getBool(Core.getCurrentGameplayMode() + "_COMPLETED_LEVEL_" + levelNum.ToString()))
 				{
 					break;
 				}
-				num++;
+				levelNum++;
 			}
-			return num;
+			return levelNum;
 		}
 
 		public static int getFirstNotPassedLevel()
 		{
-			int num = 1;
-			while (num < 1000)
+			int levelNum = 1;
+			while (levelNum < 1000)
 			{
 				// The key gains "EXTRA_" only when extra mode is on, so standard and extra
 				// progress are counted apart.
-				if (!Core.userProfile.getBool(Core.getCurrentGameplayMode() + "_COMPLETED_LEVEL_" + ((!LogicHelper.isExtraMode()) ? string.Empty : "EXTRA_") + num.ToString()))
+				if (!Core.userProfile.getBool(Core.getCurrentGameplayMode() + "_COMPLETED_LEVEL_" + ((!LogicHelper.isExtraMode()) ? string.Empty : "EXTRA_") + levelNum.ToString()))
 				{
 					break;
 				}
-				num++;
+				levelNum++;
 			}
-			return num;
+			return levelNum;
 		}
 
 		public static int getPassedLevelsCount()
 		{
 			// Counts flags for levels 1 to N inclusive, where N is the level total of the active
 			// mode.
-			int num = (!LogicHelper.isExtraMode()) ? SystemConstants.LevelsNumber : SystemConstants.ExtraLevelsNumber;
-			int num2 = 0;
-			for (int i = 1; i < num + 1; i++)
+			int levelsCount = (!LogicHelper.isExtraMode()) ? SystemConstants.LevelsNumber : SystemConstants.ExtraLevelsNumber;
+			int passedCount = 0;
+			for (int i = 1; i < levelsCount + 1; i++)
 			{
 				if (Core.userProfile.getBool(Core.getCurrentGameplayMode() + "_COMPLETED_LEVEL_" + ((!LogicHelper.isExtraMode()) ? string.Empty : "EXTRA_") + i.ToString()))
 				{
-					num2++;
+					passedCount++;
 				}
 			}
-			return num2;
+			return passedCount;
 		}
 
 		/// <summary>
@@ -199,11 +199,11 @@ namespace ni.game.logic
 				file = "Data/Levels/level" + levelNum.ToString("D3");
 			}
 			JsonSerializer jsonSerializer = JsonSerializer.createFromTextFile(file, true);
-			JsonSerializer @object = jsonSerializer.getObject("properties");
-			if (@object != null)
+			JsonSerializer properties = jsonSerializer.getObject("properties");
+			if (properties != null)
 			{
 				VariablesList variablesList = new VariablesList();
-				variablesList.unSerialize(@object);
+				variablesList.unSerialize(properties);
 				IComparable variableValue = variablesList.getVariableValue("3stars.level.time");
 				if (variableValue != null)
 				{

@@ -168,9 +168,9 @@ namespace ni.game.logic
 				calcVarBase = this.getVariable(targetVarName);
 			}
 			CalcRule calcRule = new CalcRule(name, this.myCalcManager, calcVarBase);
-			foreach (string name2 in srcVars)
+			foreach (string srcVarName in srcVars)
 			{
-				calcRule.addSourceValue(this.getVariable(name2));
+				calcRule.addSourceValue(this.getVariable(srcVarName));
 			}
 			return calcRule;
 		}

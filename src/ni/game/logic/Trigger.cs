@@ -78,8 +78,8 @@ namespace ni.game.logic
 			}
 			// Waits until both logic managers finish calculating, so conditions are not judged on
 			// half-updated values.
-			bool flag = Core.logicManager.isIdle() && Core.globalLogicManager.isIdle();
-			if (!flag)
+			bool logicIdle = Core.logicManager.isIdle() && Core.globalLogicManager.isIdle();
+			if (!logicIdle)
 			{
 				return;
 			}

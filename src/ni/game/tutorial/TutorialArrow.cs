@@ -36,13 +36,13 @@ namespace ni.game.tutorial
 			{
 				new Tween(0.5f, 0f, distance, EaseExponential.easeOut, delegate(object value)
 				{
-					float num7 = (float)value;
-					base.transform.localPosition = pos + base.transform.right * num7;
+					float offset = (float)value;
+					base.transform.localPosition = pos + base.transform.right * offset;
 				}, false),
 				new Tween(0.9f, distance, 0f, EaseExponential.easeOut, delegate(object value)
 				{
-					float num7 = (float)value;
-					base.transform.localPosition = pos + base.transform.right * num7;
+					float offset = (float)value;
+					base.transform.localPosition = pos + base.transform.right * offset;
 				}, false)
 			};
 

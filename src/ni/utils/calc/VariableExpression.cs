@@ -12,10 +12,10 @@ namespace ni.utils.calc
         /// </summary>
         private CalcVarBase myVariable;
 
-        public VariableExpression(CalcVarBase vary)
+        public VariableExpression(CalcVarBase variable)
         {
-            Guard.NullArgument(vary, "vary");
-            myVariable = vary;
+            Guard.NullArgument(variable, "variable");
+            myVariable = variable;
         }
         
         public CalcVarBase getResult()
