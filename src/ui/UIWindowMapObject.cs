@@ -100,10 +100,10 @@ namespace ui
 					int.TryParse(numberAsString, out levelNum);
 					if (levelNum > 0)
 					{						
-						var levelNums = LogicHelper.isExtraMode();
-						var prefix = levelNums ? "EXTRA_" : string.Empty;
+						var isExtraMode = LogicHelper.isExtraMode();
+						var prefix = isExtraMode ? "EXTRA_" : string.Empty;
 						//вместо номера уровня пишем его название
-						button.setText(button.name, "%LEVEL_BTN%", EgyptLevelNames.getLevelName(levelNum, levelNums));
+						button.setText(button.name, "%LEVEL_BTN%", EgyptLevelNames.getLevelName(levelNum, isExtraMode));
 						
 						//делаем кнопку активной/неактивной
 						string gameplayMode = Core.getCurrentGameplayMode();
@@ -136,7 +136,7 @@ namespace ui
 							var tooltipText = button.getUserData("TooltipText");
 							tooltipText = tooltipText.Replace("%LEVEL_LABEL%", 
 								Core.locale.get("%LEVEL_LABEL%").
-								Replace("{}", EgyptLevelNames.getLevelName(levelNum, levelNums)));
+								Replace("{}", EgyptLevelNames.getLevelName(levelNum, isExtraMode)));
 							
 							if (LogicHelper.isGameplayModeWithTime())
 							{
@@ -203,16 +203,16 @@ namespace ui
 				}
 			}
 			
-			var pirateButton = getChildByName<MapButton>("PyramidButton");
-			if (pirateButton != null)
+			var pyramidButton = getChildByName<MapButton>("PyramidButton");
+			if (pyramidButton != null)
 			{
 				if (!SystemConstants.DebugMode || !SystemConstants.CheatMode)
 				{
 					if (EgyptSourcesConstants.PyramidAvailableFromLevel > currentLevelFromProfile)
 					{
-						pirateButton.BUTTON_ACTION = string.Empty;
-						pirateButton.myTooltipText = "%PYRAMID_UNAVAILABLE%";
-						pirateButton.isTooltipEnabled = true;
+						pyramidButton.BUTTON_ACTION = string.Empty;
+						pyramidButton.myTooltipText = "%PYRAMID_UNAVAILABLE%";
+						pyramidButton.isTooltipEnabled = true;
 					}
 				}
 			}
@@ -336,13 +336,13 @@ namespace ui
             if(!Core.windowManager.isWindowAccesibleForEvents(this)){
                 return;
             }
-            float mouseAngle = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
+            float mouseWorldX = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
 
-            if (mouseAngle > SCROLL_STILL_ZONE) {
-                float shiftExcess = (mouseAngle - SCROLL_STILL_ZONE) * Time.deltaTime * SCROLL_MAX_SPEED;
+            if (mouseWorldX > SCROLL_STILL_ZONE) {
+                float shiftExcess = (mouseWorldX - SCROLL_STILL_ZONE) * Time.deltaTime * SCROLL_MAX_SPEED;
                 setPositionX(myBackPosition.x - shiftExcess);
-            } else if (-SCROLL_STILL_ZONE > mouseAngle) {
-                float shiftExcess = (-mouseAngle - SCROLL_STILL_ZONE) * Time.deltaTime * SCROLL_MAX_SPEED;
+            } else if (-SCROLL_STILL_ZONE > mouseWorldX) {
+                float shiftExcess = (-mouseWorldX - SCROLL_STILL_ZONE) * Time.deltaTime * SCROLL_MAX_SPEED;
                 setPositionX(myBackPosition.x + shiftExcess);
             }
         }

@@ -202,10 +202,10 @@ namespace ui
 					}, "cancelBlinkingJob", false);
 				}
 				
-				SpriteObject temp = getChildByName<SpriteObject>("itm_" + itemNum + "_0");
-				if(temp != null)
+				SpriteObject notBuiltMarker = getChildByName<SpriteObject>("itm_" + itemNum + "_0");
+				if(notBuiltMarker != null)
 				{
-					temp.setActive(false);
+					notBuiltMarker.setActive(false);
 				}
 				
 				setupTotalCoinsText();

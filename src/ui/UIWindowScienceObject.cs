@@ -80,9 +80,9 @@ namespace ui
 						myFogScreen = Core.windowManager.openWindow<FogScreen>("Data/Windows/FogScreen", WindowType.SystemTop);
 					}
 					
-					string itemNum = action.myParameter.ToString();
+					string achieveName = action.myParameter.ToString();
 					
-					ni.game.achievements.AchieveManager.setAchieveCompleted(itemNum, true);
+					ni.game.achievements.AchieveManager.setAchieveCompleted(achieveName, true);
 					
 					// Listening is paused around the save and then resumed.
 					ni.game.achievements.AchieveManager.stopListen();

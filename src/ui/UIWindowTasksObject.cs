@@ -67,17 +67,17 @@ namespace ui
 
                 // Text width gets 20% margin: a 3.0 wide text needs 3.6, which is over the 3 limit
                 // and widens the window.
-                float allowedWidth = taskText.getBounds().size.x * 1.2f;
+                float neededWidth = taskText.getBounds().size.x * 1.2f;
                 // Widening only happens when this text needs more than any earlier one, so the
                 // window never shrinks and equal widths do not widen twice.
-                if (allowedWidth > ALLOWABLE_TASK_TEXT_WIDTH && allowedWidth > myElongatedTaskTextSize)
+                if (neededWidth > ALLOWABLE_TASK_TEXT_WIDTH && neededWidth > myElongatedTaskTextSize)
                 {
                     // Growth is measured from the larger of the 3 limit and the earlier widest need.
-                    float elongationSize = Mathf.Min(allowedWidth - ALLOWABLE_TASK_TEXT_WIDTH, allowedWidth - myElongatedTaskTextSize);
+                    float elongationSize = Mathf.Min(neededWidth - ALLOWABLE_TASK_TEXT_WIDTH, neededWidth - myElongatedTaskTextSize);
 
                     // Needing 3.6 adds 0.6 to part 2; a later 4.0 adds another 0.4, so total
                     // growth equals the largest need minus 3.
-                    myElongatedTaskTextSize = allowedWidth;
+                    myElongatedTaskTextSize = neededWidth;
 
                     if (myMainWindow != null)
                     {
@@ -100,11 +100,11 @@ namespace ui
                         // including ones not yet shown.
                         for (int i = 0; i < level.getTasksCount(); i++)
                         {
-                            var taskTextRef = getTaskNum(i);
-                            if (taskTextRef != null)
+                            var shiftedTaskNum = getTaskNum(i);
+                            if (shiftedTaskNum != null)
                             {
-                                var oldPos = taskTextRef.transform.localPosition;
-                                taskTextRef.transform.localPosition = oldPos.SetX(oldPos.x + elongationSize);
+                                var oldPos = shiftedTaskNum.transform.localPosition;
+                                shiftedTaskNum.transform.localPosition = oldPos.SetX(oldPos.x + elongationSize);
                             }
                         }
                     }
@@ -141,10 +141,10 @@ namespace ui
 
         public void setTaskNumText(int index, string text)
         {
-            var taskText = getTaskNum(index);
-            if (taskText != null)
+            var taskNum = getTaskNum(index);
+            if (taskNum != null)
             {
-                taskText.setTextAsIs(text);
+                taskNum.setTextAsIs(text);
             }
         }
 
@@ -243,10 +243,10 @@ namespace ui
 
         public void showTaskNum(int index, bool isVisible)
         {
-            var taskLine = getTaskNum(index);
-            if (taskLine != null)
+            var taskNum = getTaskNum(index);
+            if (taskNum != null)
             {
-                taskLine.setActive(isVisible);
+                taskNum.setActive(isVisible);
             }
         }
 

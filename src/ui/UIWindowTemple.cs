@@ -31,22 +31,22 @@ namespace ui
             string gameplayMode = Core.getCurrentGameplayMode();
             foreach (CalcVarBase amulet in amulets)
             {
-                string totalKey = amulet.getName().Replace("global.amulet.", string.Empty);
-                SpriteObject am = getChildByName<SpriteObject>(totalKey);
-                if (am != null)
+                string amuletName = amulet.getName().Replace("global.amulet.", string.Empty);
+                SpriteObject amuletSprite = getChildByName<SpriteObject>(amuletName);
+                if (amuletSprite != null)
                 {
                     // Profile flags are kept per gameplay mode, so finds in one mode do not show
                     // in another.
-                    if (!Core.userProfile.getBool(gameplayMode + "_FOUND_AMULET_" + totalKey))
+                    if (!Core.userProfile.getBool(gameplayMode + "_FOUND_AMULET_" + amuletName))
                     {
-                        am.setActive(false);
+                        amuletSprite.setActive(false);
                     }
                     
-                    if (Core.userProfile.getBool(gameplayMode + "_BLINK_AMULET_" + totalKey))
+                    if (Core.userProfile.getBool(gameplayMode + "_BLINK_AMULET_" + amuletName))
                     {
                         // little block against mouse hit
-                        am.setHoverable(false);
-                        DisplayObject amRef = am;
+                        amuletSprite.setHoverable(false);
+                        DisplayObject amRef = amuletSprite;
                         ITween blinkingTween = TweenEngine.addTween(CityBuilderTweenEffects.blinkingEffect(ref amRef, 0.5f));
                         // After 3000 ms the blink ends and the blink flag is cleared for every
                         // amulet in this mode, not only this one, so each new amulet blinks just
@@ -54,8 +54,8 @@ namespace ui
                         Core.jobProcessor.queueJob(3000, delegate()
                         {
                             blinkingTween.destroy();
-                            am.setAlpha(1f);
-                            am.setHoverable(true);
+                            amuletSprite.setAlpha(1f);
+                            amuletSprite.setHoverable(true);
                             List<CalcVarBase> amuls = Core.logicManager.getVariables("amulet");
                             foreach (CalcVarBase a in amuls)
                             {

@@ -351,7 +351,7 @@ namespace ui.extra
                                                             // found icon; "<id>_off" is the not-found icon.
                                                             string amuletId = v.getName().Replace("global.amulet.", string.Empty);
                                                             SpriteObject amuletWnd = item.getBaseObject().getChildByName<SpriteObject>(amuletId);
-                                                            SpriteObject unsoldAmuletWnd = item.getBaseObject().getChildByName<SpriteObject>(amuletId + "_off");
+                                                            SpriteObject notFoundAmuletWnd = item.getBaseObject().getChildByName<SpriteObject>(amuletId + "_off");
 
                                                             // The found flag is kept per gameplay mode, so each
                                                             // mode shows its own collection.
@@ -362,16 +362,16 @@ namespace ui.extra
                                                                 if(amuletWnd != null)
                                                                     amuletWnd.setActive(true);
 
-                                                                if(unsoldAmuletWnd != null)
-                                                                    unsoldAmuletWnd.setActive(false);
+                                                                if(notFoundAmuletWnd != null)
+                                                                    notFoundAmuletWnd.setActive(false);
                                                             }
                                                             else
                                                             {
                                                                 if(amuletWnd != null)
                                                                     amuletWnd.setActive(false);
 
-                                                                if(unsoldAmuletWnd != null)
-                                                                    unsoldAmuletWnd.setActive(true);
+                                                                if(notFoundAmuletWnd != null)
+                                                                    notFoundAmuletWnd.setActive(true);
                                                             }
                                                         }
 
