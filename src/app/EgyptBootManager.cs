@@ -90,7 +90,7 @@ namespace app
             QualitySettings.SetQualityLevel(0, true);
         }
 
-        void justSmile()
+        void spawnBird()
         {
             bird = BaseObject.createObject<BirdUnit>(null, true);
 
@@ -772,10 +772,10 @@ namespace app
                     // check.
                     if (evt.RESOURCE_NAME == "workers")
                     {
-                        CalcVarBase logicVariable3 = logicManager.tryGetVariable("global.workers");
-                        logicVariable3.setValue(evt.AMOUNT);
-                        CalcVarBase logicVariable4 = logicManager.tryGetVariable("workers.own");
-                        logicVariable4.setValue(evt.AMOUNT);
+                        CalcVarBase globalWorkersVar = logicManager.tryGetVariable("global.workers");
+                        globalWorkersVar.setValue(evt.AMOUNT);
+                        CalcVarBase ownWorkersVar = logicManager.tryGetVariable("workers.own");
+                        ownWorkersVar.setValue(evt.AMOUNT);
                     }
                 }, 
                 false);
@@ -1182,7 +1182,7 @@ namespace app
 
             if (EgyptSourcesConstants.useSecondaryCharacters)
             {
-                justSmile();
+                spawnBird();
             }
 
             if (EgyptSourcesConstants.useSecondaryCharacters && EgyptSourcesConstants.useCrocodile)
@@ -1396,7 +1396,7 @@ namespace app
             {
                 // Captured flag set on the first caravan, so at most one caravan spawns for each
                 // level.
-                bool delay = false;
+                bool caravanSpawned = false;
 
                 Core.gameplayProcessor.queueJob(10000,
                     delegate
@@ -1412,8 +1412,8 @@ namespace app
                             return;
                         }
 
-                        if (delay == true) return;
-                        delay = true;
+                        if (caravanSpawned == true) return;
+                        caravanSpawned = true;
 
                         float realtime = TimeManager.getRealtimeSinceStartup(false);
 

@@ -120,10 +120,10 @@ namespace app
 		/// Non-null while an earthquake effect is running; further presses are ignored until its
 		/// timed removal clears it.
 		/// </summary>
-		private static ni.@async.FunctionJob myQQQ = null;
+		private static ni.@async.FunctionJob myEarthquakeJob = null;
   		private static void cheatEarthquake()
 		{
-			if(myQQQ == null)
+			if(myEarthquakeJob == null)
 			{
 				VellaLioOtherGhostShader shader = Camera.main.gameObject.AddComponent<VellaLioOtherGhostShader >();
 				shader._Radius = 0.015f;
@@ -133,10 +133,10 @@ namespace app
 				shader.updateShader();
 				// The shader is removed by a job queued with 500, and that job resets the field so
 				// the effect can fire again.
-				myQQQ = ni.Core.jobProcessor.queueJob(500, delegate()
+				myEarthquakeJob = ni.Core.jobProcessor.queueJob(500, delegate()
 				{
 					ni.game.based.BaseObject.destroy(shader, 0.0f);
-					myQQQ = null;
+					myEarthquakeJob = null;
 				}, "destroy shader: землетрясение");
 			}
 

@@ -17,7 +17,7 @@ namespace game {
 		/// <summary>
 		/// Used as both tile sizes for the base grid, with zero rotation and zero cell offset.
 		/// </summary>
-		public static float k = 0.2275f; 
+		public static float tileSize = 0.2275f; 
 		/// <summary>
 		/// The hover texture holds four frames side by side, so each frame is a quarter of the U
 		/// range.
@@ -39,7 +39,7 @@ namespace game {
 		private bool flashGridOn;
 		
 
-		public EgyptLevel(): base(0, k, k, 0)
+		public EgyptLevel(): base(0, tileSize, tileSize, 0)
 		{
 			Debug.LogError("EgyptLevel");
 		}

@@ -171,22 +171,22 @@ namespace ui
 					Core.audioManager.playSound("mouse_click");
 					// Finds which inactive tab was clicked; the index becomes the mode of
 					// whichever side (houses or resources) is showing.
-					int num = 0;
+					int clickedTabIndex = 0;
 					for (int j = 0; j < myTabButtonsOff.Length; j++)
 					{
 						if (myTabButtonsOff[j] == btn)
 						{
-							num = j;
+							clickedTabIndex = j;
 						}
 					}
 					if (myHouses)
 					{
-						myCurrentHousesMode = num;
+						myCurrentHousesMode = clickedTabIndex;
 						setupMode();
 					}
 					else
 					{
-						myCurrentResourcesMode = num;
+						myCurrentResourcesMode = clickedTabIndex;
 						setupMode();
 					}
 					setupTabs();
@@ -409,17 +409,17 @@ namespace ui
 
 		private void createButtons()
 		{
-			BaseObject child = getChildByName<BaseObject>("backPanel");
+			BaseObject backPanel = getChildByName<BaseObject>("backPanel");
 			// Buttons are laid out left to right from this origin, 2.4 units apart: x = -4.1,
 			// -1.7, 0.7, 3.1, 5.5.
-			Vector3 vector = new Vector3(-4.1f, -0.14f, -0.01f);
+			Vector3 buttonPosition = new Vector3(-4.1f, -0.14f, -0.01f);
 			for (int i = 0; i < myButtons.Length; i++)
 			{
 				LevelBottomPanelButton levelBottomPanelButton = LevelBottomPanelButton.createButton();
-				child.addChild(levelBottomPanelButton);
+				backPanel.addChild(levelBottomPanelButton);
 				levelBottomPanelButton.myParentPanel = this;
-				levelBottomPanelButton.transform.localPosition = vector;
-				vector = new Vector3(vector.x + 2.4f, vector.y, vector.z);
+				levelBottomPanelButton.transform.localPosition = buttonPosition;
+				buttonPosition = new Vector3(buttonPosition.x + 2.4f, buttonPosition.y, buttonPosition.z);
 				myButtons[i] = levelBottomPanelButton;
 				// Handlers look up the index on each click instead of capturing i, so one delegate
 				// shape fits every button.
@@ -732,11 +732,11 @@ namespace ui
 			{
 				for (int i = 0; i < myButtons.Length; i++)
 				{
-					bool flag = isBuildingTemplateForButtonAvailable(myButtons[i].name);
-					myButtons[i].setEnabled(flag);
+					bool isTemplateAvailable = isBuildingTemplateForButtonAvailable(myButtons[i].name);
+					myButtons[i].setEnabled(isTemplateAvailable);
 					// An unavailable but unlocked button is re-enabled with a red border when
 					// resources are short, so the click can explain the shortage.
-					if (!flag && !myButtons[i].isLocked())
+					if (!isTemplateAvailable && !myButtons[i].isLocked())
 					{
 						foreach (BuildingTemplate buildingTemplate in EgyptBootManager.getBuildingTemplates())
 						{
@@ -762,11 +762,11 @@ namespace ui
 			}
 			for (int j = 0; j < myButtons.Length; j++)
 			{
-				bool flag2 = isExchangerForButtonAvailable(myButtons[j].name);
+				bool isExchangerAvailable = isExchangerForButtonAvailable(myButtons[j].name);
 				// Only one delivery may run at a time; every trade button stays disabled while one
 				// is in progress.
-				myButtons[j].setEnabled(flag2 && !ResourceExchanger.isDeliveryInProgress());
-				if (!flag2 && !myButtons[j].isLocked() && !ResourceExchanger.isDeliveryInProgress())
+				myButtons[j].setEnabled(isExchangerAvailable && !ResourceExchanger.isDeliveryInProgress());
+				if (!isExchangerAvailable && !myButtons[j].isLocked() && !ResourceExchanger.isDeliveryInProgress())
 				{
 					foreach (ResourceExchangers myResourceExchangers in EgyptBootManager.myResourceExchangersList)
 					{

@@ -21,10 +21,10 @@ namespace ui
 		{
 			base.onCreated();
 			this.mySlider = this.getChildByName<NISlideArea>("NISlideArea");
-			NIButton child = this.getChildByName<NIButton>("SelectPlayerButton");
-			if (child != null)
+			NIButton selectPlayerButton = this.getChildByName<NIButton>("SelectPlayerButton");
+			if (selectPlayerButton != null)
 			{
-				child.addListener(delegate(NIButtonBase btn)
+				selectPlayerButton.addListener(delegate(NIButtonBase btn)
 				{
 					// A negative index means nothing is selected, so the tap is ignored.
 					if (this.mySelectedPlayerIndex >= 0)
@@ -34,10 +34,10 @@ namespace ui
 					}
 				});
 			}
-			NIButton child2 = this.getChildByName<NIButton>("DeletePlayerButton");
-			if (child2 != null)
+			NIButton deletePlayerButton = this.getChildByName<NIButton>("DeletePlayerButton");
+			if (deletePlayerButton != null)
 			{
-				child2.addListener(delegate(NIButtonBase btn)
+				deletePlayerButton.addListener(delegate(NIButtonBase btn)
 				{
 					if (this.mySelectedPlayerIndex >= 0)
 					{
@@ -45,12 +45,12 @@ namespace ui
 						// remains.
 						if (ni.Core.userProfile.getPlayersCount() > 1)
 						{
-							UIWindowDeletePlayer uIWindowDeletePlayer = ni.Core.windowManager.openWindow<UIWindowDeletePlayer>("Data/Windows/ConfirmationBox0", WindowType.System, default(Vector3));
-							uIWindowDeletePlayer.setClosedDelegate(delegate
+							UIWindowDeletePlayer deletePlayerWindow = ni.Core.windowManager.openWindow<UIWindowDeletePlayer>("Data/Windows/ConfirmationBox0", WindowType.System, default(Vector3));
+							deletePlayerWindow.setClosedDelegate(delegate
 							{
 								this.setup();
 							});
-							uIWindowDeletePlayer.setPlayerIndex(this.mySelectedPlayerIndex);
+							deletePlayerWindow.setPlayerIndex(this.mySelectedPlayerIndex);
 						}
 						else
 						{
@@ -59,10 +59,10 @@ namespace ui
 					}
 				});
 			}
-			NIButton child3 = this.getChildByName<NIButton>("CreatePlayerButton");
-			if (child3 != null)
+			NIButton createPlayerButton = this.getChildByName<NIButton>("CreatePlayerButton");
+			if (createPlayerButton != null)
 			{
-				child3.addListener(delegate(NIButtonBase btn)
+				createPlayerButton.addListener(delegate(NIButtonBase btn)
 				{
 					if (ni.Core.userProfile.getPlayersCount() >= SystemConstants.MaxPlayerProfilesNumber)
 					{
@@ -116,14 +116,14 @@ namespace ui
 			{
 				int playerIndexByLayoutItemId = this.getPlayerIndexByLayoutItemId(id);
 				item.getBaseObject().setText("PlayerName", ni.Core.userProfile.getPlayerName(playerIndexByLayoutItemId), string.Empty);
-				NIButton child = item.getBaseObject().getChildByName<NIButton>("PlayerButton");
-				if (child != null)
+				NIButton playerButton = item.getBaseObject().getChildByName<NIButton>("PlayerButton");
+				if (playerButton != null)
 				{
-					child.setSprites("Textures/ui/buttons/CP_btn_" + ((playerIndexByLayoutItemId == this.mySelectedPlayerIndex) ? "0" : "1"));
+					playerButton.setSprites("Textures/ui/buttons/CP_btn_" + ((playerIndexByLayoutItemId == this.mySelectedPlayerIndex) ? "0" : "1"));
 					// Rows are reused by the grid, so old listeners must go, or one tap would fire
 					// handlers bound to earlier player indices.
-					child.removeAllListeners();
-					child.addListener(delegate(NIButtonBase btn)
+					playerButton.removeAllListeners();
+					playerButton.addListener(delegate(NIButtonBase btn)
 					{
 						// Only the previously selected row is reset to the unselected sprite. If
 						// that row is scrolled out of view, getVisibleItemView yields null, and
@@ -132,10 +132,10 @@ namespace ui
 						IWindowControl visibleItemView = this.mySlider.getContentContainer().getVisibleItemView(this.getLayoutItemIdByPlayerIndex(this.mySelectedPlayerIndex));
 						if (visibleItemView != null)
 						{
-							NIButton child2 = visibleItemView.getBaseObject().getChildByName<NIButton>("PlayerButton");
-							if (child2 != null)
+							NIButton previousPlayerButton = visibleItemView.getBaseObject().getChildByName<NIButton>("PlayerButton");
+							if (previousPlayerButton != null)
 							{
-								child2.setSprites("Textures/ui/buttons/CP_btn_1");
+								previousPlayerButton.setSprites("Textures/ui/buttons/CP_btn_1");
 							}
 						}
 						(btn as NIButton).setSprites("Textures/ui/buttons/CP_btn_0");
