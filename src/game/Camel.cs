@@ -29,7 +29,7 @@ namespace game
         private int myIndex = 0;
 
         private static FunctionJob jobSound = null;
-        private static int number = 0;
+        private static int activeCount = 0;
 
         public Camel()
         {
@@ -62,7 +62,7 @@ namespace game
         public override void unParking(Vector3 position)
         {
             base.unParking(position);
-            if (number == 0)
+            if (activeCount == 0)
             {
                 // The first camel out starts the repeating sound job. Multiplication binds tighter
                 // than %, so the delay is 10000 minus (20*rnd)%100. Each run plays nothing 80% of
@@ -80,15 +80,15 @@ namespace game
                         },
                         "AddCamelSoundJob", true);
             }
-            number++;
+            activeCount++;
 
         }
 
         public override void onBaseReturn()
         {
             // When the last camel returns, the cancel is queued as a job rather than done at once.
-            number--;
-            if (number == 0)
+            activeCount--;
+            if (activeCount == 0)
             {
                 Core.gameplayProcessor.queueJob(0, delegate
                 {

@@ -68,17 +68,17 @@ namespace game
 		/// </summary>
 		public void unSerialize(JsonSerializer serializer)
 		{	
-			JsonSerializer.Array array1 = serializer.getArray("polygons");
-			for (int i = 0; i < array1.size(); i++)
+			JsonSerializer.Array polygons = serializer.getArray("polygons");
+			for (int i = 0; i < polygons.size(); i++)
 			{
-				JsonSerializer array1_data1 = array1.getItem(i);
-				JsonSerializer.Array array2 = array1_data1.getArray("points");
+				JsonSerializer polygonData = polygons.getItem(i);
+				JsonSerializer.Array points = polygonData.getArray("points");
 				Polygon2 polygon = new Polygon2();
 				myPolygons.Add(polygon);
-				for (int j = 0; j < array2.size(); j++)
+				for (int j = 0; j < points.size(); j++)
 				{
-					JsonSerializer array2_data = array2.getItem(j);
-					polygon.add(new Vector2(array2_data.getFloat("x", 0.0f), array2_data.getFloat("y", 0.0f)));
+					JsonSerializer pointData = points.getItem(j);
+					polygon.add(new Vector2(pointData.getFloat("x", 0.0f), pointData.getFloat("y", 0.0f)));
 				}
 			}
 		}

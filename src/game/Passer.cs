@@ -25,7 +25,7 @@ namespace game
 		/// Counts the passers-by that are out of parking. The shared sound job starts when the
 		/// first one appears and is cancelled when the last one returns.
 		/// </summary>
-		private static int number = 0;
+		private static int activeCount = 0;
 
 		private static string[] prefabs = new string[]{ 
 
@@ -62,7 +62,7 @@ namespace game
 		public override void unParking( Vector3 position )
 		{
 			base.unParking( position );
-			if (number == 0)
+			if (activeCount == 0)
 			{
 				// This is 10000 - (20 * rnd) % 100, so the delay is one of 9920, 9940, 9960, 9980
 				// or 10000. On each run there is a 45% chance of speech, split evenly between
@@ -90,14 +90,14 @@ namespace game
 
 				}, "AddPasserSoundJob",  true);
 			}
-			number++;
+			activeCount++;
 			
 		}
 
 		public override void onBaseReturn()
 		{
-			number--;
-			if (number == 0)
+			activeCount--;
+			if (activeCount == 0)
 			{
 				// The cancel is queued rather than done at once, so it runs through the job
 				// processor.

@@ -90,13 +90,13 @@ namespace game.features
 			for (int i = 0; i < myBases.Count; i++)
 			{
 				WorkerBaseFeature b = myBases[i];
-				int closestRoadTarget = b.getClosestRoad();
-				List<EgyptPathNode> path2 = myPathFinder.search(closestRoadTarget, targetCellIndex);
-				if (path2 != null && shortestRoadLength > path2.Count)
+				int baseRoadCell = b.getClosestRoad();
+				List<EgyptPathNode> path = myPathFinder.search(baseRoadCell, targetCellIndex);
+				if (path != null && shortestRoadLength > path.Count)
 				{
 					closestBase = b;
-					shortestRoadLength = path2.Count;
-					shortestPath = path2;
+					shortestRoadLength = path.Count;
+					shortestPath = path;
 				}
 			}
 			if (shortestPath != null)

@@ -88,11 +88,11 @@ namespace game.manuscript
 
 			// World point of the screen's bottom-left corner; the balloon is centred horizontally,
 			// raised by its own height above that edge, and drawn at z -1.1.
-			Vector3 stwp = Camera.main.ScreenToWorldPoint(Vector3.zero);
+			Vector3 screenBottomLeft = Camera.main.ScreenToWorldPoint(Vector3.zero);
 
 			multiline.transform.localPosition = new Vector3(
 				-multiline.getWindowWidth() / 2,
-				stwp.y + multiline.getWindowHeight(),
+				screenBottomLeft.y + multiline.getWindowHeight(),
 				-1.1f
 			);
 			return true;

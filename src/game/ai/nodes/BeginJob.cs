@@ -24,13 +24,13 @@ namespace game.ai.nodes
             // Set before anything can fail, so the blackboard reads "working" even when this
             // returns Failure below.
             blackboard.setBoolVar("IsWorkingNow", true);
-            Vector3 vector3;
+            Vector3 housePosition;
             // Reading the house position needs both the command and its house; if that read
             // throws, the exception is registered and the node fails without touching the target
             // or the animation.
             try
             {
-                vector3 = jobComponent.myCommand.myHouse.transform.position;
+                housePosition = jobComponent.myCommand.myHouse.transform.position;
             }
             catch (System.Exception exception)
             {
@@ -50,7 +50,7 @@ namespace game.ai.nodes
                 
             
             ni.ee.components.TargetComponent targetComponent = entity.getComponent<ni.ee.components.TargetComponent>(ni.ee.components.TargetComponent.index);
-            targetComponent.myTarget = vector3;
+            targetComponent.myTarget = housePosition;
             
 
             

@@ -26,7 +26,7 @@ namespace game.ai.nodes
         /// Belongs to this node instance: the time before which another Security start is
         /// staggered.
         /// </summary>
-        private float myDelay = 0;
+        private float myNextSecurityStartTime = 0;
 
         public override NodeResult doJob(Entity entity, Blackboard blackboard, NodeResult childResult = NodeResult.Running)
         {
@@ -121,7 +121,7 @@ namespace game.ai.nodes
                 {
                     int delayMilliseconds = 0;
                     float realtimeSinceStartup = TimeManager.getRealtimeSinceStartup(false);
-                    if (myDelay > realtimeSinceStartup)
+                    if (myNextSecurityStartTime > realtimeSinceStartup)
                     {
                         delayMilliseconds = 300;                        
                     }
@@ -134,7 +134,7 @@ namespace game.ai.nodes
                         faceComponent.myPerson.unParking(path[0].myPoint);
                     }, "Start security", false, 0);
 
-                    myDelay = realtimeSinceStartup + 0.3f;
+                    myNextSecurityStartTime = realtimeSinceStartup + 0.3f;
                     
                 }
                 else
