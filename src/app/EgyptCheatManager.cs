@@ -195,9 +195,9 @@ namespace app
 		{
 			ni.Core.gameplayProcessor.queueJob(1000, delegate ()
 			{
-				Person newPasser = egypt.EgyptUnitsManager.placeUnit<Camel>(Vector3.zero);
-				newPasser.myFaceComponent.parking();
-				newPasser.setActive(true);
+				Person newCamel = egypt.EgyptUnitsManager.placeUnit<Camel>(Vector3.zero);
+				newCamel.myFaceComponent.parking();
+				newCamel.setActive(true);
 			},"CheatAddCamelJob");
 		}
 		private static void cheatAddTestPasser()

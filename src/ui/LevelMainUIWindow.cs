@@ -516,7 +516,7 @@ namespace ui
 				// Remaining time is the level maximum minus the elapsed "levelTime" logic
 				// variable, so the bar drains toward zero. It can go below zero once elapsed time
 				// passes the maximum.
-				float curTime = myLevelObject.getLevelMaxTime() - Core.logicManager.getVariable("levelTime").getValue().asFloat();
+				float remainingTime = myLevelObject.getLevelMaxTime() - Core.logicManager.getVariable("levelTime").getValue().asFloat();
              
                 if (SystemConstants.DebugMode && myBar != null )
                 {
@@ -525,21 +525,21 @@ namespace ui
                     // threshold, because prevTime is read before setValue below. With max 300 and
                     // a 3-star time of 60, the bar dims to 0.66 on the frame where remaining time
                     // goes from above 240 to 240 or below.
-                    if (prevTime > myTimeProgressbar.getMaxValue() - myLevelObject.getLevel3StarsTime() && curTime <= myTimeProgressbar.getMaxValue() - myLevelObject.getLevel3StarsTime())
+                    if (prevTime > myTimeProgressbar.getMaxValue() - myLevelObject.getLevel3StarsTime() && remainingTime <= myTimeProgressbar.getMaxValue() - myLevelObject.getLevel3StarsTime())
 					{
 						myBar.setAlpha (0.66f);
                     }
-                    else if (prevTime > myTimeProgressbar.getMaxValue() - myLevelObject.getLevel3StarsTime() - myLevelObject.getLevel3StarsTime() * SystemConstants.TwoStarsTimeRatio && curTime <= myTimeProgressbar.getMaxValue() - myLevelObject.getLevel3StarsTime() - myLevelObject.getLevel3StarsTime() * SystemConstants.TwoStarsTimeRatio)
+                    else if (prevTime > myTimeProgressbar.getMaxValue() - myLevelObject.getLevel3StarsTime() - myLevelObject.getLevel3StarsTime() * SystemConstants.TwoStarsTimeRatio && remainingTime <= myTimeProgressbar.getMaxValue() - myLevelObject.getLevel3StarsTime() - myLevelObject.getLevel3StarsTime() * SystemConstants.TwoStarsTimeRatio)
                     {
 						myBar.setAlpha (0.33f);
                     }
                 }
                 
-                myTimeProgressbar.setValue(curTime);
+                myTimeProgressbar.setValue(remainingTime);
 
                 // The bar starts blinking once less than 1% of the maximum is left. With max 300,
                 // that is under 3 seconds.
-                if (myBar != null && curTime < 0.01f * myTimeProgressbar.getMaxValue() )
+                if (myBar != null && remainingTime < 0.01f * myTimeProgressbar.getMaxValue() )
                 {
                     // The tween is made once and kept. Later calls only restart it after it
                     // completes, so a new blink is never stacked on a running one.
