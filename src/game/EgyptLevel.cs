@@ -197,7 +197,7 @@ namespace game {
 							// the grid cell holds 2. Otherwise it is shown as rejected (frame 3),
 							// and the whole placement is refused.
 							if (index >= 0 && index < myGridObject.myGridData.myCells.Length &&
-								myGridObject.myGridData.myCells[index] == 2)
+								myGridObject.myGridData.myCells[index] == GridObject.CELL_BUILDING_FREE)
 							{
 								setUV(index, 2);
 							}
@@ -305,8 +305,8 @@ namespace game {
 				{
 					// Cells of type 4 or 5 never get hover events, even when a structure is
 					// registered there.
-					if (myGridObject.myGridData.myCells[myGridObject.currentSelectedCell] == 4 ||
-					   myGridObject.myGridData.myCells[myGridObject.currentSelectedCell] == 5)
+					if (myGridObject.myGridData.myCells[myGridObject.currentSelectedCell] == GridObject.CELL_ROAD_2 ||
+					   myGridObject.myGridData.myCells[myGridObject.currentSelectedCell] == GridObject.CELL_ROAD_EXPENSIVE)
 					{
 						clickedElementOnGrid = null;
 					}

@@ -30,11 +30,11 @@ namespace game.features
             // where they can.
             switch (cellTypes[index])
             {
-                case 5:
+                case grid.GridObject.CELL_ROAD_EXPENSIVE:
                     return 1000000f;
-                case 2:
+                case grid.GridObject.CELL_BUILDING_FREE:
                     return 100000f;
-                case 4:
+                case grid.GridObject.CELL_ROAD_2:
                     return 100f;
                 default:
                     return 0.1f;
@@ -43,14 +43,14 @@ namespace game.features
 
         public bool isPassableForWork()
         {
-            return ( cellTypes[ index ] == 4 );
+            return ( cellTypes[ index ] == grid.GridObject.CELL_ROAD_2 );
         }
 
         public bool isPassable()
         {
             // Only types 1, 2, 4 and 5 can be walked on.
-            return ( ( cellTypes[ index ] == 1 ) || ( cellTypes[ index ] == 4 )
-                || (cellTypes[index] == 2) || (cellTypes[index] == 5));
+            return ( ( cellTypes[ index ] == grid.GridObject.CELL_ROAD ) || ( cellTypes[ index ] == grid.GridObject.CELL_ROAD_2 )
+                || (cellTypes[index] == grid.GridObject.CELL_BUILDING_FREE) || (cellTypes[index] == grid.GridObject.CELL_ROAD_EXPENSIVE));
         }
     }
 

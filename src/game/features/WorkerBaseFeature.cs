@@ -294,7 +294,7 @@ namespace game.features
 				{
 					// Only road (1) and road-only (4) cells count as roads; expensive road (5) is
 					// skipped.
-					if (allCells[i] == 1 || allCells[i] == 4)
+					if (allCells[i] == game.grid.GridObject.CELL_ROAD || allCells[i] == game.grid.GridObject.CELL_ROAD_2)
 					{
 						minSqrMagnitude = dist.sqrMagnitude;
 						result = i;

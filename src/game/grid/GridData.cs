@@ -65,7 +65,7 @@ namespace game.grid
 				// to myRoad, and the list is not cleared before loading.
 				int.TryParse(cells[i].ToString(), out result);
 				myCells[i] = result;
-				if (result == 1)
+				if (result == GridObject.CELL_ROAD)
 				{
 					myRoad.Add(i);
 				}

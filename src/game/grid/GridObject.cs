@@ -149,7 +149,7 @@ namespace game.grid
                 {
                     // Margin cells default to building-free, and the original shape is copied into
                     // the middle, offset by the cover on each axis.
-                    tmpAcceptGrid.myCells[i] = 2;
+                    tmpAcceptGrid.myCells[i] = CELL_BUILDING_FREE;
                 }
                 for (int i = 0; i < myAcceptanceGrid.myCells.Length; i++)
                 {

@@ -56,7 +56,7 @@ namespace game.ee.systems
                 // feed the path weights.
                 int cellType = go.myGridData.myCells[ gpc.myCurrentCell ];
 
-                if ( ( cellType == 4 ) || ( cellType == 5 ) )
+                if ( ( cellType == GridObject.CELL_ROAD_2 ) || ( cellType == GridObject.CELL_ROAD_EXPENSIVE ) )
                 {
                     IGridHover building = go.myElementsOnGrid[ gpc.myCurrentCell ];
                     if ( building != null )
