@@ -137,7 +137,6 @@ namespace ni.resources
              return _getResource<TObject>(resPath, 0);
          }
 
-
         /// <summary>
         /// retryCount is 0 on the first call. It is 1 only for the single recursive retry after a
         /// bulk preload, so recursion is at most one level deep.

@@ -140,7 +140,6 @@ namespace ni.ui {
 			this.myWindowFactories.TryGetValue(windowFile, out factory);
 			if (factory != null) {
 				return (UIWindowBaseObject)factory.createInstance();
-
 			}
 			return ni.game.based.BaseObject.createObject<UIWindowBaseObject>(type, false);
 

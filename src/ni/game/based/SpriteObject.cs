@@ -159,7 +159,6 @@ namespace ni.game.based {
 			return sprite.rect.size / sprite.pixelsPerUnit;
 		}
 
-
 		/// <summary>
 		/// The base settings are always stored, even while hovered, so leaving hover can restore
 		/// them.
