@@ -353,7 +353,7 @@ namespace game {
 			meshRenderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
 			Resource<Texture> hoverTexture = Core.resourceManager.getResource<Texture>(
 				"Textures/grid/hoverTexture");
-			meshRenderer.sharedMaterial.mainTexture = (Texture)hoverTexture.resObject;
+			meshRenderer.sharedMaterial.mainTexture = hoverTexture.resObject;
 			meshRenderer.sortingOrder = -30000;
 
 			Debug.LogError("EgyptLevel.onCreated");

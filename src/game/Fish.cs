@@ -94,7 +94,7 @@ namespace game {
 			ZOrderCorrectorSystem.calculateOrientation(myTargetComponent.myTarget, myTransformComponent, myOrientationComponent);
 			// The sprite is turned to face the direction it is moving in. The orientation is in
 			// radians.
-			mySpriteObject.transform.rotation =  Quaternion.Euler(0f, 0f, (float)myOrientationComponent.myRealOrientation*Mathf.Rad2Deg);
+			mySpriteObject.transform.rotation =  Quaternion.Euler(0f, 0f, myOrientationComponent.myRealOrientation*Mathf.Rad2Deg);
 		}
 
 

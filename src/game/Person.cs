@@ -208,7 +208,7 @@ namespace game
 				Gizmos.DrawCube((Vector3)next.myPoint, new Vector3(0.05f, 0.05f, 0.05f));
 			}
 
-			TransformComponent t = myEntity.getComponent<TransformComponent>(TransformComponent.index) as TransformComponent;
+			TransformComponent t = myEntity.getComponent<TransformComponent>(TransformComponent.index);
 
 			Vector3 vector = myTargetComponent.myTarget - t.myTransform.position;
 			GizmosArrow.forGizmo(t.myTransform.position, vector, Color.green);

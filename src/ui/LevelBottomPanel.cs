@@ -341,9 +341,9 @@ namespace ui
 				}
 				return;
 			}
-			// Hard-coded 2 matches myResourcesTabNames.Length; the third tab stays hidden in
-			// resources mode.
-			for (int k = 0; k < 2; k++)
+			// RESOURCES_MODES_COUNT matches myResourcesTabNames.Length; the third tab stays hidden
+			// in resources mode.
+			for (int k = 0; k < RESOURCES_MODES_COUNT; k++)
 			{
 				if (myCurrentResourcesMode == k)
 				{

@@ -149,7 +149,7 @@ namespace game.features
 					// Index is split by size_x for both x and y, matching the row-major
 					// layout from buildMesh (index = j * size_x + i).
 					int x = i % myGridSize_x;
-					int y = (int)(i / myGridSize_x);
+					int y = i / myGridSize_x;
 					myPathNodes[x, y] = new EgyptPathNode(cells, i, x, y, elem.transform.position);
 				}
 				myPathFinder = new PathFinder(myPathNodes);
@@ -226,7 +226,7 @@ namespace game.features
 		{
 			int closestIndex = -1;
 			int x = currentCell % myGridSize_x;
-			int y = (int)(currentCell / myGridSize_x);
+			int y = currentCell / myGridSize_x;
 			float minSqrMagnitude = float.PositiveInfinity;
 			for (int i = x - 1; i <= x + 1; i++)
 			{

@@ -94,8 +94,8 @@ namespace game.grid
             {
                 // Acceptance rows are counted from the top: i = 0 lands cover rows above the far
                 // end. For a 2x3 hover, i = 0 gives yCell = 2, xCell = 0.
-                int yCell = (y - 1) - (int)(i / x);
-                int xCell = (int)(i % x);
+                int yCell = (y - 1) - i / x;
+                int xCell = i % x;
                 int index = beginIndex - myGridData.size_x * yCell + xCell;
                 // myAcceptanceGrid must have at least myHoverX * myHoverY cells; setHover pads it
                 // to that size only when a cover margin is set.
@@ -154,7 +154,7 @@ namespace game.grid
                 for (int i = 0; i < myAcceptanceGrid.myCells.Length; i++)
                 {
                     int cellX = (i % myAcceptanceGrid.size_x + coverGrid);
-                    int cellY = ((int)(i / myAcceptanceGrid.size_x) + coverGrid);
+                    int cellY = (i / myAcceptanceGrid.size_x + coverGrid);
                     int index = cellY * tmpAcceptGrid.size_x + cellX;
                     tmpAcceptGrid.myCells[index] = myAcceptanceGrid.myCells[i];
                 }
@@ -499,7 +499,7 @@ namespace game.grid
             int size = x * y;
             for (int i = 0; i < size; i++)
             {
-                int index = cellIndex - myGridData.size_x * ((y - 1) - ((int)(i / x))) + (i % x);
+                int index = cellIndex - myGridData.size_x * ((y - 1) - (i / x)) + (i % x);
 
                 myGridData.myCells[index] = CELL_BUILDING_FREE;
                 setCell(index, CELL_BUILDING_FREE);

@@ -23,7 +23,7 @@ namespace game.ai.nodes {
 			} else {
 				myRotationTime = 0;
 				
-				OrientationComponent oc = entity.getComponent<OrientationComponent>(OrientationComponent.index) as OrientationComponent;
+				OrientationComponent oc = entity.getComponent<OrientationComponent>(OrientationComponent.index);
 				int orientation = oc.myOrientation - 1;
 				if (orientation < 0)
 					orientation = 7;
