@@ -190,8 +190,7 @@ public static class EgyptSourcesConstants{
 	private static bool getBool(string key)
 	{
 		JSONNode boolNode = json.getJSONNode(key);
-		bool result = bool.Parse(boolNode.Value.ToLower());
-		return result;
+		return bool.Parse(boolNode.Value.ToLower());
 	}
 	
 	/// <summary>
@@ -199,8 +198,7 @@ public static class EgyptSourcesConstants{
 	/// </summary>
 	private static string getString(string key)
 	{
-		JSONNode boolNode = json.getJSONNode(key);
-		string result = (string)boolNode.Value;
-		return result;
+		JSONNode stringNode = json.getJSONNode(key);
+		return stringNode.Value;
 	}
 }

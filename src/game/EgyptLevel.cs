@@ -359,8 +359,7 @@ namespace game {
 			Debug.LogError("EgyptLevel.onCreated");
 			// myUV and myMesh are bound to the grid mesh, so the grid must already be built when
 			// this runs.
-			Vector2[] uvs = myGridObject.myGridMesh.getMesh().uv;
-			myUV = uvs;
+			myUV = myGridObject.myGridMesh.getMesh().uv;
 			myMesh = myGridObject.myGridMesh.getMesh();
 
 			setAllTransparent();

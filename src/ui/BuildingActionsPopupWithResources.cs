@@ -484,8 +484,7 @@ namespace ui
             }
             aCalcFacade.commit("upgrade");
 
-            List<CalcVarOperation> ops = aCalcFacade.getOperations("upgrade");
-            return ops;
+            return aCalcFacade.getOperations("upgrade");
         }
 
         private List<CalcVarOperation> reportFrescoValues(BuildingObject bo,
@@ -501,8 +500,7 @@ namespace ui
                 "fresco.gold.multiplier").getValue().asFloat();
             aCalcFacade.commit("upgrade");
 
-            List<CalcVarOperation> ops = aCalcFacade.getOperations("upgrade");
-            return ops;
+            return aCalcFacade.getOperations("upgrade");
         }
     }
 }

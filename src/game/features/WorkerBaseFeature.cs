@@ -262,7 +262,6 @@ namespace game.features
 			SpriteObject[] allElements = myGrid.myElements;
 			float minSqrMagnitude = float.PositiveInfinity;
 
-			int result = 0;
 			for (int i = 0; i < allElements.Length; i++)
 			{
 				SpriteObject elem = allElements[i];
@@ -270,8 +269,7 @@ namespace game.features
 				if (minSqrMagnitude > dist.sqrMagnitude)
 				{
 					minSqrMagnitude = dist.sqrMagnitude;
-					result = i;
-					closestIndex = result;
+					closestIndex = i;
 				}
 			}
 
@@ -285,7 +283,6 @@ namespace game.features
 			int[] allCells = myGrid.myGridData.myCells;
 			float minSqrMagnitude = float.PositiveInfinity;
 
-			int result = 0;
 			for (int i = 0; i < allElements.Length; i++)
 			{
 				SpriteObject elem = allElements[i];
@@ -297,8 +294,7 @@ namespace game.features
 					if (allCells[i] == game.grid.GridObject.CELL_ROAD || allCells[i] == game.grid.GridObject.CELL_ROAD_2)
 					{
 						minSqrMagnitude = dist.sqrMagnitude;
-						result = i;
-						closestIndex = result;
+						closestIndex = i;
 					}
 				}
 			}
