@@ -13,9 +13,9 @@ namespace UnityEngine {
 
 		// A space takes 0.28 of the size, any other character 0.55.
 		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style) {
-			float width = ch == ' ' ? 0.28f : 0.55f;
+			float share = ch == ' ' ? 0.28f : 0.55f;
 			info = new CharacterInfo();
-			info.advance = (int)Math.Round(size * width);
+			info.advance = (int)Math.Round(size * share);
 			return true;
 		}
 	}

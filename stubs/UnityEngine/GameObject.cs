@@ -402,15 +402,15 @@ namespace UnityEngine {
 				if (c == myTransform) {
 					continue;
 				}
-				Component k = (Component)c.cloneObject();
-				k.myGameObject = go;
-				k.resetForClone();
-				go.myComponents.Add(k);
-				copies[c] = k;
-				cloned.Add(k);
-				k.onAdded();
-				if (k is MonoBehaviour) {
-					MonoBehaviour.register((MonoBehaviour)k);
+				Component clone = (Component)c.cloneObject();
+				clone.myGameObject = go;
+				clone.resetForClone();
+				go.myComponents.Add(clone);
+				copies[c] = clone;
+				cloned.Add(clone);
+				clone.onAdded();
+				if (clone is MonoBehaviour) {
+					MonoBehaviour.register((MonoBehaviour)clone);
 				}
 			}
 			foreach (Transform child in myTransform.myChildren) {

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: a ray (origin and unit direction), only the members the game calls.
-using System;
 
 namespace UnityEngine {
 	public struct Ray {
@@ -8,7 +7,7 @@ namespace UnityEngine {
 
 		public Ray(Vector3 origin, Vector3 direction) {
 			myOrigin = origin;
-			float length = (float)Math.Sqrt(direction.x * direction.x + direction.y * direction.y + direction.z * direction.z);
+			float length = direction.magnitude;
 			myDirection = length > 0f ? direction / length : direction;
 		}
 

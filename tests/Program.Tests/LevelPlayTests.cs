@@ -16,9 +16,9 @@ namespace Program.Tests {
 			return all;
 		}
 
-		// The screen point of level cell (column, row) of a 24x24 level: the grid is turned by -45
-		// degrees and the camera shows 90.83 pixels a unit about (872.5, 490.5).
-		internal static string cell(int column, int row) {
+		// The click at the screen point of level cell (column, row) of a 24x24 level: the grid is
+		// turned by -45 degrees and the camera shows 90.83 pixels a unit about (872.5, 490.5).
+		internal static string clickCell(int column, int row) {
 			float x = 0.32173f * (column + row - 23);
 			float y = 0.16087f * (row - column);
 			return "click " + (872.5f + 90.83f * x).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " " +
@@ -37,7 +37,7 @@ namespace Program.Tests {
 			PlayerRun player = new PlayerRun();
 			player.run(inLevel1(
 				"frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300", "tree",
-				"click hutButton", "frames 30", cell(4, 15), "frames 30", "click villa", "frames 10", "tree",
+				"click hutButton", "frames 30", clickCell(4, 15), "frames 30", "click villa", "frames 10", "tree",
 				// the first click on the level starts its time
 				"click 872 800", "frames 600", "tree", "quit"));
 			Assert.Equal("300", hud(player, "gold", 1));
@@ -60,7 +60,7 @@ namespace Program.Tests {
 			player.setSysConfig("DebugMode", "true", "CheatMode", "true");
 			player.run(inLevel1(
 				"frames 120", "click NextButton", "frames 30", "click NextButton", "frames 300",
-				"click hutButton", "frames 30", cell(4, 15), "frames 30",
+				"click hutButton", "frames 30", clickCell(4, 15), "frames 30",
 				// the resources cheat adds 5 workers
 				"hold LeftAlt", "key R", "release LeftAlt", "frames 10", "tree", "quit"));
 			Assert.Equal("7/8", hud(player, "workers", 1));
@@ -91,7 +91,7 @@ namespace Program.Tests {
 			File.WriteAllText(Path.Combine(levels, "level001.txt"),
 				QuarryLevel.Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
 			File.Delete(Path.Combine(levels, "briefing001.txt"));
-			string quarry = cell(14, 15);
+			string quarry = clickCell(14, 15);
 			player.run(inLevel1(
 				"frames 300", "click 872 800", "frames 30", "tree",
 				"click resourcesButtonInactive", "frames 30", "click tools 0Button", "frames 300", "tree",
@@ -121,13 +121,13 @@ namespace Program.Tests {
 			File.WriteAllText(Path.Combine(levels, "level001.txt"), QuarryLevel.Replace("\"gold\": 1000", "\"gold\": 160")
 				.Replace("-0.16 } ] },", "-0.16 }, " + secondQuarry).Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
 			File.Delete(Path.Combine(levels, "briefing001.txt"));
-			string quarry = cell(14, 15);
+			string quarry = clickCell(14, 15);
 			player.run(inLevel1(
 				"frames 300", "click 872 800", "frames 30",
 				quarry, "frames 10", "click SellButton", "frames 400",
 				quarry, "frames 10", "click BuyButton", "frames 10",
 				"click resourcesButtonInactive", "frames 30", "click tools 0Button", "frames 400", "tree",
-				cell(8, 15), "frames 10", "click SellButton", "frames 400",
+				clickCell(8, 15), "frames 10", "click SellButton", "frames 400",
 				quarry, "frames 10", "click BuyButton", "frames 400", "tree", "quit"));
 			Assert.Equal("285", hud(player, "gold", 1));
 			Assert.Contains("Action: buildingBought:quarry", player.after("tree"));

@@ -56,9 +56,9 @@ namespace Program.Tests {
 		public void HutsProduceRepairAndUpgradeWaitForTheWorkerAndTheTimeGivesTheStars(int threeStarsTime, int stars) {
 			PlayerRun player = inHutsLevel(threeStarsTime,
 				"frames 700", "tree",
-				LevelPlayTests.cell(14, 15), "frames 10", "click RepairButton", "frames 10",
-				LevelPlayTests.cell(4, 15), "frames 10", "click UpgradeButton", "frames 10",
-				LevelPlayTests.cell(9, 15), "frames 10", "click UpgradeButton", "frames 30", "tree",
+				LevelPlayTests.clickCell(14, 15), "frames 10", "click RepairButton", "frames 10",
+				LevelPlayTests.clickCell(4, 15), "frames 10", "click UpgradeButton", "frames 10",
+				LevelPlayTests.clickCell(9, 15), "frames 10", "click UpgradeButton", "frames 30", "tree",
 				"frames 1500", "quit");
 			Assert.Equal("1000", LevelPlayTests.hud(player, "gold", 1));
 			Assert.Equal("1/1", LevelPlayTests.hud(player, "workers", 1));
@@ -83,8 +83,8 @@ namespace Program.Tests {
 			PlayerRun player = new PlayerRun();
 			player.setAppConfig("RepairAvailableFromLevel", "2", "UpgradeAvailableFromLevel", "2");
 			inHutsLevel(player, 7000,
-				LevelPlayTests.cell(14, 15), "frames 10", "click RepairButton", "frames 10",
-				LevelPlayTests.cell(4, 15), "frames 10", "click UpgradeButton", "frames 30", "tree", "quit");
+				LevelPlayTests.clickCell(14, 15), "frames 10", "click RepairButton", "frames 10",
+				LevelPlayTests.clickCell(4, 15), "frames 10", "click UpgradeButton", "frames 30", "tree", "quit");
 			Assert.Equal("1000", LevelPlayTests.hud(player, "gold", 2));
 			Assert.Equal("1", LevelPlayTests.hud(player, "tools", 2));
 			Assert.Equal("1/1", LevelPlayTests.hud(player, "workers", 2));

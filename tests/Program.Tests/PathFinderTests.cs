@@ -32,8 +32,8 @@ namespace Program.Tests
 			EgyptPathNode[,] nodes = new EgyptPathNode[grid.size_x, grid.size_y];
 			for(int i = 0; i < grid.myCells.Length; i++)
 			{
-				int x = i % grid.size_y;
-				int y = i / grid.size_y;
+				int x = i % grid.size_x;
+				int y = i / grid.size_x;
 				nodes[x, y] = new EgyptPathNode(grid.myCells, i, x, y, new Vector2(x, y));
 			}
 			return new PathFinder(nodes);

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Program.Tests {
 	public class StartTests {
-		// Job 1: the shipped sysConfig shows splash, then splash2, then the main menu (on a first start the
+		// The shipped sysConfig shows splash, then splash2, then the main menu (on a first start the
 		// create-player box opens over it), and nothing on the way throws.
 		[Fact]
 		public void PlayerBootsThroughSplashesToMainMenu() {
