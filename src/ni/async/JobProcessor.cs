@@ -271,27 +271,27 @@ namespace ni.async
 				myDeletedJobs.Clear();
 
 				//process queued queued postings/cancelations
-				for(JobOperation job = myQueueOperations; job != null; job = job.myNext)
+				for(JobOperation operation = myQueueOperations; operation != null; operation = operation.myNext)
 				{
-					FunctionJob fj = job.myJob;
+					FunctionJob functionJob = operation.myJob;
 
-					if(job.myIsCancel)
+					if(operation.myIsCancel)
 					{
 						//do cancelation
-						jobs.RB_Delete(fj);
+						jobs.RB_Delete(functionJob);
 						// Cancelling a job that is not in the tree still records its id, which
 						// suppresses any later queue of it in this same batch.
-						myDeletedJobs.Add(fj._id);
+						myDeletedJobs.Add(functionJob._id);
 					}
 					else
 					{	//do queuing
-						if(!myDeletedJobs.Contains(fj._id))
+						if(!myDeletedJobs.Contains(functionJob._id))
 						{	//primary job not cancelled
 							// Delay is measured from the tick that applies the request, not from
 							// the queueJob call.
-							fj.myStartTime = currentTimeStamp;
-							fj.myExecutionTime = currentTimeStamp + fj.myInTime;
-							jobs.RB_Insert(fj);
+							functionJob.myStartTime = currentTimeStamp;
+							functionJob.myExecutionTime = currentTimeStamp + functionJob.myInTime;
+							jobs.RB_Insert(functionJob);
 						}
 					}
 				}

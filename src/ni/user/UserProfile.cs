@@ -302,11 +302,11 @@ namespace ni.user
                 Debug.Log("PROFILE: " + allFiles[i]);
             }
 
-            var play = Core.APPLICATION_SAVES_PATH + "/" + myCurrentPlayerId + ".txt";
+            var playerFilePath = Core.APPLICATION_SAVES_PATH + "/" + myCurrentPlayerId + ".txt";
 
-            log.i("blue", "core", "Load user profile: " + play);
+            log.i("blue", "core", "Load user profile: " + playerFilePath);
 
-            var content = _readContent(play);
+            var content = _readContent(playerFilePath);
 
             try
             {
@@ -378,8 +378,8 @@ namespace ni.user
         private byte[] _encrypt(string message)
         {
             var messageBytes = System.Text.Encoding.UTF8.GetBytes(message);
-            int bufOffset = encoder.getOutputSize(messageBytes.Length);
-            var buffer = new byte[bufOffset];
+            int bufferSize = encoder.getOutputSize(messageBytes.Length);
+            var buffer = new byte[bufferSize];
             encoder.processBytes(messageBytes, 0, messageBytes.Length, buffer, 0);
 
             return buffer;
