@@ -172,10 +172,10 @@ namespace ni.animation
                         string[] attrs = line.Split(' ');
                         // The sequence name is the folder above the last '/' in the first token,
                         // e.g. "a/run/0001;12;34;64;64" gives "run". The token must contain a '/'.
-                        int len1 = attrs[0].LastIndexOf("/");
-                        int len2 = attrs[0].Substring(0, len1).LastIndexOf("/") + 1;
+                        int lastSlash = attrs[0].LastIndexOf("/");
+                        int nameStart = attrs[0].Substring(0, lastSlash).LastIndexOf("/") + 1;
 
-                        string seqName = attrs[0].Substring(len2, len1 - len2);
+                        string seqName = attrs[0].Substring(nameStart, lastSlash - nameStart);
                         
                         JsonSerializer.Array seqFrames;
                         
@@ -193,23 +193,23 @@ namespace ni.animation
                             seqName2Frames[seqName] = seqFrames;
                         }
 
-                        string[] values = attrs[1].Split(';');
-                        string[] values2 = attrs[0].Split(';');
+                        string[] pivotValues = attrs[1].Split(';');
+                        string[] rectValues = attrs[0].Split(';');
 
                         JsonSerializer frame = seqFrames.addItem();
 
-                        frame.add("px", float.Parse(values[0], CultureInfo.InvariantCulture)); // no pivot in tpSheet
-                        frame.add("py", float.Parse(values[1], CultureInfo.InvariantCulture)); // no pivot in tpSheet
+                        frame.add("px", float.Parse(pivotValues[0], CultureInfo.InvariantCulture)); // no pivot in tpSheet
+                        frame.add("py", float.Parse(pivotValues[1], CultureInfo.InvariantCulture)); // no pivot in tpSheet
 
                         // Sizes are divided by 100 as in the Lua path. UVs are pixels over texture
                         // size, e.g. x=128 on a 512-wide sheet gives u=0.25. v is not flipped
                         // here.
-                        frame.add("w", float.Parse(values2[3], CultureInfo.InvariantCulture) / 100f);
-                        frame.add("h", float.Parse(values2[4], CultureInfo.InvariantCulture) / 100f);
-                        frame.add("u", float.Parse(values2[1], CultureInfo.InvariantCulture) /texWidth);
-                        frame.add("v", float.Parse(values2[2], CultureInfo.InvariantCulture) / texHeight);
-                        frame.add("cu", float.Parse(values2[3], CultureInfo.InvariantCulture) / texWidth);
-                        frame.add("cv", float.Parse(values2[4], CultureInfo.InvariantCulture) / texHeight);
+                        frame.add("w", float.Parse(rectValues[3], CultureInfo.InvariantCulture) / 100f);
+                        frame.add("h", float.Parse(rectValues[4], CultureInfo.InvariantCulture) / 100f);
+                        frame.add("u", float.Parse(rectValues[1], CultureInfo.InvariantCulture) /texWidth);
+                        frame.add("v", float.Parse(rectValues[2], CultureInfo.InvariantCulture) / texHeight);
+                        frame.add("cu", float.Parse(rectValues[3], CultureInfo.InvariantCulture) / texWidth);
+                        frame.add("cv", float.Parse(rectValues[4], CultureInfo.InvariantCulture) / texHeight);
                     }
                     else
                     {

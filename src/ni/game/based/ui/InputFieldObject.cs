@@ -58,18 +58,18 @@ namespace ni.game.based.ui {
             myInputfield = inpField.AddComponent<InputField>();
 
             Image image = inpField.AddComponent<Image>();
-            GameObject textfield = new GameObject("Placeholder");
-            GameObject textfield2 = new GameObject("Text");
+            GameObject placeholderObject = new GameObject("Placeholder");
+            GameObject textObject = new GameObject("Text");
 
-            textfield.transform.parent = inpField.transform;
-            textfield2.transform.parent = inpField.transform;
+            placeholderObject.transform.parent = inpField.transform;
+            textObject.transform.parent = inpField.transform;
             // The Text children and the field are parented before the components are wired, so
             // textComponent and placeholder point inside this hierarchy.
             inpField.transform.parent = myCanvas.transform;
 
-            myTextComponent = textfield2.AddComponent<Text>();
+            myTextComponent = textObject.AddComponent<Text>();
             myInputfield.textComponent = myTextComponent;
-            myInputfield.placeholder = textfield.AddComponent<Text>();
+            myInputfield.placeholder = placeholderObject.AddComponent<Text>();
 
             RectTransform rectInput = (RectTransform )myInputfield.transform;
             RectTransform rectCanvas = (RectTransform )myCanvas.transform;
@@ -80,10 +80,10 @@ namespace ni.game.based.ui {
 
             rectInput.sizeDelta = new Vector2(myWidth, myHeight);
 
-            RectTransform placeholderRT = (RectTransform)textfield.transform;
+            RectTransform placeholderRT = (RectTransform)placeholderObject.transform;
             placeholderRT.sizeDelta = new Vector2(myWidth,myHeight);
 
-            RectTransform textRT = (RectTransform)textfield2.transform;
+            RectTransform textRT = (RectTransform)textObject.transform;
             textRT.sizeDelta = new Vector2(myWidth,myHeight);
 
             // Needs myFontStyle to be set already, which means setFontStyle has to run before
