@@ -129,11 +129,11 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
 
         public override bool execute( Manuscript script, float deltaTime )
         {
-            VarExpression s1 = script.getVar(myVar1);
+            VarExpression tagVar = script.getVar(myVar1);
 
             // FindWithTag returns null when no active object has the tag, and that null is stored
             // as is. It throws if the tag is not defined in the project.
-            GameObject obj = UnityEngine.GameObject.FindWithTag(s1.getValue());
+            GameObject obj = UnityEngine.GameObject.FindWithTag(tagVar.getValue());
             
             VarExpression result = script.getVar(myResultVarName);
             result.setObjectValue(obj);
@@ -453,8 +453,8 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             if (result != null)
             {
                 Debug.Log("FOUND");
-                 VarExpression s1 = script.getVar(myResultVarName);
-            s1.setObjectValue(result.gameObject);
+                 VarExpression resultVar = script.getVar(myResultVarName);
+            resultVar.setObjectValue(result.gameObject);
             
                 // Every ending path calls clear, so a later run of this command starts its timeout
                 // from zero.
@@ -468,10 +468,10 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             {
                 if (!string.IsNullOrEmpty(myGoto))
                 {
-                    VarExpression ex = script.getVar(myGoto);
+                    VarExpression gotoLabelVar = script.getVar(myGoto);
                     clear();
                     // The result of the label jump is returned as this command's result.
-                    return script.gotoLabel(ex.getValue());
+                    return script.gotoLabel(gotoLabelVar.getValue());
 
                 }
                 else
@@ -516,9 +516,9 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
         public override bool execute( Manuscript script, float deltaTime )
         {
 
-            VarExpression name = script.getVar(myVar1);
+            VarExpression objectVar = script.getVar(myVar1);
             // The "as" cast gives null when the variable holds something other than a GameObject.
-            GameObject obj = name.getValueAsObject() as GameObject;
+            GameObject obj = objectVar.getValueAsObject() as GameObject;
 
             TutorialManager.removeObject(obj);
             return true;
@@ -591,14 +591,14 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
         public override bool execute( Manuscript script,  float deltaTime )
         {
 
-            VarExpression result = script.getVar(myVar1);
-            VarExpression obj = script.getVar(myVar2);
+            VarExpression objectVar = script.getVar(myVar1);
+            VarExpression textVar = script.getVar(myVar2);
 
-            var myObject = (result.getValueAsObject() as GameObject);
-            var textObj = myObject.GetComponent<ni.game.based.text.TextObject>();
+            var targetObject = (objectVar.getValueAsObject() as GameObject);
+            var textObj = targetObject.GetComponent<ni.game.based.text.TextObject>();
             if (textObj != null)
             {
-                textObj.setText(obj.getValue(), string.Empty);
+                textObj.setText(textVar.getValue(), string.Empty);
             }
 
             return true;
@@ -625,17 +625,17 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
         public override bool execute( Manuscript script,  float deltaTime )
         {
 
-            VarExpression result = script.getVar(myVar1);
-            VarExpression obj = script.getVar(myVar2);
+            VarExpression objectNameVar = script.getVar(myVar1);
+            VarExpression textVar = script.getVar(myVar2);
             
-            var objTransform = ni.game.based.BaseObject.findChildByNameDeep(null, result.getValue());
+            var objTransform = ni.game.based.BaseObject.findChildByNameDeep(null, objectNameVar.getValue());
             if ( objTransform != null)
             {
                 var textObject = objTransform.GetComponent<ni.game.based.text.TextObject>();
             
                 if (textObject != null)
                 {
-                    textObject.setText(obj.getValue(), string.Empty);
+                    textObject.setText(textVar.getValue(), string.Empty);
                 }
             }
 
@@ -885,9 +885,9 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
             {
                 if (!string.IsNullOrEmpty(myGoto))
                 {
-                    VarExpression ex = script.getVar(myGoto);
+                    VarExpression gotoLabelVar = script.getVar(myGoto);
                     clear();
-                    return script.gotoLabel(ex.getValue());
+                    return script.gotoLabel(gotoLabelVar.getValue());
 
                 }
                 else
@@ -981,8 +981,8 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
                 if (evt.myTarget != null)
                 {
                      
-                    VarExpression s1 = myScript.getVar(myResultVarName);
-                    s1.setObjectValue(evt.myTarget.gameObject);
+                    VarExpression resultVar = myScript.getVar(myResultVarName);
+                    resultVar.setObjectValue(evt.myTarget.gameObject);
                 }
             }
         }
@@ -1208,14 +1208,14 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
         public override bool execute( Manuscript script, float deltaTime )
         {
 
-            VarExpression s1 = script.getVar(myVar1);
+            VarExpression keyVar = script.getVar(myVar1);
 
             
             // The flag stored under the key in operand one goes to the result variable as a bool.
-            bool result = Core.userProfile.getBool(s1.getValue());
+            bool result = Core.userProfile.getBool(keyVar.getValue());
             
-            VarExpression s2 = script.getVar(myResultVarName);
-            s2.setValue(result);
+            VarExpression resultVar = script.getVar(myResultVarName);
+            resultVar.setValue(result);
             
             return true;
 
@@ -1242,8 +1242,8 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
 
         public override bool execute( Manuscript script, float deltaTime)
         {
-            VarExpression s1 = script.getVar(myVar1);
-            var go = s1.getValueAsObject() as GameObject;
+            VarExpression objectVar = script.getVar(myVar1);
+            var go = objectVar.getValueAsObject() as GameObject;
             if (go != null)
             {
                 
@@ -1337,11 +1337,11 @@ public class OpenTutorialBalloon : BinaryFunctionExpression
 
         public override bool execute( Manuscript script, float deltaTime )
         {
-            VarExpression s1 = script.getVar(myVar1);
+            VarExpression suppressVar = script.getVar(myVar1);
             
             // Only the exact lowercase text "true" turns suppression on; "True", "1" or anything
             // else turns it off. pauseGameplay, by contrast, reads its operand as a bool.
-            BaseObject.setSuppressTooltips( s1.getValue() == "true" );
+            BaseObject.setSuppressTooltips( suppressVar.getValue() == "true" );
             
             return true;
 
