@@ -29,9 +29,9 @@ public class JobGroup
     public FunctionJob queueJob(int timeInMilliSeconds, JobDelegate job, string jobName, bool repeatable = false, int repeatCount = 0)
     {
         this.cancelJob(jobName);
-        FunctionJob job2 = this.myJobProcessor.queueJob(timeInMilliSeconds, job, jobName, repeatable, repeatCount);
-        this.myJobs[jobName] = job2;
-        return job2;
+        FunctionJob functionJob = this.myJobProcessor.queueJob(timeInMilliSeconds, job, jobName, repeatable, repeatCount);
+        this.myJobs[jobName] = functionJob;
+        return functionJob;
     }
 
     /// <summary>

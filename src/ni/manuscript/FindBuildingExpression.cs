@@ -306,12 +306,12 @@ namespace ni.manuscript
         public override bool execute(Manuscript script, float deltaTime)
         {
             // A match found on the first poll succeeds even with a zero timeout.
-            Transform find = this.find(script);
-            if (find != null)
+            Transform found = find(script);
+            if (found != null)
             {
                 Debug.Log("FOUND");
                 VarExpression resultVar = script.getVar(myResultVarName);
-                resultVar.setObjectValue(find.gameObject);
+                resultVar.setObjectValue(found.gameObject);
                 clear();
                 return true;
             }

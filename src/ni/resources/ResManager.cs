@@ -20,7 +20,7 @@ namespace ni.resources
     public class ResManager
     {
         private static string myChannel = "res";
-        private static bool VERBAL = true;
+        private static bool VERBOSE = true;
 
          private Dictionary<string, object> myPreloadedResources = new Dictionary<string, object>();
 
@@ -105,7 +105,7 @@ namespace ni.resources
 
         private static void log(string message)
         {
-            if (!VERBAL) {
+            if (!VERBOSE) {
                 return;
             }
 
@@ -114,7 +114,7 @@ namespace ni.resources
 
         private static void warn(string message)
         {
-            if (!VERBAL) {
+            if (!VERBOSE) {
                 return;
             }
 

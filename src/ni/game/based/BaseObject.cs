@@ -1137,7 +1137,7 @@ namespace ni.game.based
                 '/'
             });
             Transform tParent = transform;
-            int nst = 0;
+            int firstSegment = 0;
             if (tParent == null)
             {
                 GameObject parent = GameObject.Find(parentObjectsName[0]);
@@ -1146,9 +1146,9 @@ namespace ni.game.based
                     return null;
                 }
                 tParent = parent.transform;
-                nst = 1;
+                firstSegment = 1;
             }
-            for (int i = nst; i < parentObjectsName.Length; ++i)
+            for (int i = firstSegment; i < parentObjectsName.Length; ++i)
             {
                 string objName = parentObjectsName[i];
                 tParent = tParent.FindChildDeep(objName);
@@ -1315,16 +1315,16 @@ namespace ni.game.based
         // callback IWindowControl
         public virtual float getWindowX()
         {
-            float parentWindowWidth = 0;
+            float parentHalfWidth = 0;
             if (transform.parent != null)
             {
                 IWindowControl windowControlParent = transform.parent.GetComponent<IWindowControl>();
                 if (windowControlParent != null)
                 {
-                    parentWindowWidth = windowControlParent.getWindowWidth() / 2;
+                    parentHalfWidth = windowControlParent.getWindowWidth() / 2;
                 }
             }
-            return parentWindowWidth + (transform.localPosition.x - getWindowWidth() / 2);
+            return parentHalfWidth + (transform.localPosition.x - getWindowWidth() / 2);
         }
 
         /// <summary>
@@ -1333,16 +1333,16 @@ namespace ni.game.based
         /// </summary>
         public virtual float getWindowY()
         {
-            float parentWindowHeight = 0;
+            float parentHalfHeight = 0;
             if (transform.parent != null)
             {
                 IWindowControl windowControlParent = transform.parent.GetComponent<IWindowControl>();
                 if (windowControlParent != null)
                 {
-                    parentWindowHeight = windowControlParent.getWindowHeight() / 2;
+                    parentHalfHeight = windowControlParent.getWindowHeight() / 2;
                 }
             }
-            return parentWindowHeight - (transform.localPosition.y + getWindowHeight() / 2);
+            return parentHalfHeight - (transform.localPosition.y + getWindowHeight() / 2);
         }
 
         /// <summary>
@@ -1351,16 +1351,16 @@ namespace ni.game.based
         /// </summary>
         public virtual void setWindowX(float x)
         {
-            float parentWindowWidth = 0;
+            float parentHalfWidth = 0;
             if (transform.parent != null)
             {
                 IWindowControl windowControlParent = transform.parent.gameObject.GetComponent<IWindowControl>();
                 if (windowControlParent != null)
                 {
-                    parentWindowWidth = windowControlParent.getWindowWidth() / 2;
+                    parentHalfWidth = windowControlParent.getWindowWidth() / 2;
                 }
             }
-            transform.localPosition = new Vector3(x + getWindowWidth() / 2 - parentWindowWidth, transform.localPosition.y, transform.localPosition.z);
+            transform.localPosition = new Vector3(x + getWindowWidth() / 2 - parentHalfWidth, transform.localPosition.y, transform.localPosition.z);
         }
 
         /// <summary>
@@ -1368,17 +1368,17 @@ namespace ni.game.based
         /// </summary>
         public virtual void setWindowY(float y)
         {
-            float parentWindowHeight = 0;
+            float parentHalfHeight = 0;
             if (transform.parent != null)
             {
                 IWindowControl windowControlParent = transform.parent.gameObject.GetComponent<IWindowControl>();
                 if (windowControlParent != null)
                 {
-                    parentWindowHeight = windowControlParent.getWindowHeight() / 2;
+                    parentHalfHeight = windowControlParent.getWindowHeight() / 2;
                 }
             }
             transform.localPosition = new Vector3(transform.localPosition.x,
-                                                  -y - getWindowHeight() / 2 + parentWindowHeight,
+                                                  -y - getWindowHeight() / 2 + parentHalfHeight,
                                                   transform.localPosition.z);
         }
 

@@ -43,8 +43,8 @@ namespace ni.utils.calc
                     break;
                 }
                 // The cast fails if a stored value does not implement IComparable.
-                var v1 = (System.IComparable)serializer.getValue(keyName);
-                addVariable(new Variable(keyName, v1));
+                var value = (System.IComparable)serializer.getValue(keyName);
+                addVariable(new Variable(keyName, value));
                 i++;
             }
         }
