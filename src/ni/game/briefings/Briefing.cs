@@ -161,15 +161,15 @@ namespace ni.game.briefings {
 					framePopup.setText ("Text", Core.locale.get (frame.myLeftText));
 					resizeBalloon();
 
-					Renderer rr = spriteRight.GetComponent<Renderer>();
-					Material mm = new Material(Shader.Find("Sprites/Default"));
-					mm.SetColor("_Color", new Color(1, 1, 1, 0.3f));
-					rr.sharedMaterial = mm;
+					Renderer renderer = spriteRight.GetComponent<Renderer>();
+					Material material = new Material(Shader.Find("Sprites/Default"));
+					material.SetColor("_Color", new Color(1, 1, 1, 0.3f));
+					renderer.sharedMaterial = material;
 
-					rr = spriteLeft.GetComponent<Renderer>();
-					mm = new Material(Shader.Find("Sprites/Default"));
-					mm.SetColor("_Color", new Color(1, 1, 1, 1));
-					rr.sharedMaterial = mm;
+					renderer = spriteLeft.GetComponent<Renderer>();
+					material = new Material(Shader.Find("Sprites/Default"));
+					material.SetColor("_Color", new Color(1, 1, 1, 1));
+					renderer.sharedMaterial = material;
 				} else if (StringUtils.isValidString(frame.myRightText)) {
 					if (myBalloon != null) {
 						myBalloon.setTexture("Textures/briefing/txtbar_2");
@@ -178,15 +178,15 @@ namespace ni.game.briefings {
 					framePopup.setText ("Text", Core.locale.get (frame.myRightText));
 					resizeBalloon();
 
-					Renderer rr = spriteLeft.GetComponent<Renderer>();
-					Material mm = new Material(Shader.Find("Sprites/Default"));
-					mm.SetColor("_Color", new Color(1, 1, 1, 0.3f));
-					rr.sharedMaterial = mm;
+					Renderer renderer = spriteLeft.GetComponent<Renderer>();
+					Material material = new Material(Shader.Find("Sprites/Default"));
+					material.SetColor("_Color", new Color(1, 1, 1, 0.3f));
+					renderer.sharedMaterial = material;
 
-					rr = spriteRight.GetComponent<Renderer>();
-					mm = new Material(Shader.Find("Sprites/Default"));
-					mm.SetColor("_Color", new Color(1, 1, 1, 1));
-					rr.sharedMaterial = mm;
+					renderer = spriteRight.GetComponent<Renderer>();
+					material = new Material(Shader.Find("Sprites/Default"));
+					material.SetColor("_Color", new Color(1, 1, 1, 1));
+					renderer.sharedMaterial = material;
 				}
 				else {
 					TextObject myText = framePopup.getChildByName<TextObject> ("Text");
