@@ -495,7 +495,7 @@ namespace ui
 				scaleTweenG
 			};
 			
-			Tween moveTweenY = new Tween(0.25f, 0f, 0.5f, EaseExponential.easeIn,
+			Tween moveTweenY1 = new Tween(0.25f, 0f, 0.5f, EaseExponential.easeIn,
 					delegate(object value) {
 						float v = (float) value;
 						
@@ -503,7 +503,7 @@ namespace ui
 					}, false);
 			
 			
-			Tween moveTweenZ = new Tween(0.25f, 0.5f, 1f, EaseExponential.easeIn,
+			Tween moveTweenY2 = new Tween(0.25f, 0.5f, 1f, EaseExponential.easeIn,
 					delegate(object value) {
 						float v = (float) value;
 						
@@ -511,14 +511,14 @@ namespace ui
 					}, false);
 			
 			
-			Tween moveTweenX = new Tween(0.5f, 1f, 1f, EaseLinear.easeNone,
+			Tween holdTween = new Tween(0.5f, 1f, 1f, EaseLinear.easeNone,
 					delegate(object value) {
 					}, false);
 			
 			
 			// The X target keeps the scroll fully on screen: with getMaxX 8 and a scroll 2 wide
 			// the box stops at x 7.
-			Tween moveTweenV = new Tween(0.75f, 0f, CameraUtils.getMaxX() - myQuestionScroll.getSize().x / 2, EaseExponential.easeIn,
+			Tween moveTweenX = new Tween(0.75f, 0f, CameraUtils.getMaxX() - myQuestionScroll.getSize().x / 2, EaseExponential.easeIn,
 					delegate(object value) {
 						float v = (float) value;
 						
@@ -527,10 +527,10 @@ namespace ui
 
 			
 			Tween[] moveTweens = {
-				moveTweenY,
-				moveTweenZ,
-				moveTweenX,
-				moveTweenV
+				moveTweenY1,
+				moveTweenY2,
+				holdTween,
+				moveTweenX
 			};
 			
 			
