@@ -25,6 +25,16 @@ namespace Program.Tests {
 				(490.5f + 90.83f * y).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
 		}
 
+		// Level 1 of the player's copy becomes the given level, its CELLS a row of road between
+		// ground, and loses its briefing.
+		internal static void setLevel1(PlayerRun player, string level) {
+			player.setSysConfig();
+			string levels = Path.Combine(player.AppData, "repo", "Assets/Resources/Common/Data/Levels");
+			File.WriteAllText(Path.Combine(levels, "level001.txt"),
+				level.Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
+			File.Delete(Path.Combine(levels, "briefing001.txt"));
+		}
+
 		// The text of the HUD line named name in the n-th tree of the run.
 		internal static string hud(PlayerRun player, string name, int n) {
 			string tree = player.after("tree", n);
@@ -86,11 +96,7 @@ namespace Program.Tests {
 		[Fact]
 		public void ExchangerSellAndBuyBackAndDemolishChangeTheGoldByTheirPrices() {
 			PlayerRun player = new PlayerRun();
-			player.setSysConfig();
-			string levels = Path.Combine(player.AppData, "repo", "Assets/Resources/Common/Data/Levels");
-			File.WriteAllText(Path.Combine(levels, "level001.txt"),
-				QuarryLevel.Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
-			File.Delete(Path.Combine(levels, "briefing001.txt"));
+			setLevel1(player, QuarryLevel);
 			string quarry = clickCell(14, 15);
 			player.run(inLevel1(
 				"frames 300", "click 872 800", "frames 30", "tree",
@@ -114,13 +120,9 @@ namespace Program.Tests {
 		[Fact]
 		public void BuyBackThatCanNoLongerBePaidCanBeTriedAgain() {
 			PlayerRun player = new PlayerRun();
-			player.setSysConfig();
-			string levels = Path.Combine(player.AppData, "repo", "Assets/Resources/Common/Data/Levels");
 			string secondQuarry = @"{ ""class"": ""game.BuildingSubstitute"", ""buildingName"": ""quarry"", ""cellIndex"": 368,
 			""hoverCenterX"": 0.34, ""hoverCenterY"": 0.8 } ] },";
-			File.WriteAllText(Path.Combine(levels, "level001.txt"), QuarryLevel.Replace("\"gold\": 1000", "\"gold\": 160")
-				.Replace("-0.16 } ] },", "-0.16 }, " + secondQuarry).Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
-			File.Delete(Path.Combine(levels, "briefing001.txt"));
+			setLevel1(player, QuarryLevel.Replace("\"gold\": 1000", "\"gold\": 160").Replace("-0.16 } ] },", "-0.16 }, " + secondQuarry));
 			string quarry = clickCell(14, 15);
 			player.run(inLevel1(
 				"frames 300", "click 872 800", "frames 30",

@@ -32,11 +32,7 @@ namespace Program.Tests {
 		}
 
 		private static PlayerRun inHutsLevel(PlayerRun player, int threeStarsTime, params string[] rest) {
-			player.setSysConfig();
-			string levels = Path.Combine(player.AppData, "repo", "Assets/Resources/Common/Data/Levels");
-			File.WriteAllText(Path.Combine(levels, "level001.txt"), HutsLevel.Replace("STARS", threeStarsTime.ToString())
-				.Replace("CELLS", new string('2', 264) + new string('1', 24) + new string('2', 288)));
-			File.Delete(Path.Combine(levels, "briefing001.txt"));
+			LevelPlayTests.setLevel1(player, HutsLevel.Replace("STARS", threeStarsTime.ToString()));
 			string[] start = { "frames 240", "type Tester", "key Return", "frames 30", "click MulticlickMode", "frames 60",
 				"click level1", "frames 300", "click 872 800", "frames 30", "tree" };
 			string[] all = new string[start.Length + rest.Length];
