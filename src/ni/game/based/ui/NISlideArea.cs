@@ -185,10 +185,10 @@ namespace ni.game.based.ui {
 			offscreen.myTextureSizeX = 200;
 			offscreen.myTextureSizeY = 200;
 			offscreen.layerName = "SlideArea";
-			offscreen.getCamera().farClipPlane = 1.5f;
-			// The mesh, camera and render texture are built here, before the far clip plane is set
-			// on the next use.
+			// The mesh, camera and render texture are built here, so the camera exists for its far
+			// clip plane.
 			offscreen._onCreated();
+			offscreen.getCamera().farClipPlane = 1.5f;
 			addChild (offscreen);
 
 			offscreen.transform.localPosition = new Vector3(0, 0, -1);
