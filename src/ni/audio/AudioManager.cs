@@ -175,8 +175,11 @@ namespace ni.audio
 			soundSrc.volume = _settings.getSoundVolume();
 			soundSrc.clip = res.resObject;
 			soundSrc.Play();
-			// Destroyed after one clip length, so a looping sound stops then as well.
-			BaseObject.destroy(soundSrc.gameObject, soundSrc.clip.length);
+			// Destroyed after one clip length, unless it loops.
+			if(!loop)
+			{
+				BaseObject.destroy(soundSrc.gameObject, soundSrc.clip.length);
+			}
 			_soundSources.Add(soundSrc);
 		}
 
